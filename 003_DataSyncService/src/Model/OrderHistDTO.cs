@@ -1,0 +1,37 @@
+namespace DataSyncService.Model
+{
+    /// <summary>
+    /// History ticket header. Unlike OrderDTO it carries TKT_TYP and TAX_COD instead of DOC_TYP,
+    /// and its dates are nullable DateTime.
+    /// </summary>
+    public class OrderHistDTO
+    {
+        public System.Guid lorlaVelCartUid { get; set; }
+        public string DOC_ID { get; set; }
+        public string STR_ID { get; set; }
+        public string EVENT_NO { get; set; }
+        public string STA_ID { get; set; }
+        public string TKT_NO { get; set; }
+        public string DOC_GUID { get; set; }
+        public string TKT_TYP { get; set; }
+        public string DRW_ID { get; set; }
+        public string USR_ID { get; set; }
+        public string STK_LOC_ID { get; set; }
+        public string CUST_NO { get; set; }
+        public string SAL_LIN_TOT { get; set; }
+        public string SUB_TOT { get; set; }
+        public string TOT_EXT_COST { get; set; }
+        public string TAX_AMT { get; set; }
+        public string TAX_COD { get; set; }
+        public string TOT_TND { get; set; }
+        public string TOT { get; set; }
+        public string TOT_LIN_DISC { get; set; }
+        /// <summary>
+        /// Null means the date was absent. Keep these nullable so a missing date is not read as
+        /// DateTime.MinValue.
+        /// </summary>
+        public System.Nullable<System.DateTime> BUS_DAT { get; set; }
+        public System.Nullable<System.DateTime> TKT_DT { get; set; }
+        public System.Nullable<System.DateTime> POST_DAT { get; set; }
+    }
+}

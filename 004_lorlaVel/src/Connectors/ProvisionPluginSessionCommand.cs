@@ -1,0 +1,9 @@
+namespace lorlaVel.Connectors
+{
+    public class ProvisionPluginSessionCommand : ProvisionSessionCommand
+    {
+        public ProvisionPluginSessionCommand()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace lorlaVel.Connectors
+{
+    /// <summary>
+    /// A single line of a report section; IsError marks it as an error line.
+    /// </summary>
+    public class ReportLine
+    {
+        public string Message { get; set; }
+        public bool IsError { get; set; }
+    }
+}

@@ -1,0 +1,31 @@
+using Google.Protobuf.Reflection;
+
+namespace lorlaVel.Entities;
+
+public enum Period
+{
+/// <summary>
+/// Zero means unset; the periods run from Hourly to Yearly in increasing length.
+/// </summary>
+[OriginalName("Period_Unspecified")]
+Unspecified = 0,
+
+[OriginalName("Period_Hourly")]
+Hourly = 1,
+
+[OriginalName("Period_Daily")]
+Daily = 2,
+
+[OriginalName("Period_Weekly")]
+Weekly = 3,
+
+[OriginalName("Period_Monthly")]
+Monthly = 4,
+
+[OriginalName("Period_Quarterly")]
+Quarterly = 5,
+
+[OriginalName("Period_Yearly")]
+Yearly = 6
+
+}

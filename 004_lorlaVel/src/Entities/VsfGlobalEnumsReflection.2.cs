@@ -1,0 +1,286 @@
+#pragma warning disable 1591, 0612, 3021
+#region Designer generated code
+
+using pb = global::Google.Protobuf;
+using pbc = global::Google.Protobuf.Collections;
+using pbr = global::Google.Protobuf.Reflection;
+using scg = global::System.Collections.Generic;
+namespace lorlaVel.Entities {
+
+  /// <summary>Holder for reflection information generated from VsfGlobalEnums.proto</summary>
+  public static class VsfGlobalEnumsReflection {
+    /// <summary>
+    /// Set exactly once, by the static constructor, and never reassigned afterwards. Readers always
+    /// see the fully built descriptor, because the runtime finishes the type initializer before any
+    /// static member can be read.
+    /// </summary>
+    private static pbr::FileDescriptor descriptor;
+    /// <summary>
+    /// Entry point for reflection over this schema file. Code that looks up these enums by name or
+    /// number, or that reads or writes them as text, goes through this descriptor. Reading it is
+    /// what first triggers the static constructor.
+    /// </summary>
+    public static pbr::FileDescriptor Descriptor { get { return descriptor; } }
+    /// <summary>
+    /// The runtime runs this once per application domain, under its own lock, on first use of the
+    /// class. If anything inside it throws, every later access fails with a
+    /// TypeInitializationException for the life of the process. An edit here that breaks the byte
+    /// string or the type list therefore disables every consumer of these enums, not just one call.
+    /// </summary>
+    static VsfGlobalEnumsReflection() {
+      // The byte string is a serialized protobuf file descriptor, kept as Base64 text so it can
+      // sit in source as plain string literals. It is split into fixed-width pieces and joined
+      // with string.Concat. Only the joined result matters, so pieces can be rewrapped, but no
+      // character may be added, dropped or reordered. A malformed Base64 string makes
+      // FromBase64String throw a FormatException during type initialization. Bytes that decode but
+      // do not parse as a descriptor fail inside FromGeneratedCode in the same way. Enum names,
+      // numbers and declaration order all live in these bytes. Changing an enum means regenerating
+      // this whole string from the schema, together with the C# enum types, rather than editing
+      // either by hand.
+      byte[] descriptorData = global::System.Convert.FromBase64String(
+          string.Concat(
+            "ChRWc2ZHbG9iYWxFbnVtcy5wcm90bxIPYkxveWFsLkVudGl0aWVzKooBCg1B",
+            "bGVydENhdGVnb3J5Eh0KGUFsZXJ0Q2F0ZWdvcnlfVW5zcGVjaWZpZWQQABIf",
+            "ChtBbGVydENhdGVnb3J5X0luZm9ybWF0aW9uYWwQARIeChpBbGVydENhdGVn",
+            "b3J5X0NvbmZpcm1hdGlvbhACEhkKFUFsZXJ0Q2F0ZWdvcnlfUHJvYmxlbRAD",
+            "KpEBCgtCYXRjaFJlc3VsdBIXChNCYXRjaFJlc3VsdF9Vbmtub3duEAASFwoT",
+            "QmF0Y2hSZXN1bHRfU3VjY2VzcxABEh4KGkJhdGNoUmVzdWx0X1BhcnRpYWxT",
+            "dWNjZXNzEAISGAoUQmF0Y2hSZXN1bHRfQ2FuY2VsZWQQAxIWChJCYXRjaFJl",
+            "c3VsdF9GYWlsZWQQBCpwCgtCYXRjaFN0YXR1cxIZChVCYXRjaFN0YXR1c19V",
+            "bmRlZmluZWQQABIUChBCYXRjaFN0YXR1c19PcGVuEAESGAoUQmF0Y2hTdGF0",
+            "dXNfQ2FuY2VsZWQQAhIWChJCYXRjaFN0YXR1c19DbG9zZWQQAyqjAQoKQ2Fy",
+            "dFN0YXR1cxIYChRDYXJ0U3RhdHVzX1VuZGVmaW5lZBAAEhYKEkNhcnRTdGF0",
+            "dXNfUGVuZGluZxABEhcKE0NhcnRTdGF0dXNfQXBwcm92ZWQQAhIXChNDYXJ0",
+            "U3RhdHVzX0NhcHR1cmVkEAMSGAoUQ2FydFN0YXR1c19TdWJtaXR0ZWQQBBIX",
+            "ChNDYXJ0U3RhdHVzX0NhbmNlbGVkEAUqUAoIQ2FydFR5cGUSFgoSQ2FydFR5",
+            "cGVfVW5kZWZpbmVkEAASGAoUQ2FydFR5cGVfVHJhbnNhY3Rpb24QARISCg5D",
+            "YXJ0VHlwZV9PcmRlchACKtgBChhDaGFyZ2VBbGxvY2F0aW9uQmVoYXZpb3IS",
+            "JgoiQ2hhcmdlQWxsb2NhdGlvbkJlaGF2aW9yX1VuZGVmaW5lZBAAEiMKH0No",
+            "YXJnZUFsbG9jYXRpb25CZWhhdmlvcl9OYXRpdmUQARIhCh1DaGFyZ2VBbGxv",
+            "Y2F0aW9uQmVoYXZpb3JfTGluZRACEiQKIENoYXJnZUFsbG9jYXRpb25CZWhh",
+            "dmlvcl9BY2NvdW50EAMSJgoiQ2hhcmdlQWxsb2NhdGlvbkJlaGF2aW9yX0Fz",
+            "UHJvZHVjdBAEKukBChRDbHViTWVtYmVyc2hpcFN0YXR1cxIkCiBDbHViTWVt",
+            "YmVyc2hpcFN0YXR1c19VbnNwZWNpZmllZBAAEh8KG0NsdWJNZW1iZXJzaGlw",
+            "U3RhdHVzX0FjdGl2ZRABEiEKHUNsdWJNZW1iZXJzaGlwU3RhdHVzX0luYWN0",
+            "aXZlEAISHwobQ2x1Yk1lbWJlcnNoaXBTdGF0dXNfQ2xvc2VkEAMSIAocQ2x1",
+            "Yk1lbWJlcnNoaXBTdGF0dXNfUGVuZGluZxAEEiQKIENsdWJNZW1iZXJzaGlw",
+            "U3RhdHVzX0xveWFsdHlPbmx5EAUqagoPQ29sdW1uU29ydE9yZGVyEhgKFENv",
+            "bHVtblNvcnRPcmRlcl9Ob25lEAASHgoaQ29sdW1uU29ydE9yZGVyX0Rlc2Nl",
+            "bmRpbmcQARIdChlDb2x1bW5Tb3J0T3JkZXJfQXNjZW5kaW5nEAIqygEKF0Nv",
+            "bW11bmljYXRpb25QcmVmZXJlbmNlEicKI0NvbW11bmljYXRpb25QcmVmZXJl",
+            "bmNlX1Vuc3BlY2lmaWVkEAASIQodQ29tbXVuaWNhdGlvblByZWZlcmVuY2Vf",
+            "RW1haWwQARIfChtDb21tdW5pY2F0aW9uUHJlZmVyZW5jZV9TTVMQAhIgChxD",
+            "b21tdW5pY2F0aW9uUHJlZmVyZW5jZV9Cb3RoEAMSIAocQ29tbXVuaWNhdGlv",
+            "blByZWZlcmVuY2VfTm9uZRAEKv8BChNDb21tdW5pY2F0aW9uU3RhdHVzEh8K",
+            "G0NvbW11bmljYXRpb25TdGF0dXNfUGVuZGluZxAAEiAKHENvbW11bmljYXRp",
+            "b25TdGF0dXNfRGlzYWJsZWQQARIfChtDb21tdW5pY2F0aW9uU3RhdHVzX1dh",
+            "aXRpbmcQAhIfChtDb21tdW5pY2F0aW9uU3RhdHVzX1NlbmRpbmcQAxIhCh1D",
+            "b21tdW5pY2F0aW9uU3RhdHVzX0RlbGl2ZXJlZBAEEiAKHENvbW11bmljYXRp",
+            "b25TdGF0dXNfQ2FuY2VsZWQQBRIeChpDb21tdW5pY2F0aW9uU3RhdHVzX1Bh",
+            "dXNlZBAGKrQBCh1Db25jdXJyZW5jeVJlc29sdXRpb25TdHJhdGVneRI3CjND",
+            "b25jdXJyZW5jeVJlc29sdXRpb25TdHJhdGVneV9PcHRpbWlzdGljQ29uY3Vy",
+            "cmVuY3kQABIwCixDb25jdXJyZW5jeVJlc29sdXRpb25TdHJhdGVneV9MYXN0",
+            "V3JpdGVyV2lucxABEigKJENvbmN1cnJlbmN5UmVzb2x1dGlvblN0cmF0ZWd5",
+            "X0N1c3RvbRAKKocBCh1Db25uZWN0b3JFbnRpdHlSZXNvbHV0aW9uVHlwZRI1",
+            "CjFDb25uZWN0b3JFbnRpdHlSZXNvbHV0aW9uVHlwZV9SZXNvbHZlQnlJZGVu",
+            "dGlmaWVyEAASLworQ29ubmVjdG9yRW50aXR5UmVzb2x1dGlvblR5cGVfU3Bl",
+            "Y2lmaWVkTGlzdBABKtkBChNEYXRhUmVmcmVzaEludGVydmFsEiMKH0RhdGFS",
+            "ZWZyZXNoSW50ZXJ2YWxfVW5zcGVjaWZpZWQQABIcChhEYXRhUmVmcmVzaElu",
+            "dGVydmFsX0xpdmUQARIgChxEYXRhUmVmcmVzaEludGVydmFsX01pbnV0ZWx5",
+            "EAISHgoaRGF0YVJlZnJlc2hJbnRlcnZhbF9Ib3VybHkQAxIdChlEYXRhUmVm",
+            "cmVzaEludGVydmFsX0RhaWx5EAQSHgoaRGF0YVJlZnJlc2hJbnRlcnZhbF9X",
+            "ZWVrbHkQBSpzCgxEZXZpY2VTdGF0dXMSGgoWRGV2aWNlU3RhdHVzX1VuZGVm",
+            "aW5lZBAAEhYKEkRldmljZVN0YXR1c19SZWFkeRABEhUKEURldmljZVN0YXR1",
+            "c19CdXN5EAISGAoURGV2aWNlU3RhdHVzX09mZmxpbmUQAyrCAQoRRGltZW5z",
+            "aW9uQmVoYXZpb3ISIQodRGltZW5zaW9uQmVoYXZpb3JfVW5zcGVjaWZpZWQQ",
+            "ABIeChpEaW1lbnNpb25CZWhhdmlvcl9TdGFuZGFyZBABEiMKH0RpbWVuc2lv",
+            "bkJlaGF2aW9yX1BhcmFtZXRlcml6ZWQQAhIeChpEaW1lbnNpb25CZWhhdmlv",
+            "cl9Db21wdXRlZBADEiUKIURpbWVuc2lvbkJlaGF2aW9yX0VudGl0eVJlZmVy",
+            "ZW5jZRAEKoMBCg9FbnRpdHlQcm9jZXNzZWQSGgoWRW50aXR5UHJvY2Vzc2Vk",
+            "X1F1ZXVlZBAAEhsKF0VudGl0eVByb2Nlc3NlZF9TdWNjZXNzEAESGgoWRW50",
+            "aXR5UHJvY2Vzc2VkX0ZhaWxlZBACEhsKF0VudGl0eVByb2Nlc3NlZF9QZW5k",
+            "aW5nEAgqoQEKCkVudHJ5UG9pbnQSGAoURW50cnlQb2ludF9VbmRlZmluZWQQ",
+            "ABIRCg1FbnRyeVBvaW50X1VpEAESEgoORW50cnlQb2ludF9BcGkQAhISCg5F",
+            "bnRyeVBvaW50X0NsaRADEhIKDkVudHJ5UG9pbnRfTWNwEAQSEgoORW50cnlQ",
+            "b2ludF9BY2UQBRIWChJFbnRyeVBvaW50X0JpbGxpbmcQBiq6AQoPRXhjZXB0",
+            "aW9uU3RhdHVzEhsKF0V4Y2VwdGlvblN0YXR1c19QZW5kaW5nEAASGQoVRXhj",
+            "ZXB0aW9uU3RhdHVzX1JldHJ5EAESGAoURXhjZXB0aW9uU3RhdHVzX0hvbGQQ",
+            "AhIaChZFeGNlcHRpb25TdGF0dXNfSWdub3JlEAMSHQoZRXhjZXB0aW9uU3Rh",
+            "dHVzX1Byb2Nlc3NlZBAEEhoKFkV4Y2VwdGlvblN0YXR1c19GYWlsZWQQBSpe",
+            "Cg1FeGNlcHRpb25UeXBlEhkKFUV4Y2VwdGlvblR5cGVfQ29tbWFuZBAAEhgK",
+            "FEV4Y2VwdGlvblR5cGVfTW9kaWZ5EAESGAoURXhjZXB0aW9uVHlwZV9EZWxl",
+            "dGUQAirrAwoJRmllbGRUeXBlEhkKFUZpZWxkVHlwZV9VbnNwZWNpZmllZBAA",
+            "EhEKDUZpZWxkVHlwZV9JbnQQARIUChBGaWVsZFR5cGVfU3RyaW5nEAISFQoR",
+            "RmllbGRUeXBlX0RlY2ltYWwQAxITCg9GaWVsZFR5cGVfTW9uZXkQBBISCg5G",
+            "aWVsZFR5cGVfRGF0ZRAFEhIKDkZpZWxkVHlwZV9UaW1lEAYSFgoSRmllbGRU",
+            "eXBlX0RhdGVUaW1lEAcSEgoORmllbGRUeXBlX0Jvb2wQCBISCg5GaWVsZFR5",
+            "cGVfQnl0ZRAJEhIKDkZpZWxkVHlwZV9CbG9iEAoSEgoORmllbGRUeXBlX0Vu",
+            "dW0QCxISCg5GaWVsZFR5cGVfTGlzdBAPEhsKF0ZpZWxkVHlwZV9WYWxpZGF0",
+            "ZWRMaXN0EBASJgoiRmllbGRUeXBlX011bHRpU2VsZWN0VmFsaWRhdGVkTGlz",
+            "dBAREhIKDkZpZWxkVHlwZV9HdWlkEBQSEgoORmllbGRUeXBlX0xvbmcQFRIU",
+            "ChBGaWVsZFR5cGVfRW50aXR5EB4SFAoQRmllbGRUeXBlX09iamVjdBAfEhoK",
+            "FkZpZWxkVHlwZV9SZXNvdXJjZVR5cGUQKBIVChFGaWVsZFR5cGVfRWxlbWVu",
+            "dBApKr8BCglGaWVsZFVuaXQSGQoVRmllbGRVbml0X1Vuc3BlY2lmaWVkEAAS",
+            "EwoPRmllbGRVbml0X0NvdW50EAESEwoPRmllbGRVbml0X01vbmV5EAISFgoS",
+            "RmllbGRVbml0X0R1cmF0aW9uEAMSFQoRRmllbGRVbml0X1BlcmNlbnQQBBIV",
+            "ChFGaWVsZFVuaXRfQXZlcmFnZRAFEhIKDkZpZWxkVW5pdF9SYXRlEAYSEwoP",
+            "RmllbGRVbml0X1JhdGlvEAcqiQEKCUdyYXBoVHlwZRIZChVHcmFwaFR5cGVf",
+            "VW5zcGVjaWZpZWQQABIRCg1HcmFwaFR5cGVfQkFSEAESEgoOR3JhcGhUeXBl",
+            "X0NBUkQQAhIRCg1HcmFwaFR5cGVfUElFEAMSEgoOR3JhcGhUeXBlX0xJTkUQ",
+            "BBITCg9HcmFwaFR5cGVfVEFCTEUQBSqLAgoXSW50ZWdyYXRpb25Qcm92aWRl",
+            "clR5cGUSIAocSW50ZWdyYXRpb25Qcm92aWRlclR5cGVfTm9uZRAAEjEKLUlu",
+            "dGVncmF0aW9uUHJvdmlkZXJUeXBlX0dyaWREYXRhYmFzZUNvbm5lY3RvchAB",
+            "Ei0KKUludGVncmF0aW9uUHJvdmlkZXJUeXBlX0dyaWRGaWxlQ29ubmVjdG9y",
+            "EAISMwovSW50ZWdyYXRpb25Qcm92aWRlclR5cGVfR3JpZEJhY2tvZmZpY2VD",
+            "b25uZWN0b3IQAxI3CjNJbnRlZ3JhdGlvblByb3ZpZGVyVHlwZV9FeHRlcm5h",
+            "bEJhY2tvZmZpY2VDb25uZWN0b3IQBCqLBQoXTWVzc2FnZU5vdGlmaWNhdGlv",
+            "blR5cGUSJwojTWVzc2FnZU5vdGlmaWNhdGlvblR5cGVfVW5zcGVjaWZpZWQQ",
+            "ABIlCiFNZXNzYWdlTm90aWZpY2F0aW9uVHlwZV9EZWxpdmVyZWQQARIiCh5N",
+            "ZXNzYWdlTm90aWZpY2F0aW9uVHlwZV9Cb3VuY2UQAhImCiJNZXNzYWdlTm90",
+            "aWZpY2F0aW9uVHlwZV9TdXBwcmVzc2VkEAMSJQohTWVzc2FnZU5vdGlmaWNh",
+            "dGlvblR5cGVfUHJvY2Vzc2VkEAQSJAogTWVzc2FnZU5vdGlmaWNhdGlvblR5",
+            "cGVfRGVmZXJyZWQQBRIgChxNZXNzYWdlTm90aWZpY2F0aW9uVHlwZV9PcGVu",
+            "EAYSIQodTWVzc2FnZU5vdGlmaWNhdGlvblR5cGVfQ2xpY2sQBxImCiJNZXNz",
+            "YWdlTm90aWZpY2F0aW9uVHlwZV9TcGFtUmVwb3J0EAgSJwojTWVzc2FnZU5v",
+            "dGlmaWNhdGlvblR5cGVfVW5zdWJzY3JpYmUQCRInCiNNZXNzYWdlTm90aWZp",
+            "Y2F0aW9uVHlwZV9SZXN1YnNjcmliZRAKEiMKH01lc3NhZ2VOb3RpZmljYXRp",
+            "b25UeXBlX0Ryb3BwZWQQCxIjCh9NZXNzYWdlTm90aWZpY2F0aW9uVHlwZV9C",
+            "bG9ja2VkEAwSKAokTWVzc2FnZU5vdGlmaWNhdGlvblR5cGVfR2xvYmFsT3B0",
+            "T3V0EA8SIwofTWVzc2FnZU5vdGlmaWNhdGlvblR5cGVfVW5rbm93bhAUEi8K",
+            "K01lc3NhZ2VOb3RpZmljYXRpb25UeXBlX0FjY291bnRTdGF0dXNDaGFuZ2UQ",
+            "HiqOBQoNTWVzc2FnZVNvdXJjZRIdChlNZXNzYWdlU291cmNlX1Vuc3BlY2lm",
+            "aWVkEAASGAoUTWVzc2FnZVNvdXJjZV9PbmVPZmYQARIZChVNZXNzYWdlU291",
+            "cmNlX1dlbGNvbWUQAhIaChZNZXNzYWdlU291cmNlX0NhbXBhaWduEAMSFwoT",
+            "TWVzc2FnZVNvdXJjZV9PcmRlchAEEiIKHk1lc3NhZ2VTb3VyY2VfU2FsZXNU",
+            "cmFuc2FjdGlvbhAFEhcKE01lc3NhZ2VTb3VyY2VfRWdpZnQQBhIgChxNZXNz",
+            "YWdlU291cmNlX0VuZ2FnZW1lbnRSdWxlEAcSIQodTWVzc2FnZVNvdXJjZV9F",
+            "bmdhZ2VtZW50QWxlcnQQCBIZChVNZXNzYWdlU291cmNlX0pvdXJuZXkQCRId",
+            "ChlNZXNzYWdlU291cmNlX1RlbGxBRnJpZW5kEAoSGgoWTWVzc2FnZVNvdXJj",
+            "ZV9SZW1pbmRlchAPEhgKFE1lc3NhZ2VTb3VyY2VfQ291cG9uEBASHwobTWVz",
+            "c2FnZVNvdXJjZV9SZXNldFBhc3N3b3JkEBESGQoVTWVzc2FnZVNvdXJjZV9Q",
+            "cm9kdWN0EBISJgoiTWVzc2FnZVNvdXJjZV9DdXN0b21lclZlcmlmaWNhdGlv",
+            "bhATEiIKHk1lc3NhZ2VTb3VyY2VfRW1haWxWZXJpZmljdGlvbhAUEiEKHU1l",
+            "c3NhZ2VTb3VyY2VfVGV4dFZlcmlmaWN0aW9uEBUSIQodTWVzc2FnZVNvdXJj",
+            "ZV9FbmdhZ2VtZW50VG9rZW4QFhIYChRNZXNzYWdlU291cmNlX1NhbXBsZRAe",
+            "EhoKFk1lc3NhZ2VTb3VyY2VfUmVjZWl2ZWQQKCqxAQoNTWVzc2FnZVN0YXR1",
+            "cxIdChlNZXNzYWdlU3RhdHVzX1Vuc3BlY2lmaWVkEAASGAoUTWVzc2FnZVN0",
+            "YXR1c19RdWV1ZWQQARIZChVNZXNzYWdlU3RhdHVzX1NlbmRpbmcQAhIWChJN",
+            "ZXNzYWdlU3RhdHVzX1NlbnQQAxIaChZNZXNzYWdlU3RhdHVzX1JlY2VpdmVk",
+            "EAQSGAoUTWVzc2FnZVN0YXR1c19GYWlsZWQQBSpZCgtPcHRJblN0YXR1cxIb",
+            "ChdPcHRJblN0YXR1c19VbnNwZWNpZmllZBAAEhUKEU9wdEluU3RhdHVzX09w",
+            "dEluEAESFgoST3B0SW5TdGF0dXNfT3B0T3V0EAIqlQEKBlBlcmlvZBIWChJQ",
+            "ZXJpb2RfVW5zcGVjaWZpZWQQABIRCg1QZXJpb2RfSG91cmx5EAESEAoMUGVy",
+            "aW9kX0RhaWx5EAISEQoNUGVyaW9kX1dlZWtseRADEhIKDlBlcmlvZF9Nb250",
+            "aGx5EAQSFAoQUGVyaW9kX1F1YXJ0ZXJseRAFEhEKDVBlcmlvZF9ZZWFybHkQ",
+            "BirHAgoLUHJvZHVjdFR5cGUSGQoVUHJvZHVjdFR5cGVfVW5kZWZpbmVkEAAS",
+            "GAoUUHJvZHVjdFR5cGVfU3RhbmRhcmQQARIcChhQcm9kdWN0VHlwZV9Ob25J",
+            "bnZlbnRvcnkQAhIYChRQcm9kdWN0VHlwZV9Bc3NlbWJseRADEhMKD1Byb2R1",
+            "Y3RUeXBlX0tpdBAEEhgKFFByb2R1Y3RUeXBlX0dpZnRDYXJkEAUSHwobUHJv",
+            "ZHVjdFR5cGVfR2lmdENlcnRpZmljYXRlEAYSFgoSUHJvZHVjdFR5cGVfQ291",
+            "cG9uEAcSHgoaUHJvZHVjdFR5cGVfU2hpcHBpbmdDaGFyZ2UQCBIiCh5Qcm9k",
+            "dWN0VHlwZV9DdXN0b21lcklkZW50aWZpZXIQCRIfChtQcm9kdWN0VHlwZV9T",
+            "dXBwbGVtZW50YWxGZWUQCiqOAQoWUHJvdmlkZXJDcmVkZW50aWFsVHlwZRIf",
+            "ChtQcm92aWRlckNyZWRlbnRpYWxUeXBlX05vbmUQABIrCidQcm92aWRlckNy",
+            "ZWRlbnRpYWxUeXBlX1VzZXJuYW1lUGFzc3dvcmQQARImCiJQcm92aWRlckNy",
+            "ZWRlbnRpYWxUeXBlX1NlY3VyaXR5S2V5EAIqiQEKElByb3ZpZGVyRmlsZUZv",
+            "cm1hdBIaChZQcm92aWRlckZpbGVGb3JtYXRfQ1NWEAASGgoWUHJvdmlkZXJG",
+            "aWxlRm9ybWF0X1RhYhABEhwKGFByb3ZpZGVyRmlsZUZvcm1hdF9FeGNlbBAC",
+            "Eh0KGVByb3ZpZGVyRmlsZUZvcm1hdF9DdXN0b20QCiqOAwoKUmVhc29uVHlw",
+            "ZRIYChRSZWFzb25UeXBlX1VuZGVmaW5lZBAAEiQKIFJlYXNvblR5cGVfUmV0",
+            "dXJuVG9NYWluSW52ZW50b3J5EAESJwojUmVhc29uVHlwZV9SZXR1cm5Ub09m",
+            "ZmxpbmVJbnZlbnRvcnkQAhIoCiRSZWFzb25UeXBlX01hbnVhbEludmVudG9y",
+            "eUFkanVzdG1lbnQQAxIpCiVSZWFzb25UeXBlX09mZmxpbmVJbnZlbnRvcnlB",
+            "ZGp1c3RtZW50EAQSHwobUmVhc29uVHlwZV9DdXN0b21lckRpc2NvdW50EAUS",
+            "IAocUmVhc29uVHlwZV9BY2NvdW50QWRqdXN0bWVudBAGEh0KGVJlYXNvblR5",
+            "cGVfQ3VzdG9tZXJDYW5jZWwQBxIfChtSZWFzb25UeXBlX0N1c3RvbWVyUmVt",
+            "aW5kZXIQCBIdChlSZWFzb25UeXBlX0NvdXBvbkRpc2NvdW50EAkSIAocUmVh",
+            "c29uVHlwZV9Mb3lhbHR5QWRqdXN0bWVudBAKKtEBCg1SZXF1ZXN0U3RhdHVz",
+            "EhsKF1JlcXVlc3RTdGF0dXNfVW5kZWZpbmVkEAASGQoVUmVxdWVzdFN0YXR1",
+            "c19QZW5kaW5nEAESGwoXUmVxdWVzdFN0YXR1c19TY2hlZHVsZWQQAhIYChRS",
+            "ZXF1ZXN0U3RhdHVzX09uSG9sZBADEhsKF1JlcXVlc3RTdGF0dXNfQ29tcGxl",
+            "dGVkEAQSGgoWUmVxdWVzdFN0YXR1c19DYW5jZWxlZBAFEhgKFFJlcXVlc3RT",
+            "dGF0dXNfRmFpbGVkEAYqeQoSUmVzb3VyY2VFZGl0b3JUeXBlEiIKHlJlc291",
+            "cmNlRWRpdG9yVHlwZV9VbnNwZWNpZmllZBAAEh0KGVJlc291cmNlRWRpdG9y",
+            "VHlwZV9XaXphcmQQARIgChxSZXNvdXJjZUVkaXRvclR5cGVfQWNjb3JkaW9u",
+            "EAIq/gEKDFNjaGVkdWxlVHlwZRIXChNTY2hlZHVsZVR5cGVfTWFudWFsEAAS",
+            "FAoQU2NoZWR1bGVUeXBlX05vdxABEhgKFFNjaGVkdWxlVHlwZV9PbmVUaW1l",
+            "EAISIAocU2NoZWR1bGVUeXBlX0ludGVydmFsTWludXRlcxADEh8KG1NjaGVk",
+            "dWxlVHlwZV9FdmVyeTMwTWludXRlcxAEEhcKE1NjaGVkdWxlVHlwZV9Ib3Vy",
+            "bHkQBRIWChJTY2hlZHVsZVR5cGVfRGFpbHkQBhIXChNTY2hlZHVsZVR5cGVf",
+            "V2Vla2x5EAcSGAoUU2NoZWR1bGVUeXBlX01vbnRobHkQCCp3ChNTZXJ2aWNl",
+            "QWN0aXZpdHlUeXBlEiEKHVNlcnZpY2VBY3Rpdml0eVR5cGVfVW5kZWZpbmVk",
+            "EAASHQoZU2VydmljZUFjdGl2aXR5VHlwZV9DaG9yZRABEh4KGlNlcnZpY2VB",
+            "Y3Rpdml0eVR5cGVfQWN0aW9uEAIq1AEKDFNoaXBtZW50VHlwZRIcChhTaGlw",
+            "bWVudFR5cGVfVW5zcGVjaWZpZWQQABIZChVTaGlwbWVudFR5cGVfU2hpcG1l",
+            "bnQQARIXChNTaGlwbWVudFR5cGVfUGlja3VwEAISFgoSU2hpcG1lbnRUeXBl",
+            "X0VnaWZ0EAMSHwobU2hpcG1lbnRUeXBlX1NoaXBUb0xvY2F0aW9uEAQSGQoV",
+            "U2hpcG1lbnRUeXBlX0NhcnJ5T3V0EAUSHgoaU2hpcG1lbnRUeXBlX1NoaXBG",
+            "cm9tU3RvcmUQBipICgZTdGF0dXMSFgoSU3RhdHVzX1Vuc3BlY2lmaWVkEAAS",
+            "EQoNU3RhdHVzX0FjdGl2ZRABEhMKD1N0YXR1c19JbmFjdGl2ZRACKnMKDVN5",
+            "bmNEaXJlY3Rpb24SFgoSU3luY0RpcmVjdGlvbl9Ob25lEAASGAoUU3luY0Rp",
+            "cmVjdGlvbl9JbXBvcnQQARIYChRTeW5jRGlyZWN0aW9uX0V4cG9ydBACEhYK",
+            "ElN5bmNEaXJlY3Rpb25fQm90aBADKpACChBVc2FnZUxpbWl0UGVyaW9kEh4K",
+            "GlVzYWdlTGltaXRQZXJpb2RfVW5saW1pdGVkEAASGQoVVXNhZ2VMaW1pdFBl",
+            "cmlvZF9Ib3VyEAESGAoUVXNhZ2VMaW1pdFBlcmlvZF9EYXkQAhIZChVVc2Fn",
+            "ZUxpbWl0UGVyaW9kX1dlZWsQAxIaChZVc2FnZUxpbWl0UGVyaW9kX01vbnRo",
+            "EAQSHAoYVXNhZ2VMaW1pdFBlcmlvZF9RdWFydGVyEAUSHQoZVXNhZ2VMaW1p",
+            "dFBlcmlvZF9IYWxmWWVhchAGEhkKFVVzYWdlTGltaXRQZXJpb2RfWWVhchAH",
+            "EhgKFFVzYWdlTGltaXRQZXJpb2RfQW55EAgqqAEKHldlYlNuaXBwZXRBY2Nv",
+            "dW50SW5kaWNhdG9yVHlwZRIsCihXZWJTbmlwcGV0QWNjb3VudEluZGljYXRv",
+            "clR5cGVfVW5kZWZpbmVkEAASKAokV2ViU25pcHBldEFjY291bnRJbmRpY2F0",
+            "b3JUeXBlX1ZhbHVlEAESLgoqV2ViU25pcHBldEFjY291bnRJbmRpY2F0b3JU",
+            "eXBlX1Byb2dyZXNzQmFyEAIqiwEKF1dlYlNuaXBwZXRDaGFyYWN0ZXJUeXBl",
+            "EigKJFdlYlNuaXBwZXRDaGFyYWN0ZXJUeXBlX0FscGhhTnVtZXJpYxAAEiEK",
+            "HVdlYlNuaXBwZXRDaGFyYWN0ZXJUeXBlX0FscGhhEAESIwofV2ViU25pcHBl",
+            "dENoYXJhY3RlclR5cGVfTnVtZXJpYxACKlUKFFdlYlNuaXBwZXRDbHVic1Nj",
+            "b3BlEhwKGFdlYlNuaXBwZXRDbHVic1Njb3BlX0FsbBAAEh8KG1dlYlNuaXBw",
+            "ZXRDbHVic1Njb3BlX1Njb3BlZBABKnsKIFdlYlNuaXBwZXRDdXN0b21GaWVs",
+            "ZERpc3BsYXlUeXBlEioKJldlYlNuaXBwZXRDdXN0b21GaWVsZERpc3BsYXlU",
+            "eXBlX1JhZGlvEAASKwonV2ViU25pcHBldEN1c3RvbUZpZWxkRGlzcGxheVR5",
+            "cGVfU2VsZWN0EAEq4wIKE1dlYlNuaXBwZXRMb2dpblR5cGUSIQodV2ViU25p",
+            "cHBldExvZ2luVHlwZV9VbmRlZmluZWQQABIjCh9XZWJTbmlwcGV0TG9naW5U",
+            "eXBlX05vdFJlcXVpcmVkEAESJQohV2ViU25pcHBldExvZ2luVHlwZV9Db25m",
+            "aWd1cmVkVXJsEAISKQolV2ViU25pcHBldExvZ2luVHlwZV9Db25maWd1cmVk",
+            "U25pcHBldBADEigKJFdlYlNuaXBwZXRMb2dpblR5cGVfRXh0ZXJuYWxRdWVy",
+            "eVVybBAEEiwKKFdlYlNuaXBwZXRMb2dpblR5cGVfRXh0ZXJuYWxRdWVyeVNu",
+            "aXBwZXQQBRIqCiZXZWJTbmlwcGV0TG9naW5UeXBlX0V4dGVybmFsRWxlbWVu",
+            "dFVybBAGEi4KKldlYlNuaXBwZXRMb2dpblR5cGVfRXh0ZXJuYWxFbGVtZW50",
+            "U25pcHBldBAHKqABChxXZWJTbmlwcGV0TG95YWx0eU5hbWVEaXNwbGF5EiUK",
+            "IVdlYlNuaXBwZXRMb3lhbHR5TmFtZURpc3BsYXlfTm9uZRAAEioKJldlYlNu",
+            "aXBwZXRMb3lhbHR5TmFtZURpc3BsYXlfRmlyc3RPbmx5EAESLQopV2ViU25p",
+            "cHBldExveWFsdHlOYW1lRGlzcGxheV9GaXJzdEFuZExhc3QQAiqrAQogV2Vi",
+            "U25pcHBldExveWFsdHlSZXNvbHV0aW9uRmllbGQSKgomV2ViU25pcHBldExv",
+            "eWFsdHlSZXNvbHV0aW9uRmllbGRfRW1haWwQABIwCixXZWJTbmlwcGV0TG95",
+            "YWx0eVJlc29sdXRpb25GaWVsZF9Nb2JpbGVQaG9uZRABEikKJVdlYlNuaXBw",
+            "ZXRMb3lhbHR5UmVzb2x1dGlvbkZpZWxkX0NvZGUQAiqnAQofV2ViU25pcHBl",
+            "dFByb2R1Y3RQcmVmZXJlbmNlVHlwZRIrCidXZWJTbmlwcGV0UHJvZHVjdFBy",
+            "ZWZlcmVuY2VUeXBlX0RlZmF1bHQQABIqCiZXZWJTbmlwcGV0UHJvZHVjdFBy",
+            "ZWZlcmVuY2VUeXBlX0FwcGVuZBABEisKJ1dlYlNuaXBwZXRQcm9kdWN0UHJl",
+            "ZmVyZW5jZVR5cGVfUmVwbGFjZRACKn4KIFdlYlNuaXBwZXRQdXJjaGFzZUhp",
+            "c3RvcnlEaXNwbGF5Ei0KKVdlYlNuaXBwZXRQdXJjaGFzZUhpc3RvcnlEaXNw",
+            "bGF5X0FsbFNhbGVzEAASKwonV2ViU25pcHBldFB1cmNoYXNlSGlzdG9yeURp",
+            "c3BsYXlfT3JkZXJzEAEqnAEKHldlYlNuaXBwZXRQdXJjaGFzZUhpc3RvcnlT",
+            "Y29wZRImCiJXZWJTbmlwcGV0UHVyY2hhc2VIaXN0b3J5U2NvcGVfQWxsEAAS",
+            "KAokV2ViU25pcHBldFB1cmNoYXNlSGlzdG9yeVNjb3BlX0JyYW5kEAESKAok",
+            "V2ViU25pcHBldFB1cmNoYXNlSGlzdG9yeVNjb3BlX1N0b3JlEAIqTgoPV2Vi",
+            "U25pcHBldFRoZW1lEhsKF1dlYlNuaXBwZXRUaGVtZV9EZWZhdWx0EAASHgoa",
+            "V2ViU25pcHBldFRoZW1lX01hdGVyaWFsVUkQAUISqgIPYkxveWFsLkVudGl0",
+            "aWVzYgZwcm90bzM="));
+      // FromGeneratedCode parses the bytes and binds each enum declared in the descriptor to a CLR
+      // type. The binding is by position, so the typeof list must follow the same order as the
+      // enum declarations in the bytes, and have the same count. A missing, extra or swapped entry
+      // links an enum descriptor to the wrong C# type. Depending on how far the two sides differ,
+      // that either fails here during initialization or later, when values are looked up by name
+      // or number. The empty descriptor array means this file imports no other schema files, so no
+      // other descriptor has to load first. The two nulls mean the file declares no message types
+      // and no extensions, only top-level enums. A message added to the schema would need a new
+      // descriptor string and a new type-info argument here, not just an extra entry in the list.
+      descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
+          new pbr::FileDescriptor[] { },
+          new pbr::GeneratedClrTypeInfo(new[] {typeof(global::lorlaVel.Entities.AlertCategory), typeof(global::lorlaVel.Entities.BatchResult), typeof(global::lorlaVel.Entities.BatchStatus), typeof(global::lorlaVel.Entities.CartStatus), typeof(global::lorlaVel.Entities.CartType), typeof(global::lorlaVel.Entities.ChargeAllocationBehavior), typeof(global::lorlaVel.Entities.ClubMembershipStatus), typeof(global::lorlaVel.Entities.ColumnSortOrder), typeof(global::lorlaVel.Entities.CommunicationPreference), typeof(global::lorlaVel.Entities.CommunicationStatus), typeof(global::lorlaVel.Entities.ConcurrencyResolutionStrategy), typeof(global::lorlaVel.Entities.ConnectorEntityResolutionType), typeof(global::lorlaVel.Entities.DataRefreshInterval), typeof(global::lorlaVel.Entities.DeviceStatus), typeof(global::lorlaVel.Entities.DimensionBehavior), typeof(global::lorlaVel.Entities.EntityProcessed), typeof(global::lorlaVel.Entities.EntryPoint), typeof(global::lorlaVel.Entities.ExceptionStatus), typeof(global::lorlaVel.Entities.ExceptionType), typeof(global::lorlaVel.Entities.FieldType), typeof(global::lorlaVel.Entities.FieldUnit), typeof(global::lorlaVel.Entities.GraphType), typeof(global::lorlaVel.Entities.IntegrationProviderType), typeof(global::lorlaVel.Entities.MessageNotificationType), typeof(global::lorlaVel.Entities.MessageSource), typeof(global::lorlaVel.Entities.MessageStatus), typeof(global::lorlaVel.Entities.OptInStatus), typeof(global::lorlaVel.Entities.Period), typeof(global::lorlaVel.Entities.ProductType), typeof(global::lorlaVel.Entities.ProviderCredentialType), typeof(global::lorlaVel.Entities.ProviderFileFormat), typeof(global::lorlaVel.Entities.ReasonType), typeof(global::lorlaVel.Entities.RequestStatus), typeof(global::lorlaVel.Entities.ResourceEditorType), typeof(global::lorlaVel.Entities.ScheduleType), typeof(global::lorlaVel.Entities.ServiceActivityType), typeof(global::lorlaVel.Entities.ShipmentType), typeof(global::lorlaVel.Entities.Status), typeof(global::lorlaVel.Entities.SyncDirection), typeof(global::lorlaVel.Entities.UsageLimitPeriod), typeof(global::lorlaVel.Entities.WebSnippetAccountIndicatorType), typeof(global::lorlaVel.Entities.WebSnippetCharacterType), typeof(global::lorlaVel.Entities.WebSnippetClubsScope), typeof(global::lorlaVel.Entities.WebSnippetCustomFieldDisplayType), typeof(global::lorlaVel.Entities.WebSnippetLoginType), typeof(global::lorlaVel.Entities.WebSnippetLoyaltyNameDisplay), typeof(global::lorlaVel.Entities.WebSnippetLoyaltyResolutionField), typeof(global::lorlaVel.Entities.WebSnippetProductPreferenceType), typeof(global::lorlaVel.Entities.WebSnippetPurchaseHistoryDisplay), typeof(global::lorlaVel.Entities.WebSnippetPurchaseHistoryScope), typeof(global::lorlaVel.Entities.WebSnippetTheme), }, null, null));
+    }
+    
+  }
+}
+
+#endregion Designer generated code

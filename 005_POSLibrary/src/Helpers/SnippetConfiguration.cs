@@ -1,0 +1,7 @@
+namespace POSLibrary.Helpers
+{
+    public class SnippetConfiguration
+    {
+        public static string SNIPPET_Config_URL = string.Empty;
+    }
+}
