@@ -1,15 +1,10 @@
 namespace lorlaVel.Connectors
 {
     /// <summary>
-    /// Adds the integration's identifying key to the inherited session-setup fields.
+    /// Session-setup request; ConnectorKey, the integration's identifying key, is inherited.
     /// </summary>
     public class ProvisionSessionRequest : ProvisionSessionCommand
     {
         public ProvisionSessionRequest() { }
-
-        /// <summary>
-        /// Key identifying the calling integration.
-        /// </summary>
-        public string ConnectorKey { get; set; }
     }
 }

@@ -50,7 +50,7 @@ namespace lorlaVel.Entities {
       // enum types must also follow the schema's declaration order, or the reflection data will
       // not match the types.
       descriptor = FileDescriptor.FromGeneratedCode(descriptorData,
-          new FileDescriptor[] { global::Google.Protobuf.WellKnownTypes.TimestampReflection.Descriptor, global::Google.Protobuf.WellKnownTypes.StructReflection.Descriptor, global::VsfGlobalEnumsReflection.Descriptor, },
+          new FileDescriptor[] { global::Google.Protobuf.WellKnownTypes.TimestampReflection.Descriptor, global::Google.Protobuf.WellKnownTypes.StructReflection.Descriptor, global::lorlaVel.Entities.VsfGlobalEnumsReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::lorlaVel.Entities.ServiceType), typeof(global::lorlaVel.Entities.ServiceTypeRole), typeof(global::lorlaVel.Entities.AuditMode), typeof(global::lorlaVel.Entities.ActorType), typeof(global::lorlaVel.Entities.UserType), typeof(global::lorlaVel.Entities.SegmentType), }, null, new pbr::GeneratedClrTypeInfo[] {
             new pbr::GeneratedClrTypeInfo(typeof(global::lorlaVel.Entities.ExpandableEntityBase), global::lorlaVel.Entities.ExpandableEntityBase.Parser, new[]{ "CustomFields" }, null, null, null, new pbr::GeneratedClrTypeInfo[] { null, })
           }));

@@ -1,4 +1,4 @@
-namespace lorlaVel.Entities
+namespace lorlaVel
 {
 	/// <summary>Enumeration of which system is considered the source of information during sync operations.</summary>
 	public enum SyncMaster

@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using Google.Protobuf;
 using Google.Protobuf.WellKnownTypes;
+using Type = System.Type;
+using Enum = System.Enum;
 using Newtonsoft.Json;
 using lorlaVel.Entities;
 

@@ -61,7 +61,7 @@ namespace lorlaVel.Entities.Protos {
       // order; adding or reordering an import in the embedded data without matching this array
       // makes descriptor construction fail at type initialization.
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
-          new pbr::FileDescriptor[] { global::Google.Protobuf.WellKnownTypes.TimestampReflection.Descriptor, global::Google.Protobuf.WellKnownTypes.StructReflection.Descriptor, global::lorlaVel.Entities.Protos.VsfGlobalEnumsReflection.Descriptor, global::lorlaVel.Entities.Protos.LorlaVelTypesReflection.Descriptor, },
+          new pbr::FileDescriptor[] { global::Google.Protobuf.WellKnownTypes.TimestampReflection.Descriptor, global::Google.Protobuf.WellKnownTypes.StructReflection.Descriptor, global::lorlaVel.Entities.VsfGlobalEnumsReflection.Descriptor, global::lorlaVel.Entities.LorlaVelTypesReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(null, null, new pbr::GeneratedClrTypeInfo[] {
             new pbr::GeneratedClrTypeInfo(typeof(global::lorlaVel.Entities.Protos.ServiceUrls), global::lorlaVel.Entities.Protos.ServiceUrls.Parser, new[]{ "Uid", "LoginDomain", "DirectorUrl", "PosSnippetsUrl", "WebSnippetsUrl", "MyRewardsUrl", "GridApiUrl", "LoyaltyEngineApiUrl", "EngagementEngineApiUrl", "OrderEngineApiUrl", "ServiceProviderGatewayApiUrl", "WebSnippetsApiUrl", "PaymentApiUrl", "LoggingApiUrl", "DirectorApiUrl", "VsfApiUrl" }, new[]{ "Uid", "LoginDomain", "DirectorUrl", "PosSnippetsUrl", "WebSnippetsUrl", "MyRewardsUrl", "GridApiUrl", "LoyaltyEngineApiUrl", "EngagementEngineApiUrl", "OrderEngineApiUrl", "ServiceProviderGatewayApiUrl", "WebSnippetsApiUrl", "PaymentApiUrl", "LoggingApiUrl", "DirectorApiUrl", "VsfApiUrl" }, null, null, null)
           }));

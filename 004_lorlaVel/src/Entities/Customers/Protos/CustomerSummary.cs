@@ -451,10 +451,10 @@ namespace lorlaVel.Entities.Customers.Protos {
 
     /// <summary>Field number for the "expandable" field.</summary>
     public const int ExpandableFieldNumber = 990;
-    private global::lorlaVel.Entities.Customers.Protos.ExpandableEntityBase expandable_;
+    private global::lorlaVel.Entities.ExpandableEntityBase expandable_;
     [System.Diagnostics.DebuggerNonUserCode]
     [System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public global::lorlaVel.Entities.Customers.Protos.ExpandableEntityBase Expandable {
+    public global::lorlaVel.Entities.ExpandableEntityBase Expandable {
       get { return expandable_; }
       set {
         expandable_ = value;
@@ -717,7 +717,7 @@ namespace lorlaVel.Entities.Customers.Protos {
       }
       if (other.expandable_ != null) {
         if (expandable_ == null) {
-          Expandable = new global::lorlaVel.Entities.Customers.Protos.ExpandableEntityBase();
+          Expandable = new global::lorlaVel.Entities.ExpandableEntityBase();
         }
         Expandable.MergeFrom(other.Expandable);
       }
@@ -805,7 +805,7 @@ namespace lorlaVel.Entities.Customers.Protos {
           }
           case 7922: {
             if (expandable_ == null) {
-              Expandable = new global::lorlaVel.Entities.Customers.Protos.ExpandableEntityBase();
+              Expandable = new global::lorlaVel.Entities.ExpandableEntityBase();
             }
             input.ReadMessage(Expandable);
             break;

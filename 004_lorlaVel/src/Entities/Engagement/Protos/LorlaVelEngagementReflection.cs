@@ -65,7 +65,7 @@ public static class LorlaVelEngagementReflection {
     descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
         new pbr::FileDescriptor[] { global::Google.Protobuf.WellKnownTypes.TimestampReflection.Descriptor, global::Google.Protobuf.WellKnownTypes.StructReflection.Descriptor, VsfGlobalEnumsReflection.Descriptor, LorlaVelTypesReflection.Descriptor, global::lorlaVel.Entities.Customers.Protos.LorlaVelCustomersReflection.Descriptor, },
         new pbr::GeneratedClrTypeInfo(null, null, new pbr::GeneratedClrTypeInfo[] {
-          new pbr::GeneratedClrTypeInfo(typeof(global::lorlaVel.Entities.Engagement.Protos.EngagementEvent), global::lorlaVel.Entities.Engagement.Protos.EngagementEvent.Parser, new[]{ "EventType", "Version", "Uid", "ExternalId", "Created", "CreatedLocal", "Customer", "CartUid", "DeviceUid", "StoreCode", "DeviceCode", "ChannelCode", "CashierCode", "SalesRepCode", "SubmittedVia", "Expandable" }, new[]{ "Uid", "ExternalId", "Created", "CreatedLocal", "Customer", "CartUid", "DeviceUid", "StoreCode", "DeviceCode", "ChannelCode", "CashierCode", "SalesRepCode", "SubmittedVia" }, null, null, null, null)
+          new pbr::GeneratedClrTypeInfo(typeof(global::lorlaVel.Entities.Engagement.Protos.EngagementEvent), global::lorlaVel.Entities.Engagement.Protos.EngagementEvent.Parser, new[]{ "EventType", "Version", "Uid", "ExternalId", "Created", "CreatedLocal", "Customer", "CartUid", "DeviceUid", "StoreCode", "DeviceCode", "ChannelCode", "CashierCode", "SalesRepCode", "SubmittedVia", "Expandable" }, new[]{ "Uid", "ExternalId", "Created", "CreatedLocal", "Customer", "CartUid", "DeviceUid", "StoreCode", "DeviceCode", "ChannelCode", "CashierCode", "SalesRepCode", "SubmittedVia" }, null, null, null)
         }));
   }
   #endregion

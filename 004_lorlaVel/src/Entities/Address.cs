@@ -1,0 +1,6 @@
+namespace lorlaVel.Entities
+{
+    public class Address
+    {
+    }
+}

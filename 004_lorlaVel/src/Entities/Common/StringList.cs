@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace lorlaVel.Entities.Common
+{
+    public class StringList : List<string>
+    {
+    }
+}

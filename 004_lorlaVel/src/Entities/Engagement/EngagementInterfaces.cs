@@ -1,0 +1,18 @@
+namespace lorlaVel.Entities.Engagement
+{
+    public interface IEngagementEvent
+    {
+    }
+
+    public interface ILegacyEngagementEvent
+    {
+    }
+
+    public interface ISerializedEngagementEvent
+    {
+    }
+
+    public interface ITextMessageContent
+    {
+    }
+}

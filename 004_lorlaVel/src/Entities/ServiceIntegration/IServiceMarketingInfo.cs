@@ -1,0 +1,6 @@
+namespace lorlaVel.Entities.ServiceIntegration
+{
+    public interface IServiceMarketingInfo
+    {
+    }
+}

@@ -1,0 +1,12 @@
+// Stands in for the lorlaVel cloud services. Start: dotnet lorlaVelCloud.dll --urls http://127.0.0.1:PORT
+// One singleton state object per area and one Map line per route file.
+var builder = WebApplication.CreateBuilder(args);
+builder.Logging.SetMinimumLevel(LogLevel.Warning);
+builder.Services.AddSingleton<DiscoveryState>();
+builder.Services.AddSingleton<LoggerState>();
+builder.Services.AddSingleton<KeyState>();
+var app = builder.Build();
+Discovery.MapDiscovery(app);
+LoggerRoutes.MapLogger(app);
+Provisioning.MapProvisioning(app);
+app.Run();

@@ -1,0 +1,46 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+
+namespace Tests
+{
+    /// <summary>A built stand-in run with `dotnet` on a free loopback port; stopped on dispose.</summary>
+    public sealed class StandIn : IDisposable
+    {
+        public string BaseUrl { get; private set; }
+        private Process _process;
+
+        public static StandIn Start(string dll, string args = "")
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var s = new StandIn { BaseUrl = "http://127.0.0.1:" + port };
+            s._process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(Repo.Root, dll)}\" --urls {s.BaseUrl} {args}") { UseShellExecute = false });
+            using var http = new HttpClient();
+            var ok = Repo.WaitFor(() =>
+            {
+                if (s._process.HasExited) throw new InvalidOperationException(dll + " exited with " + s._process.ExitCode);
+                try { http.GetAsync(s.BaseUrl + "/").Wait(); return true; } catch (AggregateException) { return false; }
+            }, 30000);
+            if (!ok) { s.Dispose(); throw new TimeoutException(dll + " did not answer"); }
+            return s;
+        }
+
+        public void Dispose()
+        {
+            if (!_process.HasExited) { _process.Kill(); _process.WaitForExit(5000); }
+        }
+    }
+
+    /// <summary>The cloud stand-in (stubs/lorlaVelCloud), one per test class.</summary>
+    public sealed class CloudFixture : IDisposable
+    {
+        public readonly StandIn Cloud = StandIn.Start(Path.Combine("stubs", "lorlaVelCloud", "bin", "Debug", "net10.0", "lorlaVelCloud.dll"));
+        public void Dispose() => Cloud.Dispose();
+    }
+}
