@@ -90,7 +90,7 @@ namespace POSLibrary.Helpers
         {
             _logReport = new ReportLogEvent
             {
-                EventType = LogEventType.Audit,
+                EventType = LogEventType.Event,
                 ReportName = $"Procesing -  NCR Counterpoint POS Transaction with lorlaVel loyalty using lorlaVel CartUid: {CartUid}",
                 ReportTitle = "NCR Counterpoint POS"
             };

@@ -56,7 +56,7 @@ namespace POSLibrary.Helpers
 
         public async Task<(string allocationCode, string salesTaxCode)> GetbLoyalShippingInformationAsync()
         {
-            var profile = await _service.SystemResource.GetDeviceProfileAsync(POSLibrary.Configurations.Instance.DEVICE_CODE, POSLibrary.Configurations.Instance.STORE_CODE).ConfigureAwait(false);
+            var profile = await _service.SystemResource.GetDeviceProfileAsync(POSLibrary.Helpers.Configurations.Instance.DEVICE_CODE, POSLibrary.Helpers.Configurations.Instance.STORE_CODE).ConfigureAwait(false);
             return (allocationCode: profile?.ShippingAllocationCode, salesTaxCode: profile?.SalesTaxAllocationCode);
         }
 

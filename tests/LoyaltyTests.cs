@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using lorlaVel.Connectors;
+using lorlaVel.Connectors.LoyaltyEngine;
+using POSLibrary.Helpers;
+using Xunit;
+
+namespace Tests
+{
+    public class LoyaltyTests : IClassFixture<CloudFixture>
+    {
+        private readonly string _url;
+        public LoyaltyTests(CloudFixture f) => _url = f.Cloud.BaseUrl;
+
+        private Task StandIn(string resource, object body) => new RestClient(null, _url).PostAsync(new RestRequest<object>(resource, body));
+
+        /// <summary>A device provisioned and seeded on the stand-in, its access key in the settings file.</summary>
+        private async Task<ServiceUrls> ProvisionAsync()
+        {
+            var session = await new ProvisioningService(new HttpClient(), _url).CreateProvisionDeviceSessionAsync(new ProvisionDeviceSessionCommand
+                { ConnectorKey = Guid.NewGuid().ToString(), StoreCode = "S1", DeviceCode = "D1" });
+            await StandIn("stand-in/LoyaltyEngine/Seed", new
+            {
+                Devices = new[] { new { StoreCode = "S1", DeviceCode = "D1", ShippingAllocationCode = "SHIP", SalesTaxAllocationCode = "TAX" } },
+                Customers = new[] { new { Code = "C1", FirstName = "Ann", DiscountPercent = 10m, LoyaltyBalance = 7.5m } },
+                Coupons = new[] { new { Code = "FIVE", Amount = 5m } },
+            });
+            new ConfigurationRepository().Save(new Configurations { ACCESS_KEY = session.AccessKey, DEVICE_CODE = "D1", STORE_CODE = "S1" });
+            Configurations.Instance = null; // the setter reloads the settings file
+            return await lorlaVelService.GetServiceUrlsAsync(new HttpClient(), "standin", _url);
+        }
+
+        [Fact]
+        public async Task DeviceGetsSessionProfileAndRegistration()
+        {
+            var urls = await ProvisionAsync();
+            Assert.Null(await new LoyaltyEngineServices(urls).GetSessionKeyAsync("D9", "S1"));
+            var key = await new LoyaltyEngineServices(urls).GetSessionKeyAsync("D1", "S1");
+            var services = new LoyaltyEngineServices(urls, key);
+            Assert.Equal(("SHIP", "TAX"), await services.GetbLoyalShippingInformationAsync());
+            Assert.NotNull(await services.RegisterAsync("1.2.3"));
+            Assert.Equal(_url + "/POS", SnippetConfiguration.SNIPPET_Config_URL);
+        }
+
+        [Fact]
+        public async Task CartIsPricedApprovedAndCommitted()
+        {
+            var urls = await ProvisionAsync();
+            var services = new LoyaltyEngineServices(urls, await new LoyaltyEngineServices(urls).GetSessionKeyAsync("D1", "S1"));
+            var cart = new Cart { Uid = Guid.NewGuid(), SourceExternalId = "T1", Customer = new Customer { Code = "C1" },
+                Lines = new List<CartLine> { new CartLine { ExternalId = "1", ProductCode = "A", Price = 20m, Quantity = 2m } } };
+            await StandIn("stand-in/LoyaltyEngine/Carts/" + cart.Uid, new { Coupons = new[] { "FIVE" } });
+
+            var calculated = await services.CalculateCartAsync(new CalculateCartCommand { Uid = Guid.NewGuid(), Cart = cart, DeviceCode = "D1", StoreCode = "S1" });
+            Assert.Equal(2m, calculated.Cart.Lines[0].Discount);
+            Assert.Equal(5m, calculated.Cart.Discount);
+            Assert.Equal(7.5m, calculated.Cart.Customer.CurrentLoyaltyCurrency);
+            Assert.All(calculated.LoyaltySummary.Alerts, a => Assert.StartsWith(_url + "/POS/", a.SnippetUrl));
+
+            var approval = await services.ApproveCartAsync(new ApproveCartCommand { Uid = Guid.NewGuid(), CartUid = cart.Uid, DeviceCode = "D1", StoreCode = "S1" });
+            Assert.Equal(calculated.LoyaltySummary.Alerts.Select(a => a.Uid), approval.Alerts.Select(a => a.Uid));
+            Assert.NotNull(await services.CommitAsync(new CommitCartCommand { CartUid = cart.Uid, Payments = new List<CartPayment> { new CartPayment { TenderCode = "CASH", Amount = 31m } } }));
+            Assert.Equal(31m, (await services.GetCartBySourceExternalIdAsync("T1")).Cart.Payments.Single().Amount);
+        }
+
+        [Fact]
+        public void SettingsRoundTripWithSecretsEncrypted()
+        {
+            var repository = new ConfigurationRepository();
+            repository.Save(new Configurations { ENABLE_lorlaVel = true, IS_LORLAVEL_SETTINGS_TESTPASS = true, IS_NCR_SETTINGS_TESTPASS = true,
+                ACCESS_KEY = "secret-key", PASSWORD = "pw", GiftCardCodes = new List<string> { "GC50", "GC100" } });
+            var registered = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+            repository.SaveVersionAndRegisteredDate("1.2.3", registered);
+
+            var text = File.ReadAllText(ConfigurationRepository.FilePath());
+            Assert.DoesNotContain("secret-key", text);
+            Assert.Contains("<EnablebLoyal>true</EnablebLoyal>", text);
+            var config = repository.Get();
+            Assert.True(config.ENABLE_lorlaVel && config.IS_LORLAVEL_SETTINGS_TESTPASS && config.IS_NCR_SETTINGS_TESTPASS);
+            Assert.Equal(("secret-key", "pw", "1.2.3"), (config.ACCESS_KEY, config.PASSWORD, config.VERSION));
+            Assert.Equal(new[] { "GC50", "GC100" }, config.GiftCardCodes);
+            Assert.Equal(registered, config.REGISTERED_DATE);
+            Assert.Equal(DateTimeKind.Utc, config.REGISTERED_DATE.Kind);
+        }
+
+        [Fact]
+        public void MissingRequiredElementLeavesGatesOff()
+        {
+            new ConfigurationRepository().Save(new Configurations { ENABLE_lorlaVel = true, IS_LORLAVEL_SETTINGS_TESTPASS = true, IS_NCR_SETTINGS_TESTPASS = true, LOGIN_DOMAIN = "d" });
+            var path = ConfigurationRepository.FilePath();
+            File.WriteAllText(path, File.ReadAllText(path).Replace("<LOGIN_DOMAIN>d</LOGIN_DOMAIN>", ""));
+            var config = new ConfigurationRepository().Get();
+            Assert.False(config.ENABLE_lorlaVel || config.IS_LORLAVEL_SETTINGS_TESTPASS || config.IS_NCR_SETTINGS_TESTPASS);
+        }
+    }
+}
