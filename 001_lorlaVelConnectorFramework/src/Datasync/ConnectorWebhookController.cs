@@ -9,6 +9,8 @@ using System.Threading.Tasks;
 using System.Web.Http;
 using System.Web.Http.Description;
 using lorlaVel.Connectors.Grid.ServiceIntegration;
+using lorlaVel.ConnectorFramework.ServerResponse;
+using lorlaVel.Entities.ServiceIntegration;
 
 namespace lorlaVel.ConnectorFramework.Datasync
 {
