@@ -12,5 +12,6 @@ Discovery.MapDiscovery(app);
 LoggerRoutes.MapLogger(app);
 Provisioning.MapProvisioning(app);
 LoyaltyRoutes.MapLoyalty(app);
+PaymentEngineRoutes.MapPaymentEngine(app);
 GridRoutes.MapGrid(app);
 app.Run();

@@ -1,5 +1,6 @@
 /*
- * Declares card entry modes, tender actions and tender kinds for gift and loyalty handling.
+ * Declares card entry modes, tender actions and tender kinds for gift and loyalty handling, and the
+ * tender transaction the gift form builds from them.
  */
 namespace ralraRix.GiftAndLoyalty
 {
@@ -33,5 +34,27 @@ namespace ralraRix.GiftAndLoyalty
         Undefined,
         Gift,
         Loyalty,
+    }
+
+    public class TenderTransaction
+    {
+        public TenderTransaction(TenderTransactionType type, TenderActions action, string tenderCode, string cardNumber, bool swiped, decimal amount, string customerCode)
+        {
+            Type = type; Action = action; TenderCode = tenderCode; CardNumber = cardNumber; Swiped = swiped; Amount = amount; CustomerCode = customerCode;
+        }
+
+        public TenderTransactionType Type { get; }
+        public TenderActions Action { get; }
+        public string TenderCode { get; }
+        public string CardNumber { get; }
+        public bool Swiped { get; }
+        public decimal Amount { get; }
+        public string CustomerCode { get; }
+
+        /// <summary>
+        /// The card number with all but its last four characters masked, for messages.
+        /// </summary>
+        public string GetCardNumberMask()
+            => CardNumber == null || CardNumber.Length <= 4 ? CardNumber : new string('*', CardNumber.Length - 4) + CardNumber.Substring(CardNumber.Length - 4);
     }
 }
