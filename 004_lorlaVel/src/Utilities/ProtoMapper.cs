@@ -573,7 +573,7 @@ public static class ProtoMapper
     /// <summary>
     /// Converts a .NET value to a proto Value.
     /// </summary>
-    private static Value ConvertToProtoValue(object value)
+    internal static Value ConvertToProtoValue(object value)
     {
         if (value == null) return Value.ForNull();
 

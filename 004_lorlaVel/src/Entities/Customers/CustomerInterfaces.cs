@@ -31,4 +31,12 @@ namespace lorlaVel.Entities.Customers
         string MobileDeviceId { get; }
         string RegisteredCard { get; }
     }
+
+    public interface ICustomerSummary
+    {
+    }
+
+    public interface IPhoneNumbers
+    {
+    }
 }

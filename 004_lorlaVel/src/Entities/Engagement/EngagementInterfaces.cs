@@ -15,4 +15,8 @@ namespace lorlaVel.Entities.Engagement
     public interface ITextMessageContent
     {
     }
+
+    public interface IEmailMessageContent
+    {
+    }
 }
