@@ -31,6 +31,25 @@ namespace Tests
             return s;
         }
 
+        /// <summary>The SQL Server stand-in (stubs/SqlServer) on a new database holding the register's and the connector's tables.</summary>
+        public static StandIn StartSqlServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var db = Path.Combine(Path.GetTempPath(), "counterpoint-" + Guid.NewGuid().ToString("N") + ".db");
+            string Quoted(string path) => "\"" + Path.Combine(Repo.Root, path) + "\"";
+            var s = new StandIn { ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=CPSQL;User ID=sa;Password=sa;Encrypt=false" };
+            s._process = Process.Start(new ProcessStartInfo("dotnet", $"{Quoted("stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll")} {port} {Quoted(db)} " +
+                $"{Quoted("stubs/SqlServer/counterpoint.sql")} {Quoted("005_POSLibrary/sql/lorlaVelTables.sql")}") { UseShellExecute = false });
+            if (!Repo.WaitFor(() => { try { new TcpClient("127.0.0.1", port).Dispose(); return true; } catch (SocketException) { return s._process.HasExited; } }, 30000) || s._process.HasExited)
+            { s.Dispose(); throw new TimeoutException("SQL Server stand-in did not start"); }
+            return s;
+        }
+
+        public string ConnectionString { get; private set; }
+
         public void Dispose()
         {
             if (!_process.HasExited) { _process.Kill(); _process.WaitForExit(5000); }

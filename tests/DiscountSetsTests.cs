@@ -1,0 +1,39 @@
+using System.Data.SqlClient;
+using POSLibrary.Helpers;
+using POSLibrary.Models;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>005's discount-code lookup through the SQL Server stand-in.</summary>
+    public class DiscountSetsTests
+    {
+        [Fact]
+        public void FindsBothCodesOnlyWhenPresent()
+        {
+            using (var sql = StandIn.StartSqlServer())
+            {
+                new ConfigurationRepository().Save(new Configurations { DATABASE_CONNECTION_STR = sql.ConnectionString, DATABASENAME = "CPSQL" });
+                Configurations.Instance = null; // the setter reloads the settings file
+                DiscountSets.ItemLevelDiscountId = DiscountSets.OrderLevelDiscountId = null;
+
+                Assert.False(DiscountSets.IsDiscountSets());
+                Assert.Null(DiscountSets.ItemLevelDiscountId);
+
+                Exec(sql, "INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD) VALUES (100000000000001, 'BLITDIS')");
+                Assert.False(DiscountSets.IsDiscountSets());
+                Assert.Equal("100000000000001", DiscountSets.ItemLevelDiscountId);
+
+                Exec(sql, "INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD) VALUES (100000000000002, 'BLORDIS')");
+                Assert.True(DiscountSets.IsDiscountSets());
+                Assert.Equal("100000000000002", DiscountSets.OrderLevelDiscountId);
+            }
+        }
+
+        private static void Exec(StandIn sql, string statement)
+        {
+            using (var con = new SqlConnection(sql.ConnectionString))
+            using (var cmd = new SqlCommand(statement, con)) { con.Open(); cmd.ExecuteNonQuery(); }
+        }
+    }
+}
