@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
+using POSLibrary.Helpers;
 
 namespace DataSyncService.Helper
 {

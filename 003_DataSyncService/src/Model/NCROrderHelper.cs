@@ -281,6 +281,35 @@ namespace DataSyncService.Model
         }
 
         /// <summary>
+        /// Sums the ticket's miscellaneous charges (PS_TKT_HIST_MISC_CHRG.AMT); 0 when it has none.
+        /// </summary>
+        public decimal GetMiscCharge(string docId)
+        {
+            using (SqlConnection conn = new SqlConnection(DATABASE_CONNECTION_STR))
+            using (SqlCommand cmd = new SqlCommand(string.Format(@"SELECT SUM(AMT) FROM [{0}].[dbo].[PS_TKT_HIST_MISC_CHRG] WHERE DOC_ID=@DOC_ID", DATABASENAME), conn))
+            {
+                cmd.Parameters.AddWithValue("@DOC_ID", docId);
+                conn.Open();
+                decimal.TryParse(cmd.ExecuteScalar()?.ToString(), out var amt);
+                return amt;
+            }
+        }
+
+        /// <summary>
+        /// The store's default (cash) customer, PS_STR_CFG_PS.DFLT_CUST_NO; empty when not set.
+        /// </summary>
+        public string GetDefaultCustomerCode(string strId)
+        {
+            using (SqlConnection conn = new SqlConnection(DATABASE_CONNECTION_STR))
+            using (SqlCommand cmd = new SqlCommand(string.Format(@"SELECT DFLT_CUST_NO FROM [{0}].[dbo].[PS_STR_CFG_PS] WHERE STR_ID=@STR_ID", DATABASENAME), conn))
+            {
+                cmd.Parameters.AddWithValue("@STR_ID", strId);
+                conn.Open();
+                return cmd.ExecuteScalar()?.ToString() ?? string.Empty;
+            }
+        }
+
+        /// <summary>
         /// Returns ORIG_HOLD_NO from the first matching row, or an empty string when the ticket has
         /// no hold row.
         /// </summary>

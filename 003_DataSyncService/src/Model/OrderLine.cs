@@ -1,13 +1,12 @@
 namespace DataSyncService.Model
 {
     /// <summary>
-    /// One ticket line, tied to its header through DOC_ID. LIN_SEQ_NO is the only int here, and an
-    /// absent value becomes 0.
+    /// One ticket line, tied to its header through DOC_ID.
     /// </summary>
     public class OrderLine
     {
         public string DOC_ID { get; set; }
-        public int LIN_SEQ_NO { get; set; }
+        public string LIN_SEQ_NO { get; set; }
         public string EVENT_NO { get; set; }
         public string STR_ID { get; set; }
         public string TKT_NO { get; set; }

@@ -42,7 +42,7 @@ namespace DataSyncService.Processors
         #endregion
 
         #region Get Method
-        protected override async Task<(bool isAvailable, IEnumerable<EntityChange<Category>> entities, (string key, dynamic value) customSync)> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
+        protected override async Task<(bool, IEnumerable<EntityChange<Category>>, (string, dynamic))> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
         {
             int nSynced = 0;
             var syncRowTs = GetSyncMarker(_lastSyncCategory);
@@ -101,7 +101,7 @@ namespace DataSyncService.Processors
 
         #region Sync Deleted Entities
 
-        protected override async Task<(IEnumerable<EntityChange<Category>> entities, (string key, dynamic value) customSync)> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
+        protected override async Task<(IEnumerable<EntityChange<Category>>, (string, dynamic))> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
         {
             int nSynced = 0;
             var syncDate = GetSyncDate(_lastSyncDeletedCategory);

@@ -63,7 +63,7 @@ namespace DataSyncService.Processors
             _helper = new CustomFieldDBHelper(_configuration);
         }
 
-        protected async override Task<(bool moreToSync, IEnumerable<EntityChange<CustomFieldListValue>> changes, (string syncMarkerName, object marker) syncInfo)> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
+        protected async override Task<(bool, IEnumerable<EntityChange<CustomFieldListValue>>, (string, object))> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
         {
             if (!await IsSchemaInstalledAsync().ConfigureAwait(false))
             {
@@ -123,7 +123,7 @@ namespace DataSyncService.Processors
             return (codes.Count >= rowsPerPage, listValues, (_lastSyncListValues, syncRowTs));
         }
 
-        protected async override Task<(IEnumerable<EntityChange<CustomFieldListValue>> changes, (string syncMarkerName, object marker) syncInfo)> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
+        protected async override Task<(IEnumerable<EntityChange<CustomFieldListValue>>, (string, object))> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
         {
             if (!await IsSchemaInstalledAsync().ConfigureAwait(false))
             {

@@ -1,9 +1,7 @@
-using Lorlavel.Logging;
 using lorlaVel;
 using lorlaVel.Connectors.Grid;
 using lorlaVel.Connectors.Grid.Common.DM;
 using lorlaVel.ConnectorFramework;
-using lorlaVel.RestApi.Clients;
 using DataSyncService.ConnectorFramework;
 using DataSyncService.Helper;
 using DataSyncService.Model;
@@ -12,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using lorlaVel.Connectors.Grid.Products;
-using DataSyncService.Api;
 using DataSyncService;
 using System.Net.Http;
 
@@ -45,7 +42,7 @@ namespace DataSyncService.Processors
         /// gridded item can expand to several variant changes, so the page is filled in whole items
         /// rather than in rows.
         /// </summary>
-        protected override async Task<(bool Success, IEnumerable<EntityChange<Product>> ChangesToSync, (string variable, object value) syncMarker)> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
+        protected override async Task<(bool, IEnumerable<EntityChange<Product>>, (string, object))> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
         {
             var syncRowTs = GetSyncMarker(_lastSyncProduct);
             List<EntityChange<Product>> productChanges = new List<EntityChange<Product>>();
@@ -359,7 +356,7 @@ namespace DataSyncService.Processors
         /// Builds one page of delete changes. Each deleted item also deletes every variant code
         /// recorded for it locally.
         /// </summary>
-        protected override async Task<(IEnumerable<EntityChange<Product>> ChangesToSync, (string variable, object value) syncMarker)> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
+        protected override async Task<(IEnumerable<EntityChange<Product>>, (string, object))> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
         {
             var syncDate = GetSyncDate(_lastSyncDeletedProducts);
             List<NCRProduct> deletedProductsInPeriod = null;

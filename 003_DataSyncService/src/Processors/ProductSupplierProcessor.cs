@@ -33,7 +33,7 @@ namespace DataSyncService.Processors
         /// Returns one page of supplier adds. Every vendor row read maps to exactly one change, so
         /// the offset grows by the full row count.
         /// </summary>
-        protected override async Task<(bool Success, IEnumerable<EntityChange<Supplier>> ChangesToSync, (string variable, object value) syncMarker)> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
+        protected override async Task<(bool, IEnumerable<EntityChange<Supplier>>, (string, object))> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
         {
             var nSynced = 0;
             var syncRowTs = GetSyncMarker(_productSupplierSyncDate);
@@ -99,7 +99,7 @@ namespace DataSyncService.Processors
         /// Returns one page of supplier deletes. The marker here is the latest LST_MAINT_DT, not a
         /// delete date.
         /// </summary>
-        protected override async Task<(IEnumerable<EntityChange<Supplier>> ChangesToSync, (string variable, object value) syncMarker)> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
+        protected override async Task<(IEnumerable<EntityChange<Supplier>>, (string, object))> GetEntityDeletesAsync(int deleteCount, int pageNum, int offset)
         {
             var nSynced = 0;
             var syncDate = GetSyncDate(_deletedProductSupplierSyncDate);

@@ -28,15 +28,13 @@ namespace DataSyncService.Processors
         /// Returns false with no changes once the query yields no rows, and otherwise the changes
         /// plus the newest ROW_TS seen under the "LastSyncProductVariant" marker.
         /// </summary>
-        protected override async Task<(bool, IEnumerable<EntityChange<ProductVariant>>, (string key, object value))> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
+        protected override async Task<(bool, IEnumerable<EntityChange<ProductVariant>>, (string, object))> GetEntityChangesAsync(int changeCount, int pageNum, int offset)
         {
             int nSynced = 0;
             var syncRowTs = GetSyncMarker(_lastSyncProductVariant);
             var productVariantChanges = new List<EntityChange<ProductVariant>>();
             var products = await _helper.GetNCRProductsAsync(syncRowTs, changeCount, _rowCount).ConfigureAwait(false);
-            // Unlike the reason code processor, this assigns rather than adds, so the next call's
-            // offset is only the size of this page and not a running total.
-            _rowCount = products.Count;
+            _rowCount += products.Count;
             if (products.Count == 0)
             {
                 return (false, null, (null, null));

@@ -29,7 +29,7 @@ namespace DataSyncService.Processors
             _deletedRowCount = 0;
         }
 
-        protected override async Task<(bool, IEnumerable<EntityChange<ReasonCode>>, (string key, object value))> GetEntityChangesAsync
+        protected override async Task<(bool, IEnumerable<EntityChange<ReasonCode>>, (string, object))> GetEntityChangesAsync
             (
                 int changeCount, int pageNum, int offset
             )
@@ -84,7 +84,7 @@ namespace DataSyncService.Processors
             };
         }
 
-        protected override async Task<(IEnumerable<EntityChange<ReasonCode>>, (string key, object value))> GetEntityDeletesAsync
+        protected override async Task<(IEnumerable<EntityChange<ReasonCode>>, (string, object))> GetEntityDeletesAsync
             (
                 int deleteCount, int pageNum, int offset
             )

@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using DataSyncService.PaymentEngine;
+using ralraRix.PaymentEngine;
 
 namespace DataSyncService.Helper.SubmitCart {
   /// <summary>

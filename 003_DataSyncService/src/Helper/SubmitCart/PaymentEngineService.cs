@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using DataSyncService.PaymentEngine;
+using ralraRix.PaymentEngine;
 using lorlaVel.Utilities;
 
 namespace DataSyncService.Helper.SubmitCart {

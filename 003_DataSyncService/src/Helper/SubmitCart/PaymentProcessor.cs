@@ -1,4 +1,4 @@
-using DataSyncService.PaymentEngine;
+using ralraRix.PaymentEngine;
 using lorlaVel.Connectors;
 using System;
 

@@ -5,16 +5,28 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.Threading;
 using DataSyncService.Model;
+using ralraRix.PaymentEngine;
 
-namespace DataSyncService.Helper.CommitCart
+namespace DataSyncService.Helper.SubmitCart
 {
     /// <summary>
     /// This will retrieve ticket from Counterpoint and will send
-    /// to lorlaVel Loyalty Engine for further processing
+    /// to lorlaVel Loyalty Engine for further processing, then settles the gift and loyalty
+    /// payments the register authorized on the ticket's cart (lorlaVelCartPayments) and activates
+    /// the gift cards it sold (lorlaVelNewGiftCards).
     /// </summary>
-    public class CommitCartHelper
+    public class SubmitCartHelper
     {
+        /// <summary>
+        /// How often a long run asks the health callback whether it may go on.
+        /// </summary>
+        public static TimeSpan HealthCheckInterval { get; set; } = TimeSpan.FromMinutes(30);
+        private readonly PaymentEngineService _paymentService;
+        private readonly Stopwatch _sinceHealthCheck = new Stopwatch();
         private LoyaltyEngineServices _leServices;
         private ConfigurationHelper _configurationHelper = new ConfigurationHelper();
         private lorlaVel.Connectors.Logger _logger = new lorlaVel.Connectors.Logger();
@@ -25,18 +37,20 @@ namespace DataSyncService.Helper.CommitCart
         /// <summary>
         /// Loyalty engine service constructor
         /// </summary> 
-        public CommitCartHelper(lorlaVel.Connectors.ServiceUrls serviceUrls)
+        public SubmitCartHelper(lorlaVel.Connectors.ServiceUrls serviceUrls, PaymentEngineService paymentService)
         {
-            _leServices = new LoyaltyEngineServices(serviceUrls);
+            _leServices = new LoyaltyEngineServices(serviceUrls, _configurationHelper.ACCESS_KEY);
+            _paymentService = paymentService;
         }
 
 
         /// <summary>
-        /// Process submitted tickets - NOT POSTED TO ACTIVITY
+        /// Process submitted tickets - NOT POSTED TO ACTIVITY. Returns false when the health
+        /// callback stops the run; the cursor then keeps the tickets already done.
         /// </summary>
-        public async Task SubmitTicketsAsync()
+        public async Task<bool> SubmitTicketsAsync(Func<Task<bool>> isConnectorHealthyAsync)
         {
-            var posDBHelper = new POSDBHelper();
+            var posDBHelper = new NCROrderHelper();
             int ticketCount = 0;
             int success = 0;
             int failures = 0;
@@ -46,35 +60,30 @@ namespace DataSyncService.Helper.CommitCart
 
             var entityCompareTime = new DateTime();
 
-            // Pages through tickets using the running count as the offset, and stops when a page
-            // comes back null or empty. _lastSyncCommitCart is not advanced during the loop
-            // because it is passed by ref only to GetOrderUpdatedDateTime, so the query filter
-            // stays fixed while the offset grows.
-            while (true)
+            // One read returns every ticket after the cursor, oldest first.
+            var healthy = true;
+            _sinceHealthCheck.Restart();
+            var tickets = posDBHelper.GetOrders(_lastSyncCommitCart).OrderBy(t => DateTime.TryParse(t.TKT_DT, out var d) ? d : DateTime.MinValue).ToList();
+
+            foreach (var ticket in tickets)
             {
-                var tickets = posDBHelper.GetOrders(_lastSyncCommitCart, ticketCount);
-
-                if (tickets == null || tickets.Count() == 0)
+                if (!(healthy = await IsStillHealthyAsync(isConnectorHealthyAsync).ConfigureAwait(false)))
                     break;
-
-                ticketCount += tickets.Count();
-                foreach (var ticket in tickets)
-                {
-                    // A failed ticket is counted and skipped rather than retried. The sync time
-                    // still moves past it on the next line, so it will not be picked up again in a
-                    // later run.
-                    if (await ProcessUnpostedTicketAsync(ticket, posDBHelper).ConfigureAwait(true))
-                        success += 1;
-                    else
-                        failures += 1;
-                    // Keeps the latest TKT_DT seen across all pages. entityCompareTime starts at
-                    // DateTime.MinValue, so the first parsed ticket always wins.
-                    GetOrderUpdatedDateTime(ref _lastSyncCommitCart, ref entityCompareTime, ticket);
-                }
+                ticketCount++;
+                // A failed ticket is counted and skipped rather than retried. The sync time
+                // still moves past it on the next line, so it will not be picked up again in a
+                // later run.
+                if (await ProcessUnpostedTicketAsync(ticket, posDBHelper).ConfigureAwait(true))
+                    success += 1;
+                else
+                    failures += 1;
+                // Keeps the latest TKT_DT seen in the run. entityCompareTime starts at
+                // DateTime.MinValue, so the first parsed ticket always wins.
+                GetOrderUpdatedDateTime(ref _lastSyncCommitCart, ref entityCompareTime, ticket);
             }
 
-            // The sync time is written once, after every page is done. If the process stops
-            // mid-run, the next run starts again from the previous saved time.
+            // The sync time is written once, after the loop; when the health callback stops the
+            // run it holds the last ticket done, so the next run starts after it.
             UpdateLastSyncDateTime(_lastSyncCommitCart);
 
             _logger.LogInfo($"******** NCR CounterPoint: Submit ticket(PS_DOC_HDR) to lorlaVel Count = {ticketCount}. Success: {success}. Failures: {failures}.");
@@ -82,6 +91,7 @@ namespace DataSyncService.Helper.CommitCart
             // Logs are sent using the static ServiceUrls that the LoyaltyEngineServices
             // constructor sets, so _leServices must be built before this runs.
             await _logger.SubmitLogsAsync(LoyaltyEngineServices.ServiceUrls.LoggingApiUrl, _configurationHelper.ACCESS_KEY).ConfigureAwait(true);
+            return healthy;
         }
 
         /// <summary> 
@@ -90,7 +100,7 @@ namespace DataSyncService.Helper.CommitCart
         /// <param name="posDBHelper">PosDBHelper instance</param>
         /// <returns>Ticket Posting Success</returns>
         private async Task<bool> ProcessUnpostedTicketAsync
-                               (OrderDTO ticket, POSDBHelper posDBHelper)
+                               (OrderHelper ticket, NCROrderHelper posDBHelper)
         {
             string ticketNumber = "";
             try
@@ -113,9 +123,16 @@ namespace DataSyncService.Helper.CommitCart
                     ReferenceNumber = ticket.TKT_NO,
                     GenerateTransaction = false
                 };
+                // The register's cart of this ticket: by its DOC_ID, else by its hold number (or
+                // ticket number when it was never held).
+                submitCommand.CartUid = GetCartUid(ticket.DOC_ID, ticketNumber.EndsWith("-H") ? ticketNumber.Substring(0, ticketNumber.Length - 2) : ticket.TKT_NO);
 
                 //Call Loyalty engine Submit
-                return (await _leServices.SubmitAsync(submitCommand).ConfigureAwait(true)) != null;
+                if ((await _leServices.SubmitAsync(submitCommand).ConfigureAwait(true)) == null)
+                    return false;
+                if (submitCommand.CartUid != Guid.Empty)
+                    await SettleGiftAndLoyaltyAsync(submitCommand.CartUid, ticket.STR_ID, ticket.STA_ID).ConfigureAwait(false);
+                return true;
 
             }
             catch (Exception ex)
@@ -131,8 +148,8 @@ namespace DataSyncService.Helper.CommitCart
         /// <summary>
         /// create cart data using the ticket data from POS database
         /// </summary>
-        private LE.Cart GetCartToBeSubmitted(string ticketNumber, POSDBHelper posDBHelper,
-            OrderDTO ticket)
+        private LE.Cart GetCartToBeSubmitted(string ticketNumber, NCROrderHelper posDBHelper,
+            OrderHelper ticket)
         {
             try
             {
@@ -146,7 +163,7 @@ namespace DataSyncService.Helper.CommitCart
                 };
 
                 //create cart line items
-                var (lines, orderDiscount) = GetCartLines(posDBHelper.GetTicketLines(ticket.DOC_ID), posDBHelper);
+                var (lines, orderDiscount) = GetCartLines(posDBHelper.GetLines(ticket.DOC_ID), posDBHelper);
                 // GetCartLines returns (null, 0) when it fails. The miscellaneous charge Add below
                 // would then throw, and the outer catch turns the whole cart into null.
                 cart.Lines = lines;
@@ -188,7 +205,7 @@ namespace DataSyncService.Helper.CommitCart
         /// <summary>
         /// Get Customer from POS database if CUST_NO is not a default CUST_NO
         /// </summary>  
-        private LE.Customer GetCustomer(string CUST_NO, string STR_ID, POSDBHelper posDBHelper)
+        private LE.Customer GetCustomer(string CUST_NO, string STR_ID, NCROrderHelper posDBHelper)
         {
             if (string.IsNullOrWhiteSpace(CUST_NO))
                 return null;
@@ -245,7 +262,7 @@ namespace DataSyncService.Helper.CommitCart
         /// <summary>
         /// Get Cart Lines items
         /// </summary>
-        private (List<LE.CartLine>, decimal) GetCartLines(List<TicketLine> orderLines, POSDBHelper orderHelper)
+        private (List<LE.CartLine>, decimal) GetCartLines(List<OrderLine> orderLines, NCROrderHelper orderHelper)
         {
             decimal orderTotalDiscount = 0m;
             try
@@ -323,8 +340,8 @@ namespace DataSyncService.Helper.CommitCart
         /// <summary>
         /// Get Line Item, Order Total Discount Amount
         /// </summary> 
-        private static void GetLineItemDiscount(POSDBHelper orderHelper,
-            TicketLine orderLine, LE.CartLine line)
+        private static void GetLineItemDiscount(NCROrderHelper orderHelper,
+            OrderLine orderLine, LE.CartLine line)
         {
             var lineItemDiscount = orderHelper.GetLineItemDiscount(orderLine.DOC_ID, orderLine.LIN_SEQ_NO);
             // Only positive discounts are applied. Zero or negative values leave the line's
@@ -348,8 +365,8 @@ namespace DataSyncService.Helper.CommitCart
         /// get order payment data from POS and suppy the same to loyalty engine
         /// to calculate reward points redeem 
         /// </summary>
-        private void GetOrderPayments(POSDBHelper
-            posDBHelper, OrderDTO order, LE.CommitCartCommand commitCommand)
+        private void GetOrderPayments(NCROrderHelper
+            posDBHelper, OrderHelper order, LE.CommitCartCommand commitCommand)
         {
             try
             {
@@ -377,7 +394,7 @@ namespace DataSyncService.Helper.CommitCart
             }
             catch (Exception ex)
             {
-                LogError(ex, "CommitCartHelper - GetOrderPayments");
+                LogError(ex, "SubmitCartHelper - GetOrderPayments");
             }
         }
 
@@ -385,7 +402,7 @@ namespace DataSyncService.Helper.CommitCart
         /// Get latest updated date
         /// </summary> 
         private static void GetOrderUpdatedDateTime(ref string lastSync,
-            ref DateTime entityCompareTime, OrderDTO order)
+            ref DateTime entityCompareTime, OrderHelper order)
         {
             DateTime.TryParse(order.TKT_DT, out var lastUpdatedTime);
             // An empty lastSync always takes the first ticket's time. An unparseable TKT_DT parses
@@ -411,9 +428,7 @@ namespace DataSyncService.Helper.CommitCart
                 CommitCartConnnectorSetting();
 
                 var xDoc = new XmlDocument();
-                var uriCommitCart = Path.Combine(Environment.GetFolderPath
-                                   (Environment.SpecialFolder.CommonApplicationData),
-                                  "lorlaVel\\Settings\\NCRCommitCartSettings.xml");
+                var uriCommitCart = GetConfigurationFilePath();
                 xDoc.Load(uriCommitCart);
                 xDoc.DocumentElement
                     .SelectSingleNode("LAST_SYNC_COMMIT_CART")
@@ -422,7 +437,7 @@ namespace DataSyncService.Helper.CommitCart
             }
             catch (Exception ex)
             {
-                LogError(ex, "CommitCartHelper - UpdateLastSyncDateTime");
+                LogError(ex, "SubmitCartHelper - UpdateLastSyncDateTime");
             }
         }
 
@@ -436,10 +451,7 @@ namespace DataSyncService.Helper.CommitCart
                 CommitCartConnnectorSetting();
 
                 var xDoc = new XmlDocument();
-                var uriCommitCart = Path.Combine
-                                   (Environment.GetFolderPath
-                                  (Environment.SpecialFolder.CommonApplicationData),
-                                  "lorlaVel\\Settings\\NCRCommitCartSettings.xml");
+                var uriCommitCart = GetConfigurationFilePath();
                 xDoc.Load(uriCommitCart);
                 xDoc.DocumentElement
                     .SelectSingleNode("LAST_SYNC_SUBMIT_CART")
@@ -448,7 +460,7 @@ namespace DataSyncService.Helper.CommitCart
             }
             catch (Exception ex)
             {
-                LogError(ex, "CommitCartHelper - UpdateLastHistSyncDateTime");
+                LogError(ex, "SubmitCartHelper - UpdateLastHistSyncDateTime");
             }
         }
 
@@ -460,8 +472,8 @@ namespace DataSyncService.Helper.CommitCart
             string holdTicketNumber = string.Empty;
             try
             {
-                POSDBHelper posDBCore = new POSDBHelper();
-                holdTicketNumber = posDBCore.GetHoldPOSTicketNumber(docId);
+                NCROrderHelper posDBCore = new NCROrderHelper();
+                holdTicketNumber = posDBCore.GetHoldTicketNumber(docId);
                 // The "-H" suffix sets hold ticket numbers apart from normal TKT_NO values. An
                 // empty result is returned as empty, and the caller then falls back to TKT_NO.
                 if (!string.IsNullOrWhiteSpace(holdTicketNumber))
@@ -493,7 +505,7 @@ namespace DataSyncService.Helper.CommitCart
             }
             catch (Exception ex)
             {
-                LogError(ex, "CommitCartHelper - GetConfiguration");
+                LogError(ex, "SubmitCartHelper - GetConfiguration");
             }
         }
 
@@ -532,27 +544,166 @@ namespace DataSyncService.Helper.CommitCart
             }
             catch (Exception ex)
             {
-                LogError(ex, "CommitCartHelper - CreateConnnectorSettingFile");
+                LogError(ex, "SubmitCartHelper - CreateConnnectorSettingFile");
             }
             return saved;
         }
 
         /// <summary>
-        /// Get Configuration file path
+        /// Get Configuration file path: lorlaVelConfig/NCRSubmitCartSettings.xml beside the settings
+        /// (the folder is created there when missing)
         /// </summary>  
-        private string GetConfigurationFilePath()
-        {
-            string folderPath = Path.Combine(Environment.GetFolderPath
-                               (Environment.SpecialFolder.CommonApplicationData),
-                                "lorlaVel\\Settings");
-            // The folder is created so that saving the settings file does not fail on a new
-            // machine.
-            if (!Directory.Exists(folderPath))
-                Directory.CreateDirectory(folderPath);
+        private string GetConfigurationFilePath() => _configurationHelper.GetSubmitCartSettingsFilePath();
 
-            return Path.Combine(Environment.GetFolderPath
-                               (Environment.SpecialFolder.CommonApplicationData),
-                               "lorlaVel\\Settings\\NCRCommitCartSettings.xml");
+        /// <summary>
+        /// Releases (not yet captured) or credits back (captured) the gift and loyalty payments of
+        /// tickets Counterpoint voided after completion (PS_VOID_HIST), and marks them voided.
+        /// </summary>
+        public async Task VoidCompletedGiftAndLoyaltyTicketsAsync(Func<Task<bool>> isConnectorHealthyAsync)
+        {
+            _sinceHealthCheck.Restart();
+            var sql = "SELECT p.CartUid, p.CustomerCode, p.CardNumber, p.TenderCode, p.TransactionCode, p.Amount, p.IsGiftCard, p.IsSubmitted, v.STR_ID, v.STA_ID " +
+                "FROM [dbo].[PS_VOID_HIST] v LEFT JOIN [dbo].[PS_TKT_HIST_HOLD_QUOT] h ON h.DOC_ID = v.DOC_ID " +
+                "JOIN [dbo].[lorlaVelCarts] c ON c.DocId = v.DOC_ID OR c.SourceExternalId = COALESCE(h.ORIG_HOLD_NO, v.TKT_NO) " +
+                "JOIN [dbo].[lorlaVelCartPayments] p ON p.CartUid = c.CartUid " +
+                "WHERE p.IsVoided = 0 AND p.IsDeleted = 0 AND p.TransactionCode IS NOT NULL AND p.TransactionCode <> ''";
+            var voided = Query(sql, null, r => (Payment: ReadPayment(r), Store: r["STR_ID"].ToString(), Device: r["STA_ID"].ToString()));
+            foreach (var (p, store, device) in voided)
+            {
+                if (!await IsStillHealthyAsync(isConnectorHealthyAsync).ConfigureAwait(false))
+                    return;
+                try
+                {
+                    var response = !p.IsSubmitted
+                        ? await _paymentService.UnauthorizeAsync(p.TransactionCode, store, device, CancellationToken.None).ConfigureAwait(false)
+                        : p.IsGiftCard
+                            ? await _paymentService.GiftCardCreditAsync(p.CardNumber, p.CustomerCode, p.TenderCode, p.Amount, store, device, CancellationToken.None).ConfigureAwait(false)
+                            : await _paymentService.CreditByCustomerCodeAsync(p.CustomerCode, p.Amount, p.TenderCode, store, device, CancellationToken.None).ConfigureAwait(false);
+                    if (response?.Status == CardRequestStatus.Approved)
+                        SetPaymentFlag("IsVoided", p.CartUid, p.TransactionCode);
+                    else
+                        _log.LogInfo($"Voided ticket payment not returned. CartUid: {p.CartUid} Message: {response?.Message}");
+                }
+                catch (Exception ex)
+                {
+                    LogError(ex, "SubmitCartHelper - VoidCompletedGiftAndLoyaltyTicketsAsync");
+                    _log.LogException(ex, $"Unable to void payment of cart {p.CartUid}.");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Deletes the connector's cart rows (header, lines, discounts, payments, new gift cards)
+        /// of carts created more than 30 days ago.
+        /// </summary>
+        public void ClearOldbLoyalSubmittedCarts()
+        {
+            try
+            {
+                var old = "SELECT CartUid FROM [dbo].[lorlaVelCarts] WHERE CreatedDate < @Cutoff";
+                var cutoff = new Dictionary<string, object> { ["@Cutoff"] = DateTime.Now.AddDays(-30) };
+                foreach (var table in new[] { "lorlaVelCartPayments", "lorlaVelNewGiftCards", "lorlaVelCartLineDiscounts", "lorlaVelCartLines" })
+                    Execute($"DELETE FROM [dbo].[{table}] WHERE CartUid IN ({old})", cutoff);
+                Execute("DELETE FROM [dbo].[lorlaVelCarts] WHERE CreatedDate < @Cutoff", cutoff);
+            }
+            catch (Exception ex)
+            {
+                LogError(ex, "SubmitCartHelper - ClearOldbLoyalSubmittedCarts");
+                _log.LogException(ex, "SubmitCartHelper - ClearOldbLoyalSubmittedCarts");
+            }
+        }
+
+        /// <summary>
+        /// Asks the health callback once HealthCheckInterval has passed since the last answer.
+        /// </summary>
+        private async Task<bool> IsStillHealthyAsync(Func<Task<bool>> isConnectorHealthyAsync)
+        {
+            if (_sinceHealthCheck.Elapsed < HealthCheckInterval)
+                return true;
+            _sinceHealthCheck.Restart();
+            return await isConnectorHealthyAsync().ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// Captures the cart's authorized gift and loyalty payments and activates the gift cards
+        /// sold on it; each row done is marked so a later run does not repeat it.
+        /// </summary>
+        private async Task SettleGiftAndLoyaltyAsync(Guid cartUid, string storeCode, string deviceCode)
+        {
+            var key = new Dictionary<string, object> { ["@CartUid"] = cartUid };
+            var payments = Query("SELECT * FROM [dbo].[lorlaVelCartPayments] WHERE CartUid = @CartUid AND IsDeleted = 0 AND IsSubmitted = 0 AND IsVoided = 0 ORDER BY PaymentSequenceNumber", key, ReadPayment);
+            foreach (var p in payments.Where(p => !string.IsNullOrWhiteSpace(p.TransactionCode)))
+            {
+                var response = await _paymentService.CaptureAsync(p.TransactionCode, p.Amount, storeCode, deviceCode, CancellationToken.None).ConfigureAwait(false);
+                if (response?.Status == CardRequestStatus.Approved)
+                    SetPaymentFlag("IsSubmitted", cartUid, p.TransactionCode);
+                else
+                    _log.LogInfo($"Capture declined. CartUid: {cartUid} Message: {response?.Message}");
+            }
+
+            var cards = Query("SELECT * FROM [dbo].[lorlaVelNewGiftCards] WHERE CartUid = @CartUid AND (TransactionCode IS NULL OR TransactionCode = '')", key,
+                r => new NewGiftCard { CartUid = cartUid, CardNumber = r["CardNumber"].ToString(), CustomerCode = r["CustomerCode"].ToString(), Amount = Convert.ToDecimal(r["Amount"]) });
+            foreach (var card in cards)
+            {
+                var response = await _paymentService.GiftCardActivateAsync(card.CustomerCode, card.CardNumber, card.Amount, storeCode, deviceCode, CancellationToken.None).ConfigureAwait(false);
+                if (response?.Status == CardRequestStatus.Approved)
+                    Execute("UPDATE [dbo].[lorlaVelNewGiftCards] SET TransactionCode = @TransactionCode WHERE CartUid = @CartUid AND CardNumber = @CardNumber",
+                        new Dictionary<string, object> { ["@TransactionCode"] = response.TransactionCode ?? card.CardNumber, ["@CartUid"] = cartUid, ["@CardNumber"] = card.CardNumber });
+                else
+                    _log.LogInfo($"Gift card activation declined. CartUid: {cartUid} Message: {response?.Message}");
+            }
+        }
+
+        /// <summary>
+        /// The register's cart of a ticket document or source external id, or Guid.Empty.
+        /// </summary>
+        private Guid GetCartUid(string docId, string sourceExternalId) =>
+            Query("SELECT CartUid FROM [dbo].[lorlaVelCarts] WHERE DocId = @DocId OR SourceExternalId = @Id",
+                new Dictionary<string, object> { ["@DocId"] = long.TryParse(docId, out var id) ? id : -1, ["@Id"] = sourceExternalId ?? "" },
+                r => Guid.Parse(r["CartUid"].ToString())).FirstOrDefault();
+
+        private void SetPaymentFlag(string column, Guid cartUid, string transactionCode) =>
+            Execute($"UPDATE [dbo].[lorlaVelCartPayments] SET {column} = 1 WHERE CartUid = @CartUid AND TransactionCode = @TransactionCode",
+                new Dictionary<string, object> { ["@CartUid"] = cartUid, ["@TransactionCode"] = transactionCode });
+
+        private static GiftAndLoyaltyPayment ReadPayment(SqlDataReader r) => new GiftAndLoyaltyPayment
+        {
+            CartUid = Guid.Parse(r["CartUid"].ToString()),
+            CustomerCode = r["CustomerCode"].ToString(),
+            CardNumber = r["CardNumber"].ToString(),
+            TenderCode = r["TenderCode"].ToString(),
+            TransactionCode = r["TransactionCode"].ToString(),
+            Amount = Convert.ToDecimal(r["Amount"]),
+            IsGiftCard = Convert.ToBoolean(r["IsGiftCard"]),
+            IsSubmitted = Convert.ToBoolean(r["IsSubmitted"]),
+        };
+
+        private List<T> Query<T>(string sql, Dictionary<string, object> parameters, Func<SqlDataReader, T> read)
+        {
+            var result = new List<T>();
+            using (var conn = new SqlConnection(_configurationHelper.DATABASE_CONNECTION_STR))
+            using (var cmd = new SqlCommand(sql, conn))
+            {
+                foreach (var p in parameters ?? new Dictionary<string, object>())
+                    cmd.Parameters.AddWithValue(p.Key, p.Value);
+                conn.Open();
+                using (var reader = cmd.ExecuteReader())
+                    while (reader.Read())
+                        result.Add(read(reader));
+            }
+            return result;
+        }
+
+        private void Execute(string sql, Dictionary<string, object> parameters)
+        {
+            using (var conn = new SqlConnection(_configurationHelper.DATABASE_CONNECTION_STR))
+            using (var cmd = new SqlCommand(sql, conn))
+            {
+                foreach (var p in parameters)
+                    cmd.Parameters.AddWithValue(p.Key, p.Value);
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         /// <summary>

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DataSyncService.Helper;
+using DataSyncService.Processors;
+using lorlaVel.Commands;
+using lorlaVel.ConnectorFramework;
+using lorlaVel.ConnectorFramework.Datasync;
+using lorlaVel.ConnectorFramework.IntegrationBatch;
+using lorlaVel.Connectors.Grid;
+using lorlaVel.Connectors.Grid.Batches;
+using lorlaVel.Connectors.Grid.ServiceIntegration;
+using lorlaVel.Entities.ServiceIntegration;
+
+namespace DataSyncService.ConnectorFramework
+{
+    /// <summary>
+    /// One backoffice sync run: opens a batch, loads its state data, runs the remote commands when
+    /// the batch says some wait, imports or exports each entity of the batch's sync profiles, and
+    /// closes the batch with the state data and a result: Success when every entity succeeded,
+    /// Failure when every one failed (or the run broke), else CompletedWithErrors.
+    /// </summary>
+    public class CounterpointDataSyncProcessor : IDataSyncProcessor, IBatchProcessor
+    {
+        private readonly IConnectorContext _context;
+        private readonly CounterpointConnectorProcessorFactory _factory;
+        private readonly IConnectorInfo _connectorInfo;
+        private readonly LoggingHelper _log = new LoggingHelper();
+        private const string FailedException = "Batch failed exception.  Ex=";
+
+        public CounterpointDataSyncProcessor(IConnectorContext context, CounterpointConnectorProcessorFactory factory, IConnectorInfo connectorInfo)
+        {
+            _context = context;
+            _factory = factory;
+            _connectorInfo = connectorInfo;
+        }
+
+        public async Task StartDataSyncAsync(DataSyncWebhookCommand command)
+        {
+            var results = new List<BatchResult>();
+            var batchUid = Guid.Empty;
+            Exception error = null;
+            try
+            {
+                var profile = await StartIntegrationBatchAsync(_connectorInfo.ConnectorName, _connectorInfo.ConnectorVersion, _connectorInfo.MachineName).ConfigureAwait(false)
+                    ?? throw new InvalidOperationException(Constants.NOENTITYSYNCMSG);
+                batchUid = profile.BatchUid;
+                _context.SetIntegrationBatchProfile(profile);
+
+                if (profile.PendingRemoteCommands ?? false)
+                    await _factory.GetRemoteCommandProcessor().ProcessRemoteCommandsAsync(_context).ConfigureAwait(false);
+
+                foreach (var entity in profile.EntitySyncProfiles ?? new List<EntitySyncProfile>())
+                {
+                    var processor = EntitySyncProcessorFactory(_context, entity.EntityName);
+                    if (processor == null)
+                    {
+                        _context.Logger.LogWarning($"No processor syncs entity {entity.EntityName}.");
+                        continue;
+                    }
+                    if (entity.Direction == lorlaVel.Entities.SyncDirection.Import || entity.Direction == lorlaVel.Entities.SyncDirection.Both)
+                        results.Add((await processor.ImportAsync().ConfigureAwait(false)).Result);
+                    if (entity.Direction == lorlaVel.Entities.SyncDirection.Export || entity.Direction == lorlaVel.Entities.SyncDirection.Both)
+                        results.Add((await processor.ExportAsync(entity.SyncMaster).ConfigureAwait(false)).Result);
+                }
+            }
+            catch (Exception ex)
+            {
+                error = ex;
+                _context.Logger.LogErrorEx(ex, "Counterpoint data sync failed.");
+                _log.LogException(ex, "CounterpointDataSyncProcessor - StartDataSyncAsync");
+            }
+            finally
+            {
+                if (batchUid != Guid.Empty)
+                {
+                    var result = error != null ? BatchResult.Failure : GetBatchResult(results);
+                    var message = error != null ? FailedException + error.Message + ".  See logs for more details."
+                        : result == BatchResult.Failure ? "Batch failed to complete. See logs for more details."
+                        : result == BatchResult.CompletedWithErrors ? "Batch completed with some errors. See logs for more details." : "Batch completed successfully.";
+                    await CloseIntegrationBatchAsync(batchUid, Tuple.Create(result, message), _context.IntegrationBatchProfile.CustomStateData).ConfigureAwait(false);
+                    _log.LogInfo($"Counterpoint data sync batch {batchUid}: {result}");
+                }
+                await _context.SubmitLogsAsync().ConfigureAwait(false);
+            }
+        }
+
+        /// <summary>
+        /// Success when every entity succeeded (or none ran), Failure when every one failed, else
+        /// CompletedWithErrors.
+        /// </summary>
+        public static BatchResult GetBatchResult(IList<BatchResult> results)
+            => results.All(r => r == BatchResult.Success) ? BatchResult.Success
+                : results.All(r => r == BatchResult.Failure) ? BatchResult.Failure : BatchResult.CompletedWithErrors;
+
+        public IEntitySyncProcessor EntitySyncProcessorFactory(IConnectorContext context, string entityName)
+        {
+            switch (entityName)
+            {
+                case "Category": return new CategoryProcessor(context);
+                case "CustomFieldListValue": return new CustomFieldProcessor(context);
+                case "Product":
+                    // Product keeps its variant codes in the connector's own table.
+                    var processor = new ProductProcessor(context);
+                    new ProductDBHelper(new ConfigurationHelper()).CreateGridItemsDbTable();
+                    return processor;
+                case "ProductMatrix": return new ProductMatrixProcessor(context);
+                case "ProductVariant": return new ProductVariantProcessor(context);
+                case "Supplier": return new ProductSupplierProcessor(context);
+                case "ReasonCode": return new ReasonCodeProcessor(context);
+                case "SOHAllocated": return new SOHAllocatedProcessor(context);
+                case "ShippingAddress": return new ShippingAddressProcessor(context);
+                case "InventoryTransaction": return new InventoryTransactionProcessor(context);
+                default: return null;
+            }
+        }
+
+        public Task<IEnumerable<EntityFieldMappingInfo>> GetEntityFieldMappingInfoAsync()
+            => Task.FromResult(Enumerable.Empty<EntityFieldMappingInfo>());
+
+        public Task<IntegrationBatchProfile> StartIntegrationBatchAsync(string connectorName, string connectorVersion, string machineName)
+            => _context.GridService.StartIntegrationBatchAsync(new StartIntegrationBatchCommand
+            {
+                Uid = Guid.NewGuid(),
+                BatchTitle = string.Format(Constants.BATCHTITLE, _context.LoginDomain),
+                ConnecterVersion = connectorName + " v" + connectorVersion,
+                ConnectorMachineName = machineName
+            });
+
+        public Task CloseIntegrationBatchAsync(Guid batchUid, Tuple<BatchResult, string> results, IDictionary<string, object> customStateData = null)
+            => _context.GridService.CloseIntegrationBatchAsync(new CloseIntegrationBatchCommand
+            {
+                Uid = Guid.NewGuid(),
+                BatchUid = batchUid,
+                Result = results.Item1,
+                Status = results.Item2.StartsWith(FailedException) ? CommandStatus.Failed : CommandStatus.Succeeded,
+                BatchMessage = results.Item2,
+                CustomStateData = customStateData
+            });
+    }
+}

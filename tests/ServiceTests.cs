@@ -1,0 +1,236 @@
+using System;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using DataSyncService;
+using DataSyncService.ConnectorFramework;
+using DataSyncService.Helper.SubmitCart;
+using DataSyncService.Processors;
+using lorlaVel.ConnectorFramework;
+using lorlaVel.Connectors;
+using lorlaVel.Connectors.Grid;
+using Newtonsoft.Json.Linq;
+using POSLibrary.Helpers;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Both stand-ins for 003: the cloud and the register's SQL Server (its tables, the connector's, the POS enabled).</summary>
+    public sealed class ServiceFixture : IDisposable
+    {
+        public readonly StandIn Cloud = StandIn.Start(Path.Combine("stubs", "lorlaVelCloud", "bin", "Debug", "net10.0", "lorlaVelCloud.dll"));
+        public readonly string Db;
+        public static readonly string ConfigDir = Path.Combine(new DirectoryInfo(AppContext.BaseDirectory).Parent.FullName, "lorlaVelConfig");
+        private readonly Process _sql;
+        private readonly HttpClient _http = new HttpClient();
+        private int _keys;
+
+        public ServiceFixture()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            var db = Path.GetTempFileName();
+            File.Delete(db);
+            string R(string p) => "\"" + Path.Combine(Repo.Root, p) + "\"";
+            _sql = Process.Start(new ProcessStartInfo("dotnet", $"{R("stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll")} {port} \"{db}\" {R("stubs/SqlServer/counterpoint.sql")} {R("005_POSLibrary/sql/lorlaVelTables.sql")}") { UseShellExecute = false });
+            Db = $"Data Source=127.0.0.1,{port};Initial Catalog=CPSQL;User ID=sa;Password=x;Encrypt=false";
+            Repo.WaitFor(() => { try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; } }, 30000);
+            Sql("INSERT INTO lorlaVelConfiguration VALUES ('GIFT', 'LOYAL', 1)");
+        }
+
+        /// <summary>Writes the settings file for an access key known to the grid under its own login domain.</summary>
+        public string Settings(string key = null, bool enabled = true, bool testPass = true)
+        {
+            key = key ?? "svc" + ++_keys + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Post($"/stand-in/Grid/AccessKeys/{key}?loginDomain={key}", "");
+            string E(string s) => CryptoGraphyHelper.EncryptPlainTextToCipherText(s);
+            string B(bool b) => b ? "true" : "false";
+            Directory.CreateDirectory(ConfigDir);
+            File.WriteAllText(Path.Combine(ConfigDir, "NCRStoreConnectorSettings-V-0001.xml"), $"<C><EnablebLoyal>{B(enabled)}</EnablebLoyal><LOGIN_DOMAIN>{key}</LOGIN_DOMAIN>" +
+                $"<ACCESS_KEY>{E(key)}</ACCESS_KEY><API_KEY>a</API_KEY><API_KEY_TYPE>Service</API_KEY_TYPE><DATABASE_CONNECTION_STR>{E(Db)}</DATABASE_CONNECTION_STR>" +
+                $"<DATASOURCE/><DATABASENAME>CPSQL</DATABASENAME><USERID/><PASSWORD/><DomainUrl>{Cloud.BaseUrl}</DomainUrl><NCR_API_PW/><NCR_API_UserID/><NCR_API_ApiUrl/>" +
+                $"<IS_LORLAVEL_SETTINGS_TESTPASS>{B(testPass)}</IS_LORLAVEL_SETTINGS_TESTPASS><IS_NCR_SETTINGS_TESTPASS>true</IS_NCR_SETTINGS_TESTPASS><IS_NCR_API_TESTPASS>false</IS_NCR_API_TESTPASS></C>");
+            File.Delete(Path.Combine(ConfigDir, "NCRSubmitCartSettings.xml"));
+            return key;
+        }
+
+        public object Sql(string sql)
+        {
+            using (var c = new SqlConnection(Db))
+            using (var cmd = new SqlCommand(sql, c)) { c.Open(); return cmd.ExecuteScalar(); }
+        }
+
+        public HttpResponseMessage GetRaw(string path) => _http.GetAsync(Cloud.BaseUrl + path).Result;
+        public JToken Get(string path) => JObject.Parse(GetRaw(path).Content.ReadAsStringAsync().Result)["data"];
+        public string Post(string path, string body, string soapOp = null)
+        {
+            var content = new StringContent(body, Encoding.UTF8, soapOp == null ? "application/json" : "text/xml");
+            if (soapOp != null) content.Headers.Add("SOAPAction", $"\"http://service.lorlavel.com/3.5/PaymentEngine/{soapOp}\"");
+            return _http.PostAsync(Cloud.BaseUrl + path, content).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>A payment engine call; returns the reply member named.</summary>
+        public string Card(string op, string card, decimal amount, string member) =>
+            Regex.Match(Post("/WS35/Paymentengine.svc", "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
+                $"<{op} xmlns=\"http://service.lorlavel.com/3.5\"><deviceAccessKey>k</deviceAccessKey><storeCode>S1</storeCode><deviceCode>D1</deviceCode>" +
+                $"<request xmlns:a=\"http://schema.lorlavel.com/3.5\"><a:Amount>{amount}</a:Amount><a:CardNumber>{card}</a:CardNumber><a:Swiped>false</a:Swiped>" +
+                $"</request></{op}></s:Body></s:Envelope>", op), $"<a:{member}>([^<]*)<").Groups[1].Value;
+
+        /// <summary>Funds a gift card with 50 and holds amount on it; returns the hold's transaction code.</summary>
+        public string Hold(string card, decimal amount)
+        {
+            Post($"/stand-in/PaymentEngine/Cards?cardNumber={card}&balance=50", "");
+            return Card("CardAuthorize", card, amount, "TransactionCode");
+        }
+
+        public decimal Balance(string card) => decimal.Parse(Card("GetCardBalance", card, 0, "AvailableBalance"));
+
+        public void Dispose()
+        {
+            Cloud.Dispose();
+            if (!_sql.HasExited) _sql.Kill();
+        }
+    }
+
+    public class ServiceTests : IClassFixture<ServiceFixture>
+    {
+        private readonly ServiceFixture _f;
+
+        public ServiceTests(ServiceFixture f)
+        {
+            _f = f;
+            SubmitCartHelper.HealthCheckInterval = TimeSpan.FromMinutes(30);
+        }
+
+        private static Task<T> Run<T>(Scheduler s, string method) => (Task<T>)Run(s, method);
+        private static Task Run(Scheduler s, string method) => (Task)typeof(Scheduler).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(s, null);
+
+        private void Ticket(int doc, string cartUid)
+        {
+            _f.Sql($"INSERT INTO PS_TKT_HIST (DOC_ID, STR_ID, STA_ID, TKT_NO, TKT_DT, CUST_NO) VALUES ({doc}, 'S1', 'D1', 'T{doc}', '2026-12-01 10:00:00', 'C1')");
+            _f.Sql($"INSERT INTO PS_TKT_HIST_LIN (DOC_ID, LIN_SEQ_NO, ITEM_NO, DESCR, QTY_SOLD, PRC) VALUES ({doc}, 1, 'I1', 'Shirt', 1, 20)");
+            _f.Sql($"INSERT INTO lorlaVelCarts (CartUid, DocId, SourceExternalId) VALUES ('{cartUid}', {doc}, 'T{doc}')");
+        }
+
+        private void Payment(string cartUid, string card, string tx) =>
+            _f.Sql($"INSERT INTO lorlaVelCartPayments (CartUid, CardNumber, TenderCode, TransactionCode, Amount, IsGiftCard) VALUES ('{cartUid}', '{card}', 'GIFT', '{tx}', 20, 1)");
+
+        [Fact]
+        public async Task CheckinRunsOnlyPastItsGates()
+        {
+            var key = _f.Settings(enabled: false);
+            Assert.False(await Run<bool>(new Scheduler(), "ConnectorCheckinAsync"));
+            _f.Settings(key, testPass: false);
+            Assert.False(await Run<bool>(new Scheduler(), "ConnectorCheckinAsync"));
+            _f.Settings(key);
+            // The domain's first check-in asks for a sync, so the gated ones reached nothing.
+            Assert.True(await Run<bool>(new Scheduler(), "ConnectorCheckinAsync"));
+        }
+
+        [Fact]
+        public async Task CartTickSubmitsCapturesActivatesVoidsAndClears()
+        {
+            var key = _f.Settings();
+            string a = Guid.NewGuid().ToString(), b = Guid.NewGuid().ToString(), old = Guid.NewGuid().ToString();
+            Ticket(2001, a);
+            Payment(a, "G1" + key, _f.Hold("G1" + key, 20));
+            _f.Sql($"INSERT INTO lorlaVelNewGiftCards (CartUid, CardNumber, Amount) VALUES ('{a}', 'N{key}', 25)");
+            _f.Sql($"INSERT INTO lorlaVelCarts (CartUid, DocId, SourceExternalId) VALUES ('{b}', 2002, 'T2002')");
+            _f.Sql("INSERT INTO PS_VOID_HIST (DOC_ID, TKT_NO) VALUES (2002, 'T2002')");
+            Payment(b, "G2" + key, _f.Hold("G2" + key, 20));
+            _f.Sql($"INSERT INTO lorlaVelCarts (CartUid, SourceExternalId, CreatedDate) VALUES ('{old}', 'T1', '{DateTime.Now.AddDays(-31):yyyy-MM-dd HH:mm:ss}')");
+            Payment(old, "G3", "x");
+            var s = new Scheduler();
+            await Run<bool>(s, "ConnectorCheckinAsync");
+            await Run(s, "SubmitCartsAsync");
+
+            Assert.Equal(a, (string)_f.Get($"/api/v4/{key}/Carts/BySourceExternalId?sourceExternalId=T2001")["Cart"]["Uid"]);
+            Assert.Equal(30m, _f.Balance("G1" + key));
+            Assert.Equal(25m, _f.Balance("N" + key));
+            Assert.Equal(50m, _f.Balance("G2" + key));
+            Assert.Equal(0, Convert.ToInt32(_f.Sql($"SELECT COUNT(*) FROM lorlaVelCartPayments WHERE CartUid = '{old}'")));
+        }
+
+        [Fact]
+        public async Task HealthCallbackStopsTheSubmit()
+        {
+            var key = _f.Settings();
+            Ticket(3001, Guid.NewGuid().ToString());
+            var urls = new ServiceUrls { LoyaltyEngineApiUrl = _f.Cloud.BaseUrl, LoggingApiUrl = _f.Cloud.BaseUrl, PaymentApiUrl = _f.Cloud.BaseUrl };
+            var helper = new SubmitCartHelper(urls, new PaymentProcessor(urls, key).GetPaymentService());
+            SubmitCartHelper.HealthCheckInterval = TimeSpan.Zero;
+            var asked = 0;
+            Assert.False(await helper.SubmitTicketsAsync(() => Task.FromResult(++asked > 1)));
+            Assert.Equal(1, asked);
+            Assert.Equal(HttpStatusCode.NotFound, _f.GetRaw($"/api/v4/{key}/Carts/BySourceExternalId?sourceExternalId=T3001").StatusCode);
+        }
+
+        [Fact]
+        public async Task SyncClosesTheBatchFromEntityOutcomesAndUploadsItsLogs()
+        {
+            var key = _f.Settings();
+            _f.Post($"/stand-in/Grid/{key}/Held/Department", "[{\"Code\":\"D4\"}]");
+            _f.Sql("INSERT INTO IM_SUBCAT_COD (CATEG_COD, SUBCAT_COD, DESCR) VALUES ('D4', 'S', 'ok')");
+            _f.Sql("INSERT INTO IM_SUBCAT_COD (CATEG_COD, SUBCAT_COD, DESCR) VALUES ('NO4', 'S', 'no department')");
+            _f.Post($"/stand-in/Grid/{key}/RemoteCommands", "[\"SELECT COUNT(*) AS N FROM IM_SUBCAT_COD WHERE CATEG_COD = 'D4'\"]");
+            var s = new Scheduler();
+            await Run<bool>(s, "ConnectorCheckinAsync");
+            await Run(s, "BackendConnectorAsync");
+
+            var grid = _f.Get($"/stand-in/Grid/{key}");
+            Assert.Equal((int)BatchResult.CompletedWithErrors, (int)grid["lastClose"]["Result"]);
+            Assert.False(string.IsNullOrEmpty((string)grid["state"]["LastSyncCategory"]));
+            Assert.Equal("[{\"N\":1}]", (string)grid["commands"][0]["Results"]);
+            Assert.Contains("Category: ", _f.Get($"/stand-in/Logger/{key}")["events"].ToString());
+        }
+
+        [Fact]
+        public async Task SyncMarkerSkipsRowsAlreadySynced()
+        {
+            var key = _f.Settings();
+            var ctx = await ConnectorContext.CreateConnectorContextAsync(key, null, _f.Cloud.BaseUrl);
+            _f.Sql("INSERT INTO PS_REAS_COD (REAS_COD, DESCR) VALUES ('R5A', 'a')");
+            Assert.NotEqual(0, (await new ReasonCodeProcessor(ctx).ImportAsync()).EntityCount);
+            Assert.Equal(0, (await new ReasonCodeProcessor(ctx).ImportAsync()).EntityCount);
+            _f.Sql("INSERT INTO PS_REAS_COD (REAS_COD, DESCR) VALUES ('R5B', 'b')");
+            Assert.Equal(1, (await new ReasonCodeProcessor(ctx).ImportAsync()).EntityCount);
+        }
+
+        private class Probe : CounterpointEntitySyncProcessor<Category>
+        {
+            public Probe() : base(null) { }
+            public DateTime Page(DateTime start, string[] dates, bool full) => GetDeletePageMarker(start, dates, full);
+            public (string, object) End() => DeleteRunEndMarker("k");
+        }
+
+        [Fact]
+        public void DeletePageMarkerStaysBelowAFullPagesLastDate()
+        {
+            var p = new Probe();
+            DateTime start = new DateTime(2026, 1, 1), d2 = start.AddDays(1), d3 = start.AddDays(2);
+            var page = new[] { "2026-01-02 00:00:00.000", "2026-01-03 00:00:00.000", "2026-01-03 00:00:00.000" };
+            Assert.Equal(d2, p.Page(start, page, true));
+            Assert.Equal(start, p.Page(start, page.Skip(1).ToArray(), true));
+            Assert.Equal(d3, p.Page(start, page, false));
+            Assert.Equal(("k", (object)d3), p.End());
+        }
+
+        [Fact]
+        public void BatchResultFollowsEntityOutcomes()
+        {
+            Assert.Equal(BatchResult.Success, CounterpointDataSyncProcessor.GetBatchResult(new[] { BatchResult.Success, BatchResult.Success }));
+            Assert.Equal(BatchResult.Failure, CounterpointDataSyncProcessor.GetBatchResult(new[] { BatchResult.Failure, BatchResult.Failure }));
+            Assert.Equal(BatchResult.CompletedWithErrors, CounterpointDataSyncProcessor.GetBatchResult(new[] { BatchResult.Success, BatchResult.Failure }));
+        }
+    }
+}
