@@ -21,7 +21,7 @@ public static class PaymentEngineRoutes
 
     public static void MapPaymentEngine(WebApplication app)
     {
-        var ledger = new PaymentLedger();
+        var ledger = app.Services.GetRequiredService<PaymentLedger>();
         app.MapPost("/WS35/Paymentengine.svc", async (HttpRequest req) =>
         {
             var op = (await XDocument.LoadAsync(req.Body, LoadOptions.None, default)).Root?.Element(Soap + "Body")?.Elements().FirstOrDefault();
