@@ -40,7 +40,7 @@ namespace Tests
             listener.Stop();
             var db = Path.Combine(Path.GetTempPath(), "counterpoint-" + Guid.NewGuid().ToString("N") + ".db");
             string Quoted(string path) => "\"" + Path.Combine(Repo.Root, path) + "\"";
-            var s = new StandIn { ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=CPSQL;User ID=sa;Password=sa;Encrypt=false" };
+            var s = new StandIn { _database = db, ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=CPSQL;User ID=sa;Password=sa;Encrypt=false" };
             s._process = Process.Start(new ProcessStartInfo("dotnet", $"{Quoted("stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll")} {port} {Quoted(db)} " +
                 $"{Quoted("stubs/SqlServer/counterpoint.sql")} {Quoted("005_POSLibrary/sql/lorlaVelTables.sql")}") { UseShellExecute = false });
             if (!Repo.WaitFor(() => { try { new TcpClient("127.0.0.1", port).Dispose(); return true; } catch (SocketException) { return s._process.HasExited; } }, 30000) || s._process.HasExited)
@@ -49,10 +49,13 @@ namespace Tests
         }
 
         public string ConnectionString { get; private set; }
+        private string _database;
 
         public void Dispose()
         {
             if (!_process.HasExited) { _process.Kill(); _process.WaitForExit(5000); }
+            foreach (var file in _database == null ? new string[0] : new[] { _database, _database + "-wal", _database + "-shm" })
+                File.Delete(file);
         }
     }
 

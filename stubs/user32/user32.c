@@ -2,10 +2,15 @@
  * Stand-in for the Windows desktop calls (user32.dll) over X11, for running the project under Mono.
  * Only the functions the code imports. A window handle is an X11 window id; a window's class is its
  * WM_CLASS (class or instance name), its title its WM_NAME. WM_CLOSE becomes a WM_DELETE_WINDOW
- * client message. Built with gcc into User32.dll and user32.dll (copies) by build.sh.
+ * client message. A window's thread and process id are its _NET_WM_PID. Keystrokes (keybd_event)
+ * go to the focused window through XTest. Built with gcc into User32.dll and user32.dll (copies) by
+ * build.sh.
  */
 #include <X11/Xlib.h>
 #include <X11/Xutil.h>
+#include <X11/Xatom.h>
+#include <X11/keysym.h>
+#include <X11/extensions/XTest.h>
 #include <string.h>
 #include <stdint.h>
 
@@ -132,4 +137,128 @@ intptr_t SendMessage(intptr_t hwnd, int msg, intptr_t wparam, intptr_t lparam)
     XSendEvent(dpy, (Window)hwnd, False, NoEventMask, &ev);
     XSync(dpy, False);
     return 0;
+}
+
+typedef int (*enum_proc)(intptr_t hwnd, intptr_t lparam);
+
+/* Top-level windows, topmost first, until the callback returns 0. */
+int EnumWindows(enum_proc proc, intptr_t lparam)
+{
+    Window root, par, *kids = NULL;
+    unsigned int n;
+    int i;
+    if (!display() || !XQueryTree(dpy, DefaultRootWindow(dpy), &root, &par, &kids, &n)) return 0;
+    for (i = (int)n - 1; i >= 0; i--)
+        if (!proc((intptr_t)kids[i], lparam)) break;
+    if (kids) XFree(kids);
+    return 1;
+}
+
+/* The window's _NET_WM_PID, returned as its thread id (a process's main thread) and its process id. */
+uint32_t GetWindowThreadProcessId(intptr_t hwnd, uint32_t *pid)
+{
+    Atom type;
+    int format;
+    unsigned long count, after;
+    unsigned char *data = NULL;
+    uint32_t id = 0;
+    if (display() && hwnd && XGetWindowProperty(dpy, (Window)hwnd, XInternAtom(dpy, "_NET_WM_PID", False), 0, 1, False,
+            XA_CARDINAL, &type, &format, &count, &after, &data) == Success && data) {
+        if (count == 1) id = (uint32_t)*(unsigned long *)data;
+        XFree(data);
+    }
+    if (pid) *pid = id;
+    return id;
+}
+
+/* X11 has no per-thread input queues: the pairs attached are only recorded, so a detach must match an attach. */
+static uint32_t attached[16][2];
+
+int AttachThreadInput(uint32_t from, uint32_t to, int attach)
+{
+    int i, free_slot = -1;
+    if (!from || !to || from == to) return 0;
+    for (i = 0; i < 16; i++) {
+        if (attached[i][0] == from && attached[i][1] == to) {
+            if (!attach) attached[i][0] = attached[i][1] = 0;
+            return 1;
+        }
+        if (!attached[i][0] && free_slot < 0) free_slot = i;
+    }
+    if (!attach || free_slot < 0) return 0;
+    attached[free_slot][0] = from;
+    attached[free_slot][1] = to;
+    return 1;
+}
+
+static int ignore_error(Display *d, XErrorEvent *e) { return 0; }
+
+/* Raises and focuses the window; nonzero when it holds the focus afterwards. */
+int SetForegroundWindow(intptr_t hwnd)
+{
+    int (*previous)(Display *, XErrorEvent *);
+    if (!display() || !hwnd) return 0;
+    previous = XSetErrorHandler(ignore_error);
+    XRaiseWindow(dpy, (Window)hwnd);
+    XSetInputFocus(dpy, (Window)hwnd, RevertToParent, CurrentTime);
+    XSync(dpy, False);
+    XSetErrorHandler(previous);
+    return GetForegroundWindow() == hwnd;
+}
+
+typedef struct { int32_t left, top, right, bottom; } RECT;
+
+int GetWindowRect(intptr_t hwnd, RECT *rect)
+{
+    XWindowAttributes a;
+    Window child;
+    int x, y, ok;
+    int (*previous)(Display *, XErrorEvent *);
+    if (!display() || !hwnd) return 0;
+    previous = XSetErrorHandler(ignore_error);
+    ok = XGetWindowAttributes(dpy, (Window)hwnd, &a)
+        && XTranslateCoordinates(dpy, (Window)hwnd, DefaultRootWindow(dpy), 0, 0, &x, &y, &child);
+    XSetErrorHandler(previous);
+    if (!ok) return 0;
+    rect->left = x; rect->top = y; rect->right = x + a.width; rect->bottom = y + a.height;
+    return 1;
+}
+
+static KeySym vk_keysym(unsigned char vk)
+{
+    switch (vk) {
+    case 0x08: return XK_BackSpace;  case 0x09: return XK_Tab;     case 0x0D: return XK_Return;
+    case 0x10: return XK_Shift_L;    case 0x11: return XK_Control_L; case 0x12: return XK_Alt_L;
+    case 0x1B: return XK_Escape;     case 0x20: return XK_space;   case 0x21: return XK_Prior;
+    case 0x22: return XK_Next;       case 0x23: return XK_End;     case 0x24: return XK_Home;
+    case 0x25: return XK_Left;       case 0x26: return XK_Up;      case 0x27: return XK_Right;
+    case 0x28: return XK_Down;       case 0x2D: return XK_Insert;  case 0x2E: return XK_Delete;
+    }
+    if (vk >= 0x30 && vk <= 0x39) return XK_0 + (vk - 0x30);
+    if (vk >= 0x41 && vk <= 0x5A) return XK_a + (vk - 0x41);
+    if (vk >= 0x70 && vk <= 0x87) return XK_F1 + (vk - 0x70);
+    return NoSymbol;
+}
+
+#define KEYEVENTF_KEYUP 0x0002
+
+/* Presses or releases the key of a virtual-key code; XTest delivers it to the focused window. */
+void keybd_event(unsigned char vk, unsigned char scan, uint32_t flags, uintptr_t extra)
+{
+    KeySym sym = vk_keysym(vk);
+    KeyCode code;
+    if (!display() || sym == NoSymbol || !(code = XKeysymToKeycode(dpy, sym))) return;
+    XTestFakeKeyEvent(dpy, code, !(flags & KEYEVENTF_KEYUP), CurrentTime);
+    XFlush(dpy);
+}
+
+int IsWindowVisible(intptr_t hwnd)
+{
+    XWindowAttributes a;
+    int ok, (*previous)(Display *, XErrorEvent *);
+    if (!display() || !hwnd) return 0;
+    previous = XSetErrorHandler(ignore_error);
+    ok = XGetWindowAttributes(dpy, (Window)hwnd, &a);
+    XSetErrorHandler(previous);
+    return ok && a.map_state == IsViewable;
 }
