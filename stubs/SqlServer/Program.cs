@@ -501,14 +501,36 @@ sealed class Session
         else w.Done(doneToken, 0x01, 0, 0);
     }
 
-    static void Bind(SqliteCommand cmd, Dictionary<string, object> prms)
+    void Bind(SqliteCommand cmd, Dictionary<string, object> prms)
     {
         foreach (System.Text.RegularExpressions.Match pm in System.Text.RegularExpressions.Regex.Matches(cmd.CommandText, @"'(?:[^']|'')*'|(?<![@\w])@\w+"))
         {
             if (pm.Value[0] == '\'' || cmd.Parameters.Contains(pm.Value)) continue;
             if (!prms.TryGetValue(pm.Value, out var v)) throw new InvalidOperationException($"Must declare the scalar variable \"{pm.Value}\".");
-            cmd.Parameters.AddWithValue(pm.Value, v);
+            cmd.Parameters.AddWithValue(pm.Value, AsDate(cmd.CommandText, pm.Value, v));
         }
+    }
+
+    /// <summary>
+    /// SQL Server converts a string compared with (or set into) a datetime column, as in `col > @p`, `@p = col`
+    /// or `SET col = @p`, to a date (month/day/year, as its default language reads it); dates are stored as
+    /// Db.Text, so such a parameter is bound in that form. Other strings stay as they are.
+    /// </summary>
+    object AsDate(string sql, string name, object v)
+    {
+        if (v is not string s || !DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out var d)) return v;
+        const string op = @"\s*(?:[<>!]=|<>|[<>=])\s*";
+        var n = System.Text.RegularExpressions.Regex.Escape(name);
+        foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(sql, $@"(\w+)\]?{op}{n}(?!\w)|(?<![@\w]){n}{op}(?:[\w\[\]]+\.)?\[?(\w+)"))
+        {
+            using var cmd = _db.CreateCommand();
+            cmd.CommandText = "SELECT m.name FROM sqlite_master m JOIN pragma_table_xinfo(m.name) p WHERE m.type = 'table' AND p.name = $c COLLATE NOCASE AND p.type LIKE '%date%'";
+            cmd.Parameters.AddWithValue("$c", m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value);
+            using var r = cmd.ExecuteReader();
+            while (r.Read())
+                if (System.Text.RegularExpressions.Regex.IsMatch(sql, $@"(?<![\w$#]){System.Text.RegularExpressions.Regex.Escape(r.GetString(0))}(?![\w$#])", System.Text.RegularExpressions.RegexOptions.IgnoreCase)) return Db.Text(d);
+        }
+        return v;
     }
 
     static ushort CurCmd(Dialect.Kind k) => k switch { Dialect.Kind.Insert => 0xC3, Dialect.Kind.Delete => 0xC4, _ => 0xC5 };

@@ -515,7 +515,7 @@ namespace DataSyncService.Helper
         {
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {
-                var query = string.Format($"UPDATE [{_configHelper.DATABASENAME}].[dbo].[IM_INV] SET QTY=@QTY WHERE EVENT_NO=@EVENT_NO");
+                var query = string.Format($"UPDATE [{_configHelper.DATABASENAME}].[dbo].[IM_ADJ_HIST] SET QTY=@QTY WHERE EVENT_NO=@EVENT_NO");
                 using (var cmd = new System.Data.SqlClient.SqlCommand(query, conn))
                 {
                     cmd.CommandTimeout = 1200;
