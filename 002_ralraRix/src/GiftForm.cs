@@ -417,7 +417,7 @@ namespace ralraRix
                         // A failed status stops here only when the message is blank or reports an
                         // unprovisioned card; any other failure message carries on into the
                         // balance handling below, using the response's balance.
-                        if (response.Status != PaymentEngine.TenderResponseStatus.E_SUCCESS)
+                        if (response.Status != PaymentEngine.CardRequestStatus.Approved)
                         {
                             if (string.IsNullOrWhiteSpace(response.Message) ||
                                 response.Message.Contains("Gift card is not provisioned"))
@@ -503,7 +503,7 @@ namespace ralraRix
                     // For Activate and Credit the status of the balance response alone decides the
                     // outcome; no further service call is made, and success closes with OK.
                     case TenderActions.Activate:
-                        if (response.Status != PaymentEngine.TenderResponseStatus.E_SUCCESS)
+                        if (response.Status != PaymentEngine.CardRequestStatus.Approved)
                         {
                             MessageBox.Show(this,
                                 string.Format("Unable to prepare card {0} for activation.",
@@ -525,7 +525,7 @@ namespace ralraRix
                         }
                         break;
                     case TenderActions.Credit:
-                        if (response.Status != PaymentEngine.TenderResponseStatus.E_SUCCESS)
+                        if (response.Status != PaymentEngine.CardRequestStatus.Approved)
                         {
                             MessageBox.Show(this,
                                 string.Format("Unable to prepare card {0} for increment.",
@@ -542,7 +542,7 @@ namespace ralraRix
                         }
                         break;
                     case TenderActions.Charge:
-                        if (response.Status != PaymentEngine.TenderResponseStatus.E_SUCCESS)
+                        if (response.Status != PaymentEngine.CardRequestStatus.Approved)
                         {
                             MessageBox.Show(this,
                                 string.Format("Unable to prepare card {0} for charge.",

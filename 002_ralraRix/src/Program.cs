@@ -12,7 +12,6 @@
  * anything using _service or _paymentService.
  */
 using lorlaVel.Connectors;
-using lorlaVel.Connectors.GridHelper.Helpers;
 using lorlaVel.Connectors.LoyaltyEngine;
 using ralraRix.Helper;
 using ralraRix.PaymentEngine;
@@ -123,6 +122,8 @@ namespace ralraRix
                     // Needs _helper from CheckPrerequisites. A keystroke that cannot be delivered
                     // throws out of SendKeyStroke and leaves Main through the outer finally; a
                     // blank KEY_STROKE only shows a message and the run continues.
+                    // The browser environment is created meanwhile, for the pages opened later.
+                    SnippetWebViewWarmup.Begin();
                     ResetCurrentCart();
                     SendKeyStroke();
                 }
@@ -224,6 +225,16 @@ namespace ralraRix
                 }
             }
 
+            // Neither the configuration nor the arguments gave the codes: read them from
+            // Counterpoint's Station/Store labels.
+            if (string.IsNullOrWhiteSpace(POSLibrary.Helpers.Configurations.Instance.DEVICE_CODE)
+                && string.IsNullOrWhiteSpace(POSLibrary.Helpers.Configurations.Instance.STORE_CODE)
+                && CounterpointUIReader.TryReadStation(out string deviceCode, out string storeCode))
+            {
+                POSLibrary.Helpers.Configurations.Instance.DEVICE_CODE = deviceCode;
+                POSLibrary.Helpers.Configurations.Instance.STORE_CODE = storeCode;
+            }
+
             // Runs after the codes are filled; both test-pass flags decide whether the run may
             // continue.
             if (!CheckForAllSettings())
@@ -232,7 +243,8 @@ namespace ralraRix
             // From here on _logger is the shared instance and _helper is usable.
             CreateLoggerAndDBHelper();
 
-            return true;
+            // Loads the BLITDIS/BLORDIS ids every action passes on.
+            return CheckDiscountSets();
         }
 
         private static bool CompleteNetworkSetup(bool isVoidTicket)
@@ -407,7 +419,7 @@ namespace ralraRix
 
                     // A non-success status is logged but the row is still deleted below; only an
                     // exception thrown by the call keeps the row.
-                    if (response.Status != CardStatusEnum.Success)
+                    if (response.Status != CardRequestStatus.Approved)
                     {
                         _logger.WriteLogError(new Exception("Unable to Unauthorize Payment."),
                             "Response Status: " + response.Status.ToString() + " Response Message: " + response.Message);
@@ -439,7 +451,7 @@ namespace ralraRix
 
                     var response = await _paymentService.UnauthorizeAsync(transCode, POSLibrary.Helpers.Configurations.Instance.STORE_CODE, POSLibrary.Helpers.Configurations.Instance.DEVICE_CODE, cancelToken).ConfigureAwait(false);
 
-                    if (response.Status != CardStatusEnum.Success)
+                    if (response.Status != CardRequestStatus.Approved)
                     {
                         _logger.WriteLogError(new Exception("Unable to Unauthorize Payment."),
                             "Response Status: " + response.Status.ToString() + " Response Message: " + response.Message);
@@ -970,6 +982,7 @@ namespace ralraRix
                 STATION_ID = POSLibrary.Helpers.Configurations.Instance.DEVICE_CODE,
                 STORE_ID = POSLibrary.Helpers.Configurations.Instance.STORE_CODE,
                 SLS_REP = lorlaVelCart?.CashierCode,
+                TICKET_NO = lorlaVelCart?.SourceExternalId,
                 IsManager = isManager,
                 lorlaVelCart = lorlaVelCart ?? new Cart() { Uid = Guid.NewGuid() },
                 CustomerCategoryCode = POSLibrary.Helpers.Configurations.Instance.CUSTOMER_CATEGORY_CODE

@@ -15,7 +15,6 @@ using lorlaVel.Connectors;
 using lorlaVel.Connectors.LoyaltyEngine;
 using POSLibrary.Helpers;
 using POSLibrary.Models;
-using POSLibrary.Repositories;
 using System.Windows.Forms;
 using System.Threading;
 using System.Threading.Tasks;

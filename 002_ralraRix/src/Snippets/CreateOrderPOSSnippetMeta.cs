@@ -1,8 +1,7 @@
 /*
  * Opens the create-order page using the "/POS/CreateOrder?SessionKey=" path and the "createorder"
- * type. Unlike the plain snippet metas, it also does work when the page closes. OnClose builds a
- * new CartProcessor for the same ticket and services, with the same discount ids the base uses,
- * and runs the customer find-and-assign step on the ticket.
+ * type. Unlike the plain snippet metas, it also does work when the page closes. OnClose runs the
+ * customer find-and-assign step on the ticket with the same services and waits for it to end.
  */
 using System.Threading;
 using System.Threading.Tasks;
@@ -24,8 +23,8 @@ namespace ralraRix.Snippets
 
         public override void OnClose()
         {
-            var customerHelper = new CustomerHelper(new CartProcessor(Services, HoldTicket, DiscountSets.ItemLevelDiscountId, DiscountSets.OrderLevelDiscountId));
-            customerHelper.GetAndAssignFindCustomer(HoldTicket, null);
+            var customerHelper = new CustomerHelper(Services);
+            Task.Run(() => customerHelper.GetAndAssignFindCustomerAsync(HoldTicket, null)).Wait();
         }
     }
 }

@@ -12,6 +12,13 @@ namespace ralraRix.Snippets
     /// </summary>
     public class CustomerHelper
     {
+        private readonly LoyaltyEngineServices _services;
+
+        public CustomerHelper(LoyaltyEngineServices services)
+        {
+            _services = services;
+        }
+
         /// <summary>
         /// When no customer is passed, it is read from the service's cart whose source external id
         /// is the ticket number; without a customer code the method logs and returns without
@@ -21,7 +28,6 @@ namespace ralraRix.Snippets
         {
 
             var ticketNumber = holdTicket.TICKET_NO;
-            var _services = new LoyaltyEngineServices();
             var _logger = LoggerHelper.Instance;
             try
             {

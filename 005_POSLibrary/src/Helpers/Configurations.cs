@@ -50,7 +50,8 @@ namespace POSLibrary.Helpers
         public bool IS_DISCOUNT_SUMMARY { get; set; }
         public bool IS_CALCULATE_DISCOUNT_WARNING { get; set; }
 
-        public List<string> LOAD_GIFTCARD_ITEMS { get; set; }
+        // The gift card item codes under their older name: one setting with GiftCardCodes.
+        public List<string> LOAD_GIFTCARD_ITEMS { get => GiftCardCodes; set => GiftCardCodes = value; }
 
         public string NCR_USER_ID { get; set; }
         public string NCR_PASSWORD { get; set; }

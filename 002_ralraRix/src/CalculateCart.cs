@@ -12,7 +12,7 @@ using lorlaVel.Connectors.LoyaltyEngine;
 
 namespace ralraRix
 {
-	public partial class GetCart : Form
+	public partial class CalculateCart : Form
 	{
 		private readonly Func<CancellationToken?, System.Threading.Tasks.Task<CalculatedCart>> _getCartAsync;
 		public CalculatedCart CalculatedCart { get; private set; }
@@ -21,7 +21,7 @@ namespace ralraRix
 		private readonly int _bypass = 8; // Allow for cancel/bypass after X seconds
 		private CancellationTokenSource _cancelSource = new CancellationTokenSource();
 
-		public GetCart(Func<CancellationToken?, System.Threading.Tasks.Task<CalculatedCart>> getCartAsync)
+		public CalculateCart(Func<CancellationToken?, System.Threading.Tasks.Task<CalculatedCart>> getCartAsync)
 		{
 			Guard.NotNull(getCartAsync, nameof(getCartAsync));
 
@@ -47,7 +47,7 @@ namespace ralraRix
 			Close();
 		}
 
-		private async void GetCart_Load(object sender, EventArgs e)
+		private async void CalculateCart_Load(object sender, EventArgs e)
 		{
 			if (_delay > 0)
 			{

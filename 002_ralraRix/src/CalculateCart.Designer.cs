@@ -1,6 +1,6 @@
 namespace ralraRix
 {
-	partial class GetCart
+	partial class CalculateCart
 	{
 		/// <summary>
 		/// Required designer variable.
@@ -94,7 +94,7 @@ namespace ralraRix
 			this.bypassTimer.Interval = 1000;
 			this.bypassTimer.Tick += new System.EventHandler(this.bypassTimer_Tick);
 			// 
-			// GetCart
+			// CalculateCart
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 14F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -109,13 +109,13 @@ namespace ralraRix
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
-			this.Name = "GetCart";
+			this.Name = "CalculateCart";
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "lorlaVel Discounts";
 			this.TopMost = true;
-			this.Load += new System.EventHandler(this.GetCart_Load);
+			this.Load += new System.EventHandler(this.CalculateCart_Load);
 			this.ResumeLayout(false);
 		}
 		#endregion
