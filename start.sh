@@ -59,7 +59,7 @@ SQL
 </NCRStoreConnectorSettings>
 XML
   # 002's own settings, added to a file 003's service.sh wrote.
-  for kv in KEY_STROKE={F9} COMPLETE_BUTTON_KEY_STROKE={F12} LoyaltyTenderCode=LOY GiftCardTenderCode=GIFT CUSTOMER_CATEGORY_CODE=LOYAL; do
+  for kv in KEY_STROKE={F9} COMPLETE_BUTTON_KEY_STROKE={F12} LoyaltyTenderCode=LOY GiftCardTenderCode=GIFT CUSTOMER_CATEGORY_CODE=LOYAL GiftCardCodes="<Code>GC50</Code>"; do
     grep -q "<${kv%%=*}>" "$SETTINGS" || sed -i "\$ s|</[A-Za-z]*>\s*\$|<${kv%%=*}>${kv#*=}</${kv%%=*}>&|" "$SETTINGS"
   done
   if ! { [ -f "$INSTALL/register.pid" ] && kill -0 "$(cat "$INSTALL/register.pid")" 2>/dev/null; }; then
