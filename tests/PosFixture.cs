@@ -21,7 +21,7 @@ namespace Tests
     public sealed class PosFixture : IDisposable
     {
         public const string Store = "S1", Device = "D1";
-        public readonly StandIn Cloud = StandIn.Start(Path.Combine("stubs", "lorlaVelCloud", "bin", "Debug", "net10.0", "lorlaVelCloud.dll"));
+        public readonly StandIn Cloud = StandIn.StartCloud();
         public readonly StandIn Db = StandIn.StartSqlServer();
         public readonly string Install = Path.Combine(Path.GetTempPath(), "pos-" + Guid.NewGuid().ToString("N"));
         public readonly string AccessKey;

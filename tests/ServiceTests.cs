@@ -1,11 +1,9 @@
 using System;
 using System.Data.SqlClient;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -26,25 +24,15 @@ namespace Tests
     /// <summary>Both stand-ins for 003: the cloud and the register's SQL Server (its tables, the connector's, the POS enabled).</summary>
     public sealed class ServiceFixture : IDisposable
     {
-        public readonly StandIn Cloud = StandIn.Start(Path.Combine("stubs", "lorlaVelCloud", "bin", "Debug", "net10.0", "lorlaVelCloud.dll"));
-        public readonly string Db;
+        public readonly StandIn Cloud = StandIn.StartCloud();
+        public readonly StandIn SqlServer = StandIn.StartSqlServer();
+        public string Db => SqlServer.ConnectionString;
         public static readonly string ConfigDir = Path.Combine(new DirectoryInfo(AppContext.BaseDirectory).Parent.FullName, "lorlaVelConfig");
-        private readonly Process _sql;
         private readonly HttpClient _http = new HttpClient();
         private int _keys;
 
         public ServiceFixture()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            var db = Path.GetTempFileName();
-            File.Delete(db);
-            string R(string p) => "\"" + Path.Combine(Repo.Root, p) + "\"";
-            _sql = Process.Start(new ProcessStartInfo("dotnet", $"{R("stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll")} {port} \"{db}\" {R("stubs/SqlServer/counterpoint.sql")} {R("005_POSLibrary/sql/lorlaVelTables.sql")}") { UseShellExecute = false });
-            Db = $"Data Source=127.0.0.1,{port};Initial Catalog=CPSQL;User ID=sa;Password=x;Encrypt=false";
-            Repo.WaitFor(() => { try { using (new TcpClient("127.0.0.1", port)) return true; } catch (SocketException) { return false; } }, 30000);
             Sql("INSERT INTO lorlaVelConfiguration VALUES ('GIFT', 'LOYAL', 1)");
         }
 
@@ -98,7 +86,7 @@ namespace Tests
         public void Dispose()
         {
             Cloud.Dispose();
-            if (!_sql.HasExited) _sql.Kill();
+            SqlServer.Dispose();
         }
     }
 

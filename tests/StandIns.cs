@@ -13,12 +13,22 @@ namespace Tests
         public string BaseUrl { get; private set; }
         private Process _process;
 
-        public static StandIn Start(string dll, string args = "")
+        /// <summary>A loopback port nothing listens on now.</summary>
+        public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            return port;
+        }
+
+        /// <summary>The cloud stand-in (stubs/lorlaVelCloud).</summary>
+        public static StandIn StartCloud() => Start(Path.Combine("stubs", "lorlaVelCloud", "bin", "Debug", "net10.0", "lorlaVelCloud.dll"));
+
+        public static StandIn Start(string dll, string args = "")
+        {
+            var port = FreePort();
             var s = new StandIn { BaseUrl = "http://127.0.0.1:" + port };
             s._process = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(Repo.Root, dll)}\" --urls {s.BaseUrl} {args}") { UseShellExecute = false });
             using var http = new HttpClient();
@@ -34,10 +44,7 @@ namespace Tests
         /// <summary>The SQL Server stand-in (stubs/SqlServer) on a new database holding the register's and the connector's tables.</summary>
         public static StandIn StartSqlServer()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = FreePort();
             var db = Path.Combine(Path.GetTempPath(), "counterpoint-" + Guid.NewGuid().ToString("N") + ".db");
             string Quoted(string path) => "\"" + Path.Combine(Repo.Root, path) + "\"";
             var s = new StandIn { _database = db, ConnectionString = $"Data Source=127.0.0.1,{port};Initial Catalog=CPSQL;User ID=sa;Password=sa;Encrypt=false" };
@@ -62,7 +69,7 @@ namespace Tests
     /// <summary>The cloud stand-in (stubs/lorlaVelCloud), one per test class.</summary>
     public sealed class CloudFixture : IDisposable
     {
-        public readonly StandIn Cloud = StandIn.Start(Path.Combine("stubs", "lorlaVelCloud", "bin", "Debug", "net10.0", "lorlaVelCloud.dll"));
+        public readonly StandIn Cloud = StandIn.StartCloud();
         public void Dispose() => Cloud.Dispose();
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
@@ -20,10 +19,7 @@ namespace Tests
         public WebhookTests(ServiceFixture f)
         {
             _f = f;
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            var port = StandIn.FreePort();
             _host = CounterpointWebhookHost.Program.Start(port);
             _url = $"http://127.0.0.1:{port}/api/webhooks/";
         }
