@@ -1,4 +1,3 @@
-using System.Data.SqlClient;
 using POSLibrary.Helpers;
 using POSLibrary.Models;
 using Xunit;
@@ -20,20 +19,14 @@ namespace Tests
                 Assert.False(DiscountSets.IsDiscountSets());
                 Assert.Null(DiscountSets.ItemLevelDiscountId);
 
-                Exec(sql, "INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD) VALUES (100000000000001, 'BLITDIS')");
+                sql.Sql("INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD) VALUES (100000000000001, 'BLITDIS')");
                 Assert.False(DiscountSets.IsDiscountSets());
                 Assert.Equal("100000000000001", DiscountSets.ItemLevelDiscountId);
 
-                Exec(sql, "INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD) VALUES (100000000000002, 'BLORDIS')");
+                sql.Sql("INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD) VALUES (100000000000002, 'BLORDIS')");
                 Assert.True(DiscountSets.IsDiscountSets());
                 Assert.Equal("100000000000002", DiscountSets.OrderLevelDiscountId);
             }
-        }
-
-        private static void Exec(StandIn sql, string statement)
-        {
-            using (var con = new SqlConnection(sql.ConnectionString))
-            using (var cmd = new SqlCommand(statement, con)) { con.Open(); cmd.ExecuteNonQuery(); }
         }
     }
 }

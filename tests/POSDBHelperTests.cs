@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using lorlaVel.Connectors.LoyaltyEngine;
 using POSLibrary.Helpers;
@@ -24,16 +23,7 @@ namespace Tests
         }
 
         /// <summary>A statement run as the register does; @p0, @p1… are the values.</summary>
-        public object Run(string sql, params object[] values)
-        {
-            using (var con = new SqlConnection(Sql.ConnectionString))
-            using (var cmd = new SqlCommand(sql, con))
-            {
-                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                con.Open();
-                return cmd.ExecuteScalar();
-            }
-        }
+        public object Run(string sql, params object[] values) => Sql.Sql(sql, values);
 
         /// <summary>A cart as the register writes it at hold/recall (updated flag on) for ticket 7.</summary>
         public Guid HeldCart()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -131,21 +130,9 @@ namespace Tests
         }
 
         /// <summary>A statement on the register's database with values @p0, @p1, ...; the first column of the first row.</summary>
-        public object Sql(string sql, params object[] values) => Rows(sql, values).FirstOrDefault()?[0];
+        public object Sql(string sql, params object[] values) => Db.Sql(sql, values);
 
-        public List<object[]> Rows(string sql, params object[] values)
-        {
-            using (var c = new SqlConnection(Db.ConnectionString))
-            using (var cmd = new SqlCommand(sql, c))
-            {
-                for (var i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                c.Open();
-                var rows = new List<object[]>();
-                using (var r = cmd.ExecuteReader())
-                    while (r.Read()) { var row = new object[r.FieldCount]; r.GetValues(row); rows.Add(row); }
-                return rows;
-            }
-        }
+        public List<object[]> Rows(string sql, params object[] values) => Db.Rows(sql, values);
 
         /// <summary>The cloud's reply envelope (JSON) for GET or POST of a path on the cloud stand-in.</summary>
         public JObject Get(string path) => JObject.Parse(_http.GetAsync(Cloud.BaseUrl + path).Result.Content.ReadAsStringAsync().Result);

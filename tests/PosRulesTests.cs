@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
@@ -36,19 +35,9 @@ namespace Tests
         private void Card(string number, decimal balance) =>
             new HttpClient().PostAsync($"{_url}/stand-in/PaymentEngine/Cards?cardNumber={number}&balance={balance}", null).Result.EnsureSuccessStatusCode();
 
-        private List<string> DiscountRows(Guid uid)
-        {
-            using (var con = new SqlConnection(_db.Sql.ConnectionString))
-            using (var cmd = new SqlCommand("SELECT LineExternalId, Discount, DiscountPercent, DiscountSequenceNumber FROM lorlaVelCartLineDiscounts WHERE CartUid=@p0 ORDER BY DiscountSequenceNumber", con))
-            {
-                cmd.Parameters.AddWithValue("@p0", uid);
-                con.Open();
-                var rows = new List<string>();
-                using (var r = cmd.ExecuteReader())
-                    while (r.Read()) rows.Add($"{r[0]}:{Convert.ToDecimal(r[1]):0.00}:{Convert.ToDecimal(r[2]):0.###}:{r[3]}");
-                return rows;
-            }
-        }
+        private List<string> DiscountRows(Guid uid) =>
+            _db.Sql.Rows("SELECT LineExternalId, Discount, DiscountPercent, DiscountSequenceNumber FROM lorlaVelCartLineDiscounts WHERE CartUid=@p0 ORDER BY DiscountSequenceNumber", uid)
+                .Select(r => $"{r[0]}:{Convert.ToDecimal(r[1]):0.00}:{Convert.ToDecimal(r[2]):0.###}:{r[3]}").ToList();
 
         [Fact]
         public void DiscountRowsAreRoundedNumberedAndFiltered()

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -52,11 +51,7 @@ namespace Tests
             return key;
         }
 
-        public object Sql(string sql)
-        {
-            using (var c = new SqlConnection(Db))
-            using (var cmd = new SqlCommand(sql, c)) { c.Open(); return cmd.ExecuteScalar(); }
-        }
+        public object Sql(string sql) => SqlServer.Sql(sql);
 
         public HttpResponseMessage GetRaw(string path) => _http.GetAsync(Cloud.BaseUrl + path).Result;
         public JToken Get(string path) => JObject.Parse(GetRaw(path).Content.ReadAsStringAsync().Result)["data"];

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -56,6 +59,23 @@ namespace Tests
         }
 
         public string ConnectionString { get; private set; }
+
+        /// <summary>A statement on the SQL Server stand-in with values @p0, @p1, ...; the first column of the first row.</summary>
+        public object Sql(string sql, params object[] values) => Rows(sql, values).FirstOrDefault()?[0];
+
+        public List<object[]> Rows(string sql, params object[] values)
+        {
+            using (var c = new SqlConnection(ConnectionString))
+            using (var cmd = new SqlCommand(sql, c))
+            {
+                for (var i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
+                c.Open();
+                var rows = new List<object[]>();
+                using (var r = cmd.ExecuteReader())
+                    while (r.Read()) { var row = new object[r.FieldCount]; r.GetValues(row); rows.Add(row); }
+                return rows;
+            }
+        }
         private string _database;
 
         public void Dispose()
