@@ -92,10 +92,7 @@ namespace Tests
             Sql("INSERT INTO PS_DOC_HDR_TOT (DOC_ID, SAL_LIN_TOT, SUB_TOT, TAX_AMT, TOT, TOT_TND) VALUES (@p0, @p1, @p1, 0, @p1, 0)", doc, total);
             Sql("INSERT INTO lorlaVelCarts (CartUid, StoreCode, DeviceCode, DocId, TicketNumber, SourceExternalId, CashierCode, CustomerCode) VALUES (@p0, @p1, @p2, @p3, @p4, @p4, 'MGR', @p5)", CartUid, Store, Device, doc, Ticket, customer);
             for (var i = 0; i < lines.Length; i++)
-            {
-                Sql("INSERT INTO PS_DOC_LIN (DOC_ID, LIN_SEQ_NO, LIN_TYP, ITEM_NO, DESCR, QTY_SOLD, PRC, EXT_PRC) VALUES (@p0, @p1, 'S', @p2, @p2, @p3, @p4, @p5)", doc, i + 1, lines[i].Code, lines[i].Qty, lines[i].Price, lines[i].Price * lines[i].Qty);
                 Sql("INSERT INTO lorlaVelCartLines (CartUid, ExternalId, ProductCode, ProductName, Price, SalePrice, Quantity) VALUES (@p0, @p1, @p2, @p2, @p3, @p3, @p4)", CartUid, (i + 1).ToString(), lines[i].Code, lines[i].Price, lines[i].Qty);
-            }
             return CartUid;
         }
 

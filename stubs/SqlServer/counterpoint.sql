@@ -87,12 +87,6 @@ CREATE TABLE PS_DOC_HDR (DOC_ID bigint NOT NULL PRIMARY KEY, DOC_TYP varchar(1) 
     DOC_GUID uniqueidentifier NULL, ROW_TS timestamp);
 CREATE TABLE PS_DOC_HDR_TOT (DOC_ID bigint NOT NULL PRIMARY KEY, SAL_LIN_TOT decimal(15, 2) NULL, SUB_TOT decimal(15, 2) NULL,
     TAX_AMT decimal(15, 2) NULL, TOT decimal(15, 2) NULL, TOT_TND decimal(15, 2) NULL);
-CREATE TABLE PS_DOC_LIN (DOC_ID bigint NOT NULL, LIN_SEQ_NO int NOT NULL, LIN_TYP varchar(1) NULL, ITEM_NO varchar(20) NULL, DESCR varchar(30) NULL,
-    CATEG_COD varchar(10) NULL, SUBCAT_COD varchar(10) NULL, QTY_SOLD decimal(15, 4) NULL, ORIG_QTY decimal(15, 4) NULL,
-    PRC decimal(15, 4) NULL, PRC_1 decimal(15, 4) NULL, EXT_PRC decimal(15, 2) NULL, TAX_AMT_ALLOC decimal(15, 2) NULL,
-    DIM_1_UPR varchar(15) NULL, DIM_2_UPR varchar(15) NULL, DIM_3_UPR varchar(15) NULL, ROW_TS timestamp, PRIMARY KEY (DOC_ID, LIN_SEQ_NO));
-CREATE TABLE PS_DOC_DISC (DOC_ID bigint NOT NULL, LIN_SEQ_NO int NULL, DISC_SEQ_NO int NOT NULL, APPLY_TO varchar(1) NOT NULL,
-    DISC_ID bigint NULL, DISC_TYP varchar(1) NULL, DISC_AMT decimal(15, 2) NULL, DISC_PCT decimal(9, 4) NULL);
 -- Ticket history (completed tickets), the hold/quote link and voids
 CREATE TABLE PS_TKT_HIST (DOC_ID bigint NOT NULL PRIMARY KEY, STR_ID varchar(10) NULL, STA_ID varchar(10) NULL, EVENT_NO bigint NULL,
     TKT_NO varchar(15) NULL, TKT_TYP varchar(1) NULL, DOC_TYP varchar(1) NULL, DOC_GUID uniqueidentifier NULL, TKT_DT datetime NULL,
