@@ -100,11 +100,7 @@ namespace DataSyncService.ConnectorFramework
             {
                 case "Category": return new CategoryProcessor(context);
                 case "CustomFieldListValue": return new CustomFieldProcessor(context);
-                case "Product":
-                    // Product keeps its variant codes in the connector's own table.
-                    var processor = new ProductProcessor(context);
-                    new ProductDBHelper(new ConfigurationHelper()).CreateGridItemsDbTable();
-                    return processor;
+                case "Product": return new ProductProcessor(context);
                 case "ProductMatrix": return new ProductMatrixProcessor(context);
                 case "ProductVariant": return new ProductVariantProcessor(context);
                 case "Supplier": return new ProductSupplierProcessor(context);

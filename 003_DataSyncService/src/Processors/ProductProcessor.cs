@@ -35,6 +35,8 @@ namespace DataSyncService.Processors
         public ProductProcessor(IConnectorContext context) : base(context)
         {
             _helper = new ProductDBHelper(_configuration);
+            // Product keeps its variant codes in the connector's own table.
+            _helper.CreateGridItemsDbTable();
         }
 
         /// <summary>
