@@ -133,12 +133,8 @@ namespace ralraRix
             Enabled = false;
             try
             {
-                await Task.Run(() =>
-                {
-                    using (var connection = new SqlConnection(_configuration.DATABASE_CONNECTION_STR))
-                        connection.Open();
-                    DiscountSets.SetDiscountsSettings(_configuration);
-                }).ConfigureAwait(true);
+                // Opening the database is the test; the discount codes are created when missing.
+                await Task.Run(() => DiscountSets.SetDiscountsSettings(_configuration)).ConfigureAwait(true);
                 _configuration.IS_NCR_SETTINGS_TESTPASS = true;
             }
             catch (Exception ex)
