@@ -10,10 +10,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export LD_LIBRARY_PATH="$PWD/stubs/user32/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
 export MONO_IOMAP=all
-INSTALL="${INSTALL:-/tmp/lorlaVelRun}" CLOUD_PORT="${CLOUD_PORT:-5080}" SQL_PORT="${SQL_PORT:-14330}" ACCESS_KEY="${ACCESS_KEY:-standin-access-key}"
-CLOUD="http://127.0.0.1:$CLOUD_PORT" CS="Data Source=127.0.0.1,$SQL_PORT;Initial Catalog=CPSQL;User ID=sa;Password=standin;Encrypt=false"
-enc() { printf %s "$1" | openssl enc -aes-256-cbc -a -A -K 6c6f726c6156656c2d4e43522d53746f72652d436f6e6e6563746f722d4b6579 -iv 6c6f726c6156656c2d49562d30303031; }
-listening() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
+REPO="$PWD" INSTALL="${INSTALL:-/tmp/lorlaVelRun}" CLOUD_PORT="${CLOUD_PORT:-5080}" SQL_PORT="${SQL_PORT:-14330}" ACCESS_KEY="${ACCESS_KEY:-standin-access-key}"
+. stubs/standins.sh
 wait_for() { for _ in $(seq 60); do eval "$1" && return 0; sleep 0.5; done; echo "timed out: $1" >&2; return 1; }
 post() { curl -sf -X POST -H Content-Type:application/json -d "${2:-}" "$CLOUD$1" >/dev/null; }
 ralraRix() {
@@ -21,9 +19,7 @@ ralraRix() {
   [ -n "${DISPLAY:-}" ] || { echo "DISPLAY is not set (e.g. Xvfb :99 & export DISPLAY=:99)" >&2; exit 2; }
   mkdir -p "$INSTALL/ralraRix" "$INSTALL/lorlaVelConfig"
   cp -r 002_ralraRix/bin/Debug/net48/. "$INSTALL/ralraRix/"
-  if ! listening "$CLOUD_PORT"; then
-    nohup dotnet stubs/lorlaVelCloud/bin/Debug/net10.0/lorlaVelCloud.dll --urls "$CLOUD" >"$INSTALL/cloud.out" 2>&1 & echo $! >"$INSTALL/cloud.pid"
-    wait_for "listening $CLOUD_PORT"
+  if start_cloud; then
     post /stand-in/LoyaltyEngine/Seed '{"Customers":[{"Code":"C100","FirstName":"Ann","LoyaltyCardNumber":"L100","DiscountPercent":10,"LoyaltyBalance":25}],"Coupons":[{"Code":"SAVE5","Amount":5}]}'
   fi
   # The access key 003 uses too; a key without a device gets sessions for the devices seeded.
@@ -44,20 +40,9 @@ INSERT INTO lorlaVelCarts (CartUid, StoreCode, DeviceCode, DocId, TicketNumber, 
 INSERT INTO lorlaVelCartLines (CartUid, ExternalId, ProductCode, ProductName, Price, SalePrice, Quantity) SELECT '6f9619ff-8b86-d011-b42d-00c04fc96401', '1', 'SKU1', 'Shirt', 20, 20, 1 WHERE NOT EXISTS (SELECT 1 FROM lorlaVelCartLines WHERE ExternalId='1' AND CartUid='6f9619ff-8b86-d011-b42d-00c04fc96401');
 INSERT INTO lorlaVelCartLines (CartUid, ExternalId, ProductCode, ProductName, Price, SalePrice, Quantity) SELECT '6f9619ff-8b86-d011-b42d-00c04fc96401', '2', 'SKU2', 'Socks', 10, 10, 2 WHERE NOT EXISTS (SELECT 1 FROM lorlaVelCartLines WHERE ExternalId='2' AND CartUid='6f9619ff-8b86-d011-b42d-00c04fc96401');
 SQL
-    nohup dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll "$SQL_PORT" "$INSTALL/counterpoint.db" stubs/SqlServer/counterpoint.sql \
-      005_POSLibrary/sql/lorlaVelTables.sql "$INSTALL/ralraRix-seed.sql" >"$INSTALL/sql.out" 2>&1 & echo $! >"$INSTALL/sql.pid"
-    wait_for "listening $SQL_PORT"
+    start_sql "$INSTALL/ralraRix-seed.sql"
   fi
-  SETTINGS="$INSTALL/lorlaVelConfig/NCRStoreConnectorSettings-V-0001.xml"
-  [ -f "$SETTINGS" ] || cat >"$SETTINGS" <<XML
-<NCRStoreConnectorSettings>
-  <EnablebLoyal>true</EnablebLoyal><LOGIN_DOMAIN>standin</LOGIN_DOMAIN><ACCESS_KEY>$(enc "$ACCESS_KEY")</ACCESS_KEY><API_KEY>standin-api-key</API_KEY>
-  <API_KEY_TYPE>Service</API_KEY_TYPE><DATABASE_CONNECTION_STR>$(enc "$CS")</DATABASE_CONNECTION_STR><DATASOURCE>127.0.0.1,$SQL_PORT</DATASOURCE>
-  <DATABASENAME>CPSQL</DATABASENAME><USERID>sa</USERID><PASSWORD>$(enc standin)</PASSWORD><DomainUrl>$CLOUD</DomainUrl>
-  <NCR_API_PW></NCR_API_PW><NCR_API_UserID></NCR_API_UserID><NCR_API_ApiUrl></NCR_API_ApiUrl>
-  <IS_LORLAVEL_SETTINGS_TESTPASS>true</IS_LORLAVEL_SETTINGS_TESTPASS><IS_NCR_SETTINGS_TESTPASS>true</IS_NCR_SETTINGS_TESTPASS><IS_NCR_API_TESTPASS>false</IS_NCR_API_TESTPASS>
-</NCRStoreConnectorSettings>
-XML
+  write_settings
   # 002's own settings, added to a file 003's service.sh wrote.
   for kv in KEY_STROKE={F9} COMPLETE_BUTTON_KEY_STROKE={F12} LoyaltyTenderCode=LOY GiftCardTenderCode=GIFT CUSTOMER_CATEGORY_CODE=LOYAL GiftCardCodes="<Code>GC50</Code>"; do
     grep -q "<${kv%%=*}>" "$SETTINGS" || sed -i "\$ s|</[A-Za-z]*>\s*\$|<${kv%%=*}>${kv#*=}</${kv%%=*}>&|" "$SETTINGS"
@@ -73,6 +58,6 @@ XML
 case "${1:-}" in
   closeholdwindow) exec mono 006_CloseCounterpointHoldWindow/bin/Debug/net48/CloseCounterpointHoldWindow.exe ;;
   ralraRix) [ $# -ge 2 ] || { echo "usage: ./start.sh ralraRix ACTION [DEVICE STORE]" >&2; exit 2; }; shift; ralraRix "$@" ;;
-  ralraRix-stop) for p in register cloud sql; do [ -f "$INSTALL/$p.pid" ] && { kill "$(cat "$INSTALL/$p.pid")" 2>/dev/null || true; rm -f "$INSTALL/$p.pid"; }; done ;;
+  ralraRix-stop) stop_pids register cloud sql ;;
   *) echo "usage: ./start.sh closeholdwindow | ralraRix ACTION [DEVICE STORE] | ralraRix-stop" >&2; exit 2 ;;
 esac
