@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
-using POSLibrary.Helpers;
 
 namespace Tests
 {
@@ -50,13 +49,8 @@ namespace Tests
                 "INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD, DISC_DESCR) VALUES (100000000000002, 'BLORDIS', 'lorlaVel order')",
                 "INSERT INTO PS_PAY_COD (PAY_COD, DESCR) VALUES ('LOY', 'Loyalty')", "INSERT INTO PS_PAY_COD (PAY_COD, DESCR) VALUES ('GIFT', 'Gift card')" })
                 Sql(sql);
-            string E(string s) => CryptoGraphyHelper.EncryptPlainTextToCipherText(s);
-            Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
-            File.WriteAllText(SettingsFile, $"<NCRStoreConnectorSettings><EnablebLoyal>true</EnablebLoyal><LOGIN_DOMAIN>standin</LOGIN_DOMAIN><ACCESS_KEY>{E(AccessKey)}</ACCESS_KEY>" +
-                $"<API_KEY>a</API_KEY><API_KEY_TYPE>Service</API_KEY_TYPE><DATABASE_CONNECTION_STR>{E(Db.ConnectionString)}</DATABASE_CONNECTION_STR><DATASOURCE/><DATABASENAME>CPSQL</DATABASENAME>" +
-                $"<USERID/><PASSWORD/><DomainUrl>{Cloud.BaseUrl}</DomainUrl><NCR_API_PW/><NCR_API_UserID/><NCR_API_ApiUrl/><IS_LORLAVEL_SETTINGS_TESTPASS>true</IS_LORLAVEL_SETTINGS_TESTPASS>" +
-                "<IS_NCR_SETTINGS_TESTPASS>true</IS_NCR_SETTINGS_TESTPASS><IS_NCR_API_TESTPASS>false</IS_NCR_API_TESTPASS><KEY_STROKE>{F9}</KEY_STROKE><COMPLETE_BUTTON_KEY_STROKE>{F12}</COMPLETE_BUTTON_KEY_STROKE>" +
-                "<LoyaltyTenderCode>LOY</LoyaltyTenderCode><GiftCardTenderCode>GIFT</GiftCardTenderCode><CUSTOMER_CATEGORY_CODE>LOYAL</CUSTOMER_CATEGORY_CODE><GiftCardCodes><Code>GC50</Code></GiftCardCodes></NCRStoreConnectorSettings>");
+            StandIn.WriteSettings(SettingsFile, "standin", AccessKey, Db.ConnectionString, Cloud.BaseUrl, extra: "<KEY_STROKE>{F9}</KEY_STROKE><COMPLETE_BUTTON_KEY_STROKE>{F12}</COMPLETE_BUTTON_KEY_STROKE>" +
+                "<LoyaltyTenderCode>LOY</LoyaltyTenderCode><GiftCardTenderCode>GIFT</GiftCardTenderCode><CUSTOMER_CATEGORY_CODE>LOYAL</CUSTOMER_CATEGORY_CODE><GiftCardCodes><Code>GC50</Code></GiftCardCodes>");
             var title = $"NCR Counterpoint - Station: {Device} Store: {Store}";
             _register = Process.Start(new ProcessStartInfo("xterm", $"-T \"{title}\" -e mono \"{Path.Combine(Repo.Root, "stubs", "register", "bin", "Debug", "net48", "Register.exe")}\" \"{Db.ConnectionString}\" {Store} {Device} \"{KeyLog}\"") { UseShellExecute = false });
             if (!Repo.WaitFor(() => File.Exists(KeyLog) && FindWindow(null, title) != IntPtr.Zero, 20000)) { Dispose(); throw new TimeoutException("register window stand-in did not start"); }

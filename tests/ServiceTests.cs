@@ -15,7 +15,6 @@ using lorlaVel.ConnectorFramework;
 using lorlaVel.Connectors;
 using lorlaVel.Connectors.Grid;
 using Newtonsoft.Json.Linq;
-using POSLibrary.Helpers;
 using Xunit;
 
 namespace Tests
@@ -40,13 +39,7 @@ namespace Tests
         {
             key = key ?? "svc" + ++_keys + Guid.NewGuid().ToString("N").Substring(0, 6);
             Post($"/stand-in/Grid/AccessKeys/{key}?loginDomain={key}", "");
-            string E(string s) => CryptoGraphyHelper.EncryptPlainTextToCipherText(s);
-            string B(bool b) => b ? "true" : "false";
-            Directory.CreateDirectory(ConfigDir);
-            File.WriteAllText(Path.Combine(ConfigDir, "NCRStoreConnectorSettings-V-0001.xml"), $"<C><EnablebLoyal>{B(enabled)}</EnablebLoyal><LOGIN_DOMAIN>{key}</LOGIN_DOMAIN>" +
-                $"<ACCESS_KEY>{E(key)}</ACCESS_KEY><API_KEY>a</API_KEY><API_KEY_TYPE>Service</API_KEY_TYPE><DATABASE_CONNECTION_STR>{E(Db)}</DATABASE_CONNECTION_STR>" +
-                $"<DATASOURCE/><DATABASENAME>CPSQL</DATABASENAME><USERID/><PASSWORD/><DomainUrl>{Cloud.BaseUrl}</DomainUrl><NCR_API_PW/><NCR_API_UserID/><NCR_API_ApiUrl/>" +
-                $"<IS_LORLAVEL_SETTINGS_TESTPASS>{B(testPass)}</IS_LORLAVEL_SETTINGS_TESTPASS><IS_NCR_SETTINGS_TESTPASS>true</IS_NCR_SETTINGS_TESTPASS><IS_NCR_API_TESTPASS>false</IS_NCR_API_TESTPASS></C>");
+            StandIn.WriteSettings(Path.Combine(ConfigDir, "NCRStoreConnectorSettings-V-0001.xml"), key, key, Db, Cloud.BaseUrl, enabled, testPass);
             File.Delete(Path.Combine(ConfigDir, "NCRSubmitCartSettings.xml"));
             return key;
         }

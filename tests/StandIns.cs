@@ -26,6 +26,23 @@ namespace Tests
             return port;
         }
 
+        /// <summary>
+        /// The settings file both programs read, for the stand-ins: the connector enabled (or not), both tests passed (or the
+        /// lorlaVel one not), secrets encrypted as CryptoGraphyHelper does; extra elements appended as given.
+        /// </summary>
+        public static void WriteSettings(string file, string loginDomain, string accessKey, string connectionString, string cloudUrl,
+            bool enabled = true, bool testPass = true, string extra = "")
+        {
+            string E(string s) => POSLibrary.Helpers.CryptoGraphyHelper.EncryptPlainTextToCipherText(s);
+            string B(bool b) => b ? "true" : "false";
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, $"<NCRStoreConnectorSettings><EnablebLoyal>{B(enabled)}</EnablebLoyal><LOGIN_DOMAIN>{loginDomain}</LOGIN_DOMAIN>" +
+                $"<ACCESS_KEY>{E(accessKey)}</ACCESS_KEY><API_KEY>a</API_KEY><API_KEY_TYPE>Service</API_KEY_TYPE><DATABASE_CONNECTION_STR>{E(connectionString)}</DATABASE_CONNECTION_STR>" +
+                $"<DATASOURCE/><DATABASENAME>CPSQL</DATABASENAME><USERID/><PASSWORD/><DomainUrl>{cloudUrl}</DomainUrl><NCR_API_PW/><NCR_API_UserID/><NCR_API_ApiUrl/>" +
+                $"<IS_LORLAVEL_SETTINGS_TESTPASS>{B(testPass)}</IS_LORLAVEL_SETTINGS_TESTPASS><IS_NCR_SETTINGS_TESTPASS>true</IS_NCR_SETTINGS_TESTPASS><IS_NCR_API_TESTPASS>false</IS_NCR_API_TESTPASS>" +
+                extra + "</NCRStoreConnectorSettings>");
+        }
+
         /// <summary>The cloud stand-in (stubs/lorlaVelCloud).</summary>
         public static StandIn StartCloud() => Start(Path.Combine("stubs", "lorlaVelCloud", "bin", "Debug", "net10.0", "lorlaVelCloud.dll"));
 
