@@ -49,18 +49,19 @@ namespace Tests
                 new CartLine { Price = 5, Quantity = 2 },
                 new CartLine { Price = 10, Quantity = 1, Discount = 0.335m } } };
             processor.UpdatebLoyalCartTables(new CalculatedCart { Cart = cart });
-            // 0.34 + 0.34 is rounded per line; the last line gives back the cent the total 0.67 lacks; the order discount's percent is of the item discounts.
-            Assert.Equal(new[] { "1:0.34:0.034:7", "3:0.33:0.034:8", ":0.67:1:9" }, DiscountRows(uid));
+            // 0.34 + 0.34 is rounded per line; the last line gives back the cent the total 0.67 lacks; the order discount's percent is of the line totals (30).
+            Assert.Equal(new[] { "1:0.34:0.034:7", "3:0.33:0.034:8", ":0.67:0.022:9" }, DiscountRows(uid));
 
             cart.Lines = new List<CartLine> {
+                new CartLine { ExternalId = "3", Price = 10, Quantity = 1, Discount = 1, ExternallyAppliedDiscount = true },
                 new CartLine { ExternalId = "1", Price = 10, Quantity = -1, Discount = 1, ExternallyAppliedDiscount = true, DiscountReasonCode = "blitdis" },
-                new CartLine { ExternalId = "2", Price = 10, Quantity = -1, Discount = 1, ExternallyAppliedDiscount = true, DiscountReasonCode = "blordis" },
-                new CartLine { ExternalId = "3", Price = 10, Quantity = 1, Discount = 1, ExternallyAppliedDiscount = true } };
+                new CartLine { ExternalId = "2", Price = 10, Quantity = -1, Discount = 1, ExternallyAppliedDiscount = true, DiscountReasonCode = "blordis" } };
             cart.ExternallyAppliedDiscount = true;
             cart.Discount = -2;
             processor.UpdatebLoyalCartTables(new CalculatedCart { Cart = cart });
-            // Applied elsewhere: only a return line of BLITDIS (any case) and a negative order discount are written, and they replace the earlier rows.
-            Assert.Equal(new[] { "1:-1.00:0.1:7", ":-2.00:2:8" }, DiscountRows(uid));
+            // Applied elsewhere: only return lines of BLITDIS or BLORDIS (any case) and a negative order discount are written, they replace the
+            // earlier rows, and the last line takes nothing of the line not written.
+            Assert.Equal(new[] { "1:-1.00:0.1:7", "2:-1.00:0.1:8", ":-2.00:0.2:9" }, DiscountRows(uid));
 
             var unknown = Guid.NewGuid();
             processor.UpdatebLoyalCartTables(new CalculatedCart { Cart = new Cart { Uid = unknown, Discount = 1, Lines = new List<CartLine>() } });

@@ -94,6 +94,7 @@ namespace Tests
             _f.Setting("IS_DISCOUNT_SUMMARY", "false");
             Assert.Contains("lorlaVel Discount Summary", seen);
             Assert.Equal(new[] { "1:2.00", "2:2.00", ":5.00" }, Discounts());
+            Assert.Equal(0.125m, Convert.ToDecimal(_f.Sql("SELECT DiscountPercent FROM lorlaVelCartLineDiscounts WHERE CartUid=@p0 AND IsOrderDiscount = 1", _f.CartUid))); // 5.00 of 40.00
         }
 
         [Fact]

@@ -119,6 +119,8 @@ namespace Tests
             var key = _f.Settings();
             string a = Guid.NewGuid().ToString(), b = Guid.NewGuid().ToString(), old = Guid.NewGuid().ToString();
             Ticket(2001, a);
+            _f.Sql("UPDATE PS_TKT_HIST_LIN SET QTY_SOLD = 2 WHERE DOC_ID = 2001");
+            _f.Sql("INSERT INTO PS_TKT_HIST_DISC (DOC_ID, LIN_SEQ_NO, APPLY_TO, DISC_AMT) VALUES (2001, 1, 'H', 10)");
             Payment(a, "G1" + key, _f.Hold("G1" + key, 20));
             _f.Sql($"INSERT INTO lorlaVelNewGiftCards (CartUid, CardNumber, Amount) VALUES ('{a}', 'N{key}', 25)");
             _f.Sql($"INSERT INTO lorlaVelCarts (CartUid, DocId, SourceExternalId) VALUES ('{b}', 2002, 'T2002')");
@@ -130,7 +132,8 @@ namespace Tests
             await Run<bool>(s, "ConnectorCheckinAsync");
             await Run(s, "SubmitCartsAsync");
 
-            Assert.Equal(a, (string)_f.Get($"/api/v4/{key}/Carts/BySourceExternalId?sourceExternalId=T2001")["Cart"]["Uid"]);
+            var cart = _f.Get($"/api/v4/{key}/Carts/BySourceExternalId?sourceExternalId=T2001")["Cart"];
+            Assert.Equal((a, 10m), ((string)cart["Uid"], (decimal)cart["Discount"])); // the order discount of a line of two, whole
             Assert.Equal(30m, _f.Balance("G1" + key));
             Assert.Equal(25m, _f.Balance("N" + key));
             Assert.Equal(50m, _f.Balance("G2" + key));
@@ -159,6 +162,14 @@ namespace Tests
             _f.Sql("INSERT INTO IM_SUBCAT_COD (CATEG_COD, SUBCAT_COD, DESCR) VALUES ('D4', 'S', 'ok')");
             _f.Sql("INSERT INTO IM_SUBCAT_COD (CATEG_COD, SUBCAT_COD, DESCR) VALUES ('NO4', 'S', 'no department')");
             _f.Post($"/stand-in/Grid/{key}/RemoteCommands", "[\"SELECT COUNT(*) AS N FROM IM_SUBCAT_COD WHERE CATEG_COD = 'D4'\"]");
+            // An export of +2 on the grid cell SHIRT~M (3 on hand at MAIN).
+            _f.Sql("INSERT INTO IM_LOC (LOC_ID, DESCR) VALUES ('MAIN', 'Main')");
+            _f.Sql("INSERT INTO SY_WRKGRP (WRKGRP_ID, THIS_LOC_ID, NXT_EVENT_NO) VALUES ('1', 'MAIN', 50)");
+            _f.Sql("INSERT INTO IM_ITEM (ITEM_NO, DESCR) VALUES ('SHIRT', 'Shirt')");
+            _f.Sql("INSERT INTO IM_INV (ITEM_NO, LOC_ID, QTY_ON_HND) VALUES ('SHIRT', 'MAIN', 3)");
+            _f.Sql("INSERT INTO IM_INV_CELL (ITEM_NO, LOC_ID, DIM_1_UPR, DIM_2_UPR, DIM_3_UPR, QTY_ON_HND) VALUES ('SHIRT', 'MAIN', 'M', '*', '*', 3)");
+            _f.Post($"/stand-in/Grid/{key}/Held/ProductVariant", "[{\"ProductCode\":\"SHIRT~M\",\"MatrixCode\":\"SHIRT\",\"DimensionValues\":[\"M\"]}]");
+            _f.Post($"/stand-in/Grid/{key}/Exports/InventoryTransaction", "[{\"Id\":7,\"InventoryLocationCode\":\"MAIN\",\"Lines\":[{\"ProductCode\":\"SHIRT~M\",\"Quantity\":2}]}]");
             var s = new Scheduler();
             await Run<bool>(s, "ConnectorCheckinAsync");
             await Run(s, "BackendConnectorAsync");
@@ -168,6 +179,7 @@ namespace Tests
             Assert.False(string.IsNullOrEmpty((string)grid["state"]["LastSyncCategory"]));
             Assert.Equal("[{\"N\":1}]", (string)grid["commands"][0]["Results"]);
             Assert.Contains("Category: ", _f.Get($"/stand-in/Logger/{key}")["events"].ToString());
+            Assert.Equal((5m, 2m), (Convert.ToDecimal(_f.Sql("SELECT QTY_ON_HND FROM IM_INV_CELL WHERE ITEM_NO = 'SHIRT'")), Convert.ToDecimal(_f.Sql("SELECT QTY FROM IM_ADJ_HIST_CELL WHERE ITEM_NO = 'SHIRT'"))));
         }
 
         [Fact]

@@ -177,19 +177,16 @@ namespace ralraRix.Helper
             DeletebLoyalTableRows(cart.Uid, "lorlaVelCartLineDiscounts");
             string itemDiscountId =  GetCPDiscountId("BLITDIS");
             string orderDiscountId = GetCPDiscountId("BLORDIS");
-            // Total of the unrounded item discounts, rounded once; the last line absorbs any gap
-            // between this and the sum of per-line rounded amounts.
-            decimal totalItemDiscount = Math.Round(cart.Lines.Sum(x => x.Discount * x.Quantity), 2, MidpointRounding.AwayFromZero);
+            // Total of the unrounded item discounts of the lines written below, rounded once; the
+            // last line absorbs any gap between this and the sum of per-line rounded amounts.
+            decimal totalItemDiscount = Math.Round(cart.Lines.Where(IsItemDiscountWritten).Sum(x => x.Discount * x.Quantity), 2, MidpointRounding.AwayFromZero);
             decimal itemDiscountRemainder = 0;
             for (int i = 0; i < cart.Lines.Count; i++)
             {
                 CartLine line = cart.Lines[i];
                 if (line.Discount == 0) 
                     continue;
-                // A line is written when its discount was not applied externally, or when it is a
-                // return line (negative quantity) whose reason code is BLITDIS, matched ignoring
-                // case, or BLORDIS, matched by exact case.
-                if (!line.ExternallyAppliedDiscount || (line.Quantity < 0 && !string.IsNullOrWhiteSpace(line.DiscountReasonCode) && (line.DiscountReasonCode.Equals("BLITDIS", StringComparison.InvariantCultureIgnoreCase)|| line.DiscountReasonCode.Equals("BLORDIS"))))
+                if (IsItemDiscountWritten(line))
                 {
                     currentExternalId++;
                     decimal lineItemDiscount = Math.Round(line.Discount * line.Quantity, 2, MidpointRounding.AwayFromZero);
@@ -218,14 +215,20 @@ namespace ralraRix.Helper
                 {
                     currentExternalId++;
                     decimal discount = Math.Round(cart.Discount, 2, MidpointRounding.AwayFromZero);
-                    decimal orderAmount = cart.Lines.Sum(x => x.Discount * x.Quantity);
-                    // The percent divides by the sum of item discounts, not by the line totals: an
-                    // order discount of 5 with item discounts of 10 gives 0.5.
+                    decimal orderAmount = cart.Lines.Sum(x => x.Price * x.Quantity);
+                    // The percent divides by the line totals: an order discount of 5 on 40 gives 0.125.
                     decimal percent = GetDiscountPercent(discount, orderAmount);
                     _posDBHelper.SaveCartLineDiscountTobLoyalTable(cart.Uid, null, true, discount, percent,
                     cart.DiscountReasonCode, orderDiscountId, "BLORDIS", null, currentExternalId);
                 }
             }
+        }
+
+        // A line is written when its discount was not applied externally, or when it is a return
+        // line (negative quantity) whose reason code is BLITDIS or BLORDIS, matched ignoring case.
+        static bool IsItemDiscountWritten(CartLine line)
+        {
+            return !line.ExternallyAppliedDiscount || (line.Quantity < 0 && !string.IsNullOrWhiteSpace(line.DiscountReasonCode) && (line.DiscountReasonCode.Equals("BLITDIS", StringComparison.InvariantCultureIgnoreCase)|| line.DiscountReasonCode.Equals("BLORDIS", StringComparison.InvariantCultureIgnoreCase)));
         }
 
         decimal GetDiscountPercent(decimal orderDiscount, decimal totalAmount)

@@ -456,9 +456,7 @@ namespace DataSyncService.Helper
                     cmd.Parameters.AddWithValue("@DIM_1_UPR", (!string.IsNullOrWhiteSpace(dim1)) ? dim1 : "*");
                     cmd.Parameters.AddWithValue("@DIM_2_UPR", (!string.IsNullOrWhiteSpace(dim2)) ? dim2 : "*");
                     cmd.Parameters.AddWithValue("@DIM_3_UPR", (!string.IsNullOrWhiteSpace(dim3)) ? dim3 : "*");
-                    // The quantity is negated before it is stored, so a line quantity of 4 becomes
-                    // -4 in the cell history.
-                    cmd.Parameters.AddWithValue("@QTY", -quantity);
+                    cmd.Parameters.AddWithValue("@QTY", quantity);
                     cmd.Parameters.AddWithValue("@QTY_ON_HND_BEFORE", qtyOnHndBefore);
                     cmd.Parameters.AddWithValue("@BAT_ID", "Web");
                     cmd.Parameters.AddWithValue("@SEQ_NO", seqNo);
@@ -515,7 +513,7 @@ namespace DataSyncService.Helper
         {
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {
-                var query = string.Format($"UPDATE [{_configHelper.DATABASENAME}].[dbo].[IM_ADJ_HIST] SET QTY=@QTY WHERE EVENT_NO=@EVENT_NO");
+                var query = string.Format($"UPDATE [{_configHelper.DATABASENAME}].[dbo].[IM_INV] SET QTY=@QTY WHERE EVENT_NO=@EVENT_NO");
                 using (var cmd = new System.Data.SqlClient.SqlCommand(query, conn))
                 {
                     cmd.CommandTimeout = 1200;

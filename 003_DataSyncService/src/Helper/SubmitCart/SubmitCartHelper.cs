@@ -168,9 +168,8 @@ namespace DataSyncService.Helper.SubmitCart
                 // would then throw, and the outer catch turns the whole cart into null.
                 cart.Lines = lines;
 
-                // Order-level discounts are summed from each line's OrderDiscount. That is a
-                // per-unit value, so for quantities other than 1 the sum is not the original
-                // discount total.
+                // Order-level discounts are summed from each line's per-unit OrderDiscount times its
+                // quantity, which gives the original discount total.
                 if (orderDiscount != 0m)
                 {
                     cart.Discount = orderDiscount;
@@ -314,7 +313,7 @@ namespace DataSyncService.Helper.SubmitCart
                     GetLineItemDiscount(orderHelper, orderLine, line);
                     // Read after GetLineItemDiscount, which may set it to a per-unit value. It
                     // stays 0 when there is no order discount.
-                    orderTotalDiscount += line.OrderDiscount;
+                    orderTotalDiscount += line.OrderDiscount * line.Quantity;
 
                     //Get TAX amount, if any
                     if (!string.IsNullOrEmpty(orderLine.TAX_AMT_ALLOC))
