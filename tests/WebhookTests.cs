@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -50,15 +51,21 @@ namespace Tests
             var key = _f.Settings();
             Assert.Equal("Unknown API key.", (string)Call("Provision", new { LoginDomain = key, ApiKey = "none" })["message"]);
             _f.Sql("DROP TABLE lorlaVelGridItemsCodes");
-            Assert.Equal("success", (string)Call("Provision", new { LoginDomain = key, ApiKey = ApiKey(key) })["status"]);
+            var apiKey = ApiKey(key);
+            Assert.Equal("success", (string)Call("Provision", new { LoginDomain = key, ApiKey = apiKey })["status"]);
             Assert.Equal(0L, Convert.ToInt64(_f.Sql("SELECT COUNT(*) FROM lorlaVelGridItemsCodes")));
+            // One key-dispenser request; the context's access key holds the uploaded log line.
+            var accessKey = (string)Assert.Single(_f.Get("/stand-in/ApiKeys/" + apiKey));
+            Assert.Contains("provisioned for " + key, _f.Get("/stand-in/Logger/" + accessKey)["events"].ToString());
         }
 
         [Fact]
-        public void DeprovisionTakesAKnownApiKey()
+        public void DeprovisionTakesAKnownApiKeyAndUploadsItsLogLine()
         {
             var key = _f.Settings();
-            Assert.Equal("success", (string)Call("Deprovision", new { LoginDomain = key, ApiKey = ApiKey(key) })["status"]);
+            var apiKey = ApiKey(key);
+            Assert.Equal("success", (string)Call("Deprovision", new { LoginDomain = key, ApiKey = apiKey })["status"]);
+            Assert.Contains("deprovisioned for " + key, _f.Get("/stand-in/Logger/" + (string)Assert.Single(_f.Get("/stand-in/ApiKeys/" + apiKey)))["events"].ToString());
         }
 
         [Fact]
@@ -76,7 +83,12 @@ namespace Tests
         }
 
         [Fact]
-        public void EntityFieldMappingInfoIsTheProcessorsList() => Assert.Empty(Call("EntityFieldMappingInfo")["data"]);
+        public void EntityFieldMappingInfoIsTheProcessorsList()
+        {
+            var data = Call("EntityFieldMappingInfo")["data"];
+            Assert.Equal(10, data.Count());
+            Assert.Equal(new[] { "Uid", "Code", "DepartmentCode", "Name", "ExternalId" }, data.Single(e => (string)e["EntityName"] == "Category")["FieldNames"].ToObject<string[]>());
+        }
 
         [Fact]
         public void ServiceStatusIs503WhenTheConnectorIsUnavailable()

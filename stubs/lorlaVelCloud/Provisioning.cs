@@ -65,5 +65,7 @@ public static class Provisioning
                 : Api.Error("InvalidApiKey", "Unknown API key.", r.LoginDomain));
         // Stand-in only: make an API key known.
         app.MapPost("/stand-in/ApiKeys/{apiKey}", (string apiKey, KeyState keys) => { keys.ApiKeys[apiKey] = true; return Api.Ok(); });
+        // Stand-in only: the access keys issued for an API key.
+        app.MapGet("/stand-in/ApiKeys/{apiKey}", (string apiKey, KeyState keys) => Api.Ok(keys.AccessKeys.Where(k => k.Value.ApiKey == apiKey).Select(k => k.Key).ToList()));
     }
 }

@@ -94,26 +94,34 @@ namespace DataSyncService.ConnectorFramework
             => results.All(r => r == BatchResult.Success) ? BatchResult.Success
                 : results.All(r => r == BatchResult.Failure) ? BatchResult.Failure : BatchResult.CompletedWithErrors;
 
-        public IEntitySyncProcessor EntitySyncProcessorFactory(IConnectorContext context, string entityName)
+        /// <summary>
+        /// The entities the dispatcher syncs, each named as its type, with the processor that fills it.
+        /// </summary>
+        private static readonly (Type Entity, Func<IConnectorContext, IEntitySyncProcessor> Create)[] EntityProcessors =
         {
-            switch (entityName)
-            {
-                case "Category": return new CategoryProcessor(context);
-                case "CustomFieldListValue": return new CustomFieldProcessor(context);
-                case "Product": return new ProductProcessor(context);
-                case "ProductMatrix": return new ProductMatrixProcessor(context);
-                case "ProductVariant": return new ProductVariantProcessor(context);
-                case "Supplier": return new ProductSupplierProcessor(context);
-                case "ReasonCode": return new ReasonCodeProcessor(context);
-                case "SOHAllocated": return new SOHAllocatedProcessor(context);
-                case "ShippingAddress": return new ShippingAddressProcessor(context);
-                case "InventoryTransaction": return new InventoryTransactionProcessor(context);
-                default: return null;
-            }
-        }
+            Of(c => new CategoryProcessor(c)),
+            Of(c => new CustomFieldProcessor(c)),
+            Of(c => new ProductProcessor(c)),
+            Of(c => new ProductMatrixProcessor(c)),
+            Of(c => new ProductVariantProcessor(c)),
+            Of(c => new ProductSupplierProcessor(c)),
+            Of(c => new ReasonCodeProcessor(c)),
+            Of(c => new SOHAllocatedProcessor(c)),
+            Of(c => new ShippingAddressProcessor(c)),
+            Of(c => new InventoryTransactionProcessor(c))
+        };
 
+        private static (Type, Func<IConnectorContext, IEntitySyncProcessor>) Of<T>(Func<IConnectorContext, CounterpointEntitySyncProcessor<T>> create) where T : lorlaVel.IEntity
+            => (typeof(T), create);
+
+        public IEntitySyncProcessor EntitySyncProcessorFactory(IConnectorContext context, string entityName)
+            => EntityProcessors.FirstOrDefault(p => p.Entity.Name == entityName).Create?.Invoke(context);
+
+        /// <summary>
+        /// One entry per entity the dispatcher syncs: its name and the properties of its type (needs no context).
+        /// </summary>
         public Task<IEnumerable<EntityFieldMappingInfo>> GetEntityFieldMappingInfoAsync()
-            => Task.FromResult(Enumerable.Empty<EntityFieldMappingInfo>());
+            => Task.FromResult(EntityProcessors.Select(p => new EntityFieldMappingInfo { EntityName = p.Entity.Name, FieldNames = p.Entity.GetProperties().Select(f => f.Name).ToList() }));
 
         public Task<IntegrationBatchProfile> StartIntegrationBatchAsync(string connectorName, string connectorVersion, string machineName)
             => _context.GridService.StartIntegrationBatchAsync(new StartIntegrationBatchCommand
