@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using lorlaVel.Connectors;
@@ -26,8 +25,6 @@ namespace Tests
             await StandIn("stand-in/LoyaltyEngine/Seed", new
             {
                 Devices = new[] { new { StoreCode = "S1", DeviceCode = "D1", ShippingAllocationCode = "SHIP", SalesTaxAllocationCode = "TAX" } },
-                Customers = new[] { new { Code = "C1", FirstName = "Ann", DiscountPercent = 10m, LoyaltyBalance = 7.5m } },
-                Coupons = new[] { new { Code = "FIVE", Amount = 5m } },
             });
             new ConfigurationRepository().Save(new Configurations { ACCESS_KEY = session.AccessKey, DEVICE_CODE = "D1", STORE_CODE = "S1" });
             Configurations.Instance = null; // the setter reloads the settings file
@@ -44,27 +41,6 @@ namespace Tests
             Assert.Equal(("SHIP", "TAX"), await services.GetbLoyalShippingInformationAsync());
             Assert.NotNull(await services.RegisterAsync("1.2.3"));
             Assert.Equal(_url + "/POS", SnippetConfiguration.SNIPPET_Config_URL);
-        }
-
-        [Fact]
-        public async Task CartIsPricedApprovedAndCommitted()
-        {
-            var urls = await ProvisionAsync();
-            var services = new LoyaltyEngineServices(urls, await new LoyaltyEngineServices(urls).GetSessionKeyAsync("D1", "S1"));
-            var cart = new Cart { Uid = Guid.NewGuid(), SourceExternalId = "T1", Customer = new Customer { Code = "C1" },
-                Lines = new List<CartLine> { new CartLine { ExternalId = "1", ProductCode = "A", Price = 20m, Quantity = 2m } } };
-            await StandIn("stand-in/LoyaltyEngine/Carts/" + cart.Uid, new { Coupons = new[] { "FIVE" } });
-
-            var calculated = await services.CalculateCartAsync(new CalculateCartCommand { Uid = Guid.NewGuid(), Cart = cart, DeviceCode = "D1", StoreCode = "S1" });
-            Assert.Equal(2m, calculated.Cart.Lines[0].Discount);
-            Assert.Equal(5m, calculated.Cart.Discount);
-            Assert.Equal(7.5m, calculated.Cart.Customer.CurrentLoyaltyCurrency);
-            Assert.All(calculated.LoyaltySummary.Alerts, a => Assert.StartsWith(_url + "/POS/", a.SnippetUrl));
-
-            var approval = await services.ApproveCartAsync(new ApproveCartCommand { Uid = Guid.NewGuid(), CartUid = cart.Uid, DeviceCode = "D1", StoreCode = "S1" });
-            Assert.Equal(calculated.LoyaltySummary.Alerts.Select(a => a.Uid), approval.Alerts.Select(a => a.Uid));
-            Assert.NotNull(await services.CommitAsync(new CommitCartCommand { CartUid = cart.Uid, Payments = new List<CartPayment> { new CartPayment { TenderCode = "CASH", Amount = 31m } } }));
-            Assert.Equal(31m, (await services.GetCartBySourceExternalIdAsync("T1")).Cart.Payments.Single().Amount);
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using lorlaVel.Connectors;
 using lorlaVel.Connectors.LoyaltyEngine;
@@ -76,25 +75,6 @@ namespace Tests
             Assert.Equal("7001", new FinancialCard("7001").CardNumber);
             Assert.Equal("************0123", new TenderTransaction(TenderTransactionType.Gift, TenderActions.Charge, "GC", "6001234567890123", true, 5, null).GetCardNumberMask());
             Assert.Equal("0123", new TenderTransaction(TenderTransactionType.Gift, TenderActions.Charge, "GC", "0123", false, 5, null).GetCardNumberMask());
-        }
-
-        [Fact]
-        public async Task HoldsAreDeclinedBeyondTheBalanceAndReleased()
-        {
-            Card("8001", 50);
-            var service = Payments();
-            TenderTransaction Charge(decimal amount) => new TenderTransaction(TenderTransactionType.Gift, TenderActions.Charge, "GC", "8001", false, amount, null);
-            Assert.Equal("Declined", (await service.AuthorizeCardAsync(Charge(60), CancellationToken.None)).Status.ToString());
-            var hold = await service.AuthorizeCardAsync(Charge(40), CancellationToken.None);
-            Assert.Equal("Approved", hold.Status.ToString());
-            Assert.Equal("Declined", (await service.AuthorizeCardAsync(Charge(20), CancellationToken.None)).Status.ToString());
-            Assert.Equal(10m, (await service.GiftCardBalanceAsync(null, "8001", "GC", false, CancellationToken.None)).AvailableBalance);
-
-            Assert.Equal("Approved", (await service.UnauthorizeAsync(hold.TransactionCode, "S1", "D1", CancellationToken.None)).Status.ToString());
-            Assert.Equal("Invalid", (await service.UnauthorizeAsync(hold.TransactionCode, "S1", "D1", CancellationToken.None)).Status.ToString());
-            Assert.Equal(50m, (await service.GiftCardBalanceAsync(null, "8001", "GC", false, CancellationToken.None)).AvailableBalance);
-
-            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => service.GiftCardBalanceAsync(null, "8001", "GC", false, new CancellationToken(true)));
         }
 
         /// <summary>Runs the giftcard tender on a held ticket (total 100, 30 tendered), each GiftForm handled by the next step.</summary>

@@ -76,7 +76,11 @@ namespace Tests
         {
             _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=G1&balance=50", "");
             _f.HoldCart();
+            var keys = _f.Keys.Length;
             Assert.Equal(0, Run("giftcardbalance", "CardNumber=G1"));
+            Assert.Equal("LOYAL", Cart("CustomerCategoryCode")); // the cart written again once the page closed
+            Repo.WaitFor(() => _f.Keys.Length >= keys + 2, 5000); // the register logs a key after its rewrite, maybe after 002 ended
+            Assert.Equal(new[] { "F9", "F9" }, _f.Keys.Skip(keys));
         }
 
         [Fact]
@@ -84,7 +88,11 @@ namespace Tests
         {
             _f.Post($"/stand-in/Grid/{_f.AccessKey}/Held/SOHAllocated", "[{\"InventoryLocationCode\":\"MAIN\",\"ProductCode\":\"SKU1\",\"ResetQuantity\":7}]");
             _f.HoldCart();
+            var keys = _f.Keys.Length;
             Assert.Equal(0, Run("checkinventory", "ProductCode=SKU1"));
+            Assert.Equal("LOYAL", Cart("CustomerCategoryCode")); // the cart written again once the page closed
+            Repo.WaitFor(() => _f.Keys.Length >= keys + 2, 5000); // the register logs a key after its rewrite, maybe after 002 ended
+            Assert.Equal(new[] { "F9", "F9" }, _f.Keys.Skip(keys));
         }
 
         [Fact]

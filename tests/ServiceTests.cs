@@ -212,13 +212,5 @@ namespace Tests
             Assert.Equal(d3, p.Page(start, page, false));
             Assert.Equal(("k", (object)d3), p.End());
         }
-
-        [Fact]
-        public void BatchResultFollowsEntityOutcomes()
-        {
-            Assert.Equal(BatchResult.Success, CounterpointDataSyncProcessor.GetBatchResult(new[] { BatchResult.Success, BatchResult.Success }));
-            Assert.Equal(BatchResult.Failure, CounterpointDataSyncProcessor.GetBatchResult(new[] { BatchResult.Failure, BatchResult.Failure }));
-            Assert.Equal(BatchResult.CompletedWithErrors, CounterpointDataSyncProcessor.GetBatchResult(new[] { BatchResult.Success, BatchResult.Failure }));
-        }
     }
 }

@@ -55,8 +55,8 @@ namespace ralraRix
         /// </summary>
         private static LoggerHelper _logger;
         /// <summary>
-        /// Null until CreateLoggerAndDBHelper, the last step of CheckPrerequisites; every cart and
-        /// payment table call goes through it.
+        /// Null until CreateLoggerAndDBHelper, the step of CheckPrerequisites before its last,
+        /// CheckDiscountSets; every cart and payment table call goes through it.
         /// </summary>
         private static POSDBHelper _helper;
         private static lorlaVel.Connectors.ServiceUrls _serviceUrls;

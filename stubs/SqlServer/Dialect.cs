@@ -1,5 +1,4 @@
-// Stand-in for the register's SQL Server: rewrites the T-SQL that the connector sends into SQLite SQL
-// (see shared/reference/tds-notes.md, "T-SQL -> SQLite rewrite table").
+// Stand-in for the register's SQL Server: rewrites the T-SQL that the connector sends into SQLite SQL.
 using System.Text;
 using System.Text.RegularExpressions;
 

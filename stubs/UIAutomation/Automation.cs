@@ -15,9 +15,7 @@ namespace System.Windows.Automation
 
     public class AutomationProperty
     {
-        internal AutomationProperty(string name) { ProgrammaticName = name; }
-
-        public string ProgrammaticName { get; }
+        internal AutomationProperty() { }
     }
 
     public abstract class Condition
@@ -43,7 +41,7 @@ namespace System.Windows.Automation
 
     public sealed class AutomationElement
     {
-        public static readonly AutomationProperty NameProperty = new AutomationProperty("AutomationElementIdentifiers.NameProperty");
+        public static readonly AutomationProperty NameProperty = new AutomationProperty();
 
         internal readonly AutomationElement Parent;
         internal readonly List<AutomationElement> Children = new List<AutomationElement>();

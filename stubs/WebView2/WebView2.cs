@@ -56,9 +56,6 @@ namespace Microsoft.Web.WebView2.WinForms
             set { var _ = NavigateAsync(new HttpRequestMessage(HttpMethod.Get, value)); }
         }
 
-        /// <summary>Stand-in only: the text shown for the page.</summary>
-        public string PageText => _text.Text;
-
         /// <summary>
         /// Stand-in only: sends the page's first form to its action with the form's inputs (unchecked
         /// boxes and buttons left out); fields ("a=1&amp;b=2") replace the inputs of the same name.

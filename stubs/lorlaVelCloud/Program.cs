@@ -2,7 +2,6 @@
 // One singleton state object per area and one Map line per route file.
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
-builder.Services.AddSingleton<DiscoveryState>();
 builder.Services.AddSingleton<LoggerState>();
 builder.Services.AddSingleton<KeyState>();
 builder.Services.AddSingleton<LoyaltyState>();

@@ -31,7 +31,7 @@ public static class Provisioning
     public static void MapProvisioning(WebApplication app)
     {
         var loginDomain = app.Configuration["LoginDomain"] ?? "standin";
-        app.MapPost("/api/v4/ServiceProvisioning/Sessions/{kind}", (string kind, JsonObject cmd, HttpRequest req, KeyState keys, DiscoveryState discovery) =>
+        app.MapPost("/api/v4/ServiceProvisioning/Sessions/{kind}", (string kind, JsonObject cmd, HttpRequest req, KeyState keys) =>
         {
             if (kind is not ("Applications" or "Devices" or "ServiceProviders" or "Plugins")) return Results.NotFound();
             string S(string name) => cmd[name]?.GetValue<string>();
@@ -53,7 +53,7 @@ public static class Provisioning
             session["ProvisionDevice"] = !string.IsNullOrEmpty(S("DeviceCode"));
             session["ApiKey"] = apiKey;
             session["AccessKey"] = keys.Issue(new(loginDomain, apiKey, S("ConnectorKey"), S("StoreCode"), S("DeviceCode")));
-            session["ServiceUrls"] = JsonSerializer.SerializeToNode(Discovery.UrlsFor(req, discovery, loginDomain));
+            session["ServiceUrls"] = JsonSerializer.SerializeToNode(Discovery.UrlsFor(req, loginDomain));
             keys.Sessions[sessionKey] = session;
             return Api.Ok(session);
         });

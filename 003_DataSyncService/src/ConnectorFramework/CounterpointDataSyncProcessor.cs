@@ -90,7 +90,7 @@ namespace DataSyncService.ConnectorFramework
         /// Success when every entity succeeded (or none ran), Failure when every one failed, else
         /// CompletedWithErrors.
         /// </summary>
-        public static BatchResult GetBatchResult(IList<BatchResult> results)
+        private static BatchResult GetBatchResult(IList<BatchResult> results)
             => results.All(r => r == BatchResult.Success) ? BatchResult.Success
                 : results.All(r => r == BatchResult.Failure) ? BatchResult.Failure : BatchResult.CompletedWithErrors;
 

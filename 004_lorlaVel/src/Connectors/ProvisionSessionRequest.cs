@@ -1,10 +1,15 @@
 namespace lorlaVel.Connectors
 {
     /// <summary>
-    /// Session-setup request; ConnectorKey, the integration's identifying key, is inherited.
+    /// Adds the integration's identifying key to the inherited session-setup fields.
     /// </summary>
     public class ProvisionSessionRequest : ProvisionSessionCommand
     {
         public ProvisionSessionRequest() { }
+
+        /// <summary>
+        /// Key identifying the calling integration.
+        /// </summary>
+        public string ConnectorKey { get; set; }
     }
 }
