@@ -24,7 +24,7 @@ namespace Tests
             var p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             var text = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
-            return text.Trim();
+            return p.ExitCode == 0 ? text.Trim() : null;
         }
 
         /// <summary>
@@ -35,20 +35,21 @@ namespace Tests
         {
             const string search = "search --onlyvisible --maxdepth 1 --name \"^\"";
             var seen = new List<string>();
-            var handled = new HashSet<string>(Xdo(search).Split('\n')); // the register's windows
+            var handled = new HashSet<string>((Xdo(search) ?? "").Split('\n')); // the register's windows
             var done = false;
             var driver = Task.Run(() =>
             {
                 while (!Volatile.Read(ref done))
                 {
-                    foreach (var id in Xdo(search).Split('\n').Where(id => id != "" && handled.Add(id)))
+                    foreach (var id in (Xdo(search) ?? "").Split('\n').Where(id => id != "" && handled.Add(id)))
                     {
-                        var title = Xdo("getwindowname " + id);
-                        var keys = answer(title);
-                        if (keys == null) { handled.Remove(id); continue; }
-                        lock (seen) seen.Add(title);
+                        if (answer(Xdo("getwindowname " + id)) == null) { handled.Remove(id); continue; }
                         Thread.Sleep(700);
-                        Xdo($"windowfocus --sync {id}");
+                        // Named and focused again after the pause: a window shown only for a moment is gone (its keys would reach the register).
+                        var title = Xdo("getwindowname " + id);
+                        var keys = title == null ? null : answer(title);
+                        if (keys == null || Xdo($"windowfocus --sync {id}") == null) { handled.Remove(id); continue; }
+                        lock (seen) seen.Add(title);
                         foreach (var step in keys.Replace("WID", id).Split(';')) { Xdo(step); Thread.Sleep(300); }
                     }
                     Thread.Sleep(300);
@@ -65,7 +66,14 @@ namespace Tests
         /// <summary>Types the card number into GiftForm's card box and presses Enter (Approve); Enter on the rest.</summary>
         private static Func<string, string> Card(string number) =>
             t => t == "lorlaVel - Gift and Loyalty" ? $"windowraise WID;mousemove --window WID 250 140 click 1;type {number};key Return" : Enter(t);
-        private string[] NewKeys(Action run) { var before = _f.Keys.Length; run(); return _f.Keys.Skip(before).ToArray(); }
+        /// <summary>The keys the register logged during run; the register logs a key once it has rewritten the cart, so the log is read once it stops growing.</summary>
+        private string[] NewKeys(Action run)
+        {
+            var before = _f.Keys.Length;
+            run();
+            for (var n = -1; n != _f.Keys.Length; Thread.Sleep(500)) n = _f.Keys.Length;
+            return _f.Keys.Skip(before).ToArray();
+        }
         private List<string> Discounts() => _f.Rows("SELECT LineExternalId, Discount FROM lorlaVelCartLineDiscounts WHERE CartUid=@p0 ORDER BY DiscountSequenceNumber", _f.CartUid)
             .Select(r => $"{r[0]}:{Convert.ToDecimal(r[1]):0.00}").ToList();
         private (string, decimal, string) Payment()
@@ -80,7 +88,7 @@ namespace Tests
         public void ApplyDiscountWritesTheCustomersDiscounts()
         {
             _f.HoldCart("C100");
-            Assert.Equal("F9", NewKeys(() => Assert.Equal(0, Run("applydiscount", Enter).Exit)).First());
+            Assert.Equal(new[] { "F9", "F9" }, NewKeys(() => Assert.Equal(0, Run("applydiscount", Enter).Exit))); // hold/recall, then after the rows
             Assert.Equal(new[] { "1:2.00", "2:2.00" }, Discounts()); // 10 % of 20 x1 and of 10 x2, BLITDIS rows
         }
 
@@ -90,9 +98,11 @@ namespace Tests
             _f.HoldCart("C100");
             _f.Post("/stand-in/LoyaltyEngine/Carts/" + _f.CartUid, "{\"Coupons\":[\"SAVE5\"]}");
             _f.Setting("IS_DISCOUNT_SUMMARY", "true");
-            var seen = Run("previewdiscount", t => t == "lorlaVel Discount Summary" ? "key Return" : Enter(t)).Seen; // Apply
+            List<string> seen = null;
+            var sent = NewKeys(() => seen = Run("previewdiscount", t => t == "lorlaVel Discount Summary" ? "key Return" : Enter(t)).Seen); // Apply
             _f.Setting("IS_DISCOUNT_SUMMARY", "false");
             Assert.Contains("lorlaVel Discount Summary", seen);
+            Assert.Equal(new[] { "F9", "F9" }, sent);
             Assert.Equal(new[] { "1:2.00", "2:2.00", ":5.00" }, Discounts());
             Assert.Equal(0.125m, Convert.ToDecimal(_f.Sql("SELECT DiscountPercent FROM lorlaVelCartLineDiscounts WHERE CartUid=@p0 AND IsOrderDiscount = 1", _f.CartUid))); // 5.00 of 40.00
         }
@@ -111,7 +121,8 @@ namespace Tests
         {
             _f.HoldCart("C100", ("SKU1", 20m, 1m));
             _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=L100&customerCode=C100&tenderCode=LOY&balance=25", "");
-            Assert.Equal("F12", NewKeys(() => Run("loyalty", Enter)).Last()); // paid in full: the register's complete button
+            // Hold/recall; the discount's rows, then the register's recalculation; after the payment row; paid in full, the complete button.
+            Assert.Equal(new[] { "F9", "F9", "F9", "F9", "F12" }, NewKeys(() => Run("loyalty", Enter)));
             Assert.Equal(("LOY", 20m, "L100"), Payment());
             Assert.Equal(5m, Balance("L100", "C100", "LOY"));
         }
@@ -121,15 +132,29 @@ namespace Tests
         {
             _f.HoldCart();
             _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=G1&balance=50", "");
-            Assert.Equal("F12", NewKeys(() => Run("giftcard", Card("G1"))).Last());
+            Assert.Equal(new[] { "F9", "F9", "F12" }, NewKeys(() => Run("giftcard", Card("G1"))));
             Assert.Equal(("GIFT", 40m, "G1"), Payment());
             Assert.Equal(10m, Balance("G1", null, "GIFT"));
+        }
+
+        [Fact]
+        public void AnUnknownGiftCardIsNotProvisioned()
+        {
+            _f.HoldCart();
+            _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=G2&balance=50", "");
+            // Check Balance of G9: "Unable to get balance on card G9. Gift card is not provisioned." leaves the amount owed as it
+            // was (a balance of 0 would lower it to 0), so G2 then pays all of it.
+            const string giftForm = "search --onlyvisible --name \"^lorlaVel - Gift and Loyalty$\" windowfocus --sync mousemove --window %1 250 140 click 1";
+            Run("giftcard", t => t == "lorlaVel - Gift and Loyalty" ? "windowraise WID;mousemove --window WID 250 140 click 1;type G9;key alt+b"
+                : t == "lorlaVel - Gift and Loyalty Processing" ? $"key Return;{giftForm};key End BackSpace BackSpace;type G2;key Return" : Enter(t));
+            Assert.Equal(("GIFT", 40m, "G2"), Payment());
         }
 
         [Fact]
         public void ActivateGiftCardRecordsTheCardSold()
         {
             _f.HoldCart(null, ("GC50", 50m, 1m));
+            _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=N1&balance=0", ""); // provisioned, not yet sold
             Run("activategiftcard", Card("N1"));
             var card = _f.Rows("SELECT CardNumber, Amount, LineExternalId FROM lorlaVelNewGiftCards WHERE CartUid=@p0", _f.CartUid).Single();
             Assert.Equal(("N1", 50m, 1L), ((string)card[0], Convert.ToDecimal(card[1]), Convert.ToInt64(card[2])));
@@ -168,6 +193,17 @@ namespace Tests
             _f.HoldCart();
             var seen = Run("nosuchaction", Enter).Seen; // "not supporting this action" (no caption), then frmSetupWarning
             Assert.Equal(new[] { "", "lorlaVel Counterpoint Connector" }, seen.Skip(seen.Count - 2));
+        }
+
+        [Fact]
+        public void EnableInTheDisabledGateGoesOnWithTheRegistersCart()
+        {
+            _f.HoldCart("C100");
+            _f.Setting("EnablebLoyal", "false");
+            var sent = NewKeys(() => Run("applydiscount", t => t == "lorlaVel Counterpoint Connector" ? "key alt+e" : Enter(t))); // frmDisableEnablebLoyal: Enable
+            _f.Setting("EnablebLoyal", "true");
+            Assert.Equal(new[] { "F9", "F9" }, sent);
+            Assert.Equal(new[] { "1:2.00", "2:2.00" }, Discounts());
         }
 
         [Theory]

@@ -25,6 +25,14 @@ namespace ralraRix
         {
             OnAction();
         }
+
+        // Hidden while its dialog still runs, so it is off the screen when ShowDialog returns, as on
+        // Windows, and a closed warning (its title holds "Counterpoint") is not taken for the register.
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            Hide();
+            base.OnFormClosed(e);
+        }
     }
 
     public class frmConfigurationSettingsWarning : WarningForm

@@ -1,8 +1,8 @@
 /*
  * applydiscount and previewdiscount: prices the held ticket through CalculateCart, then either
  * lists the lines and their lorlaVel discounts for the cashier to apply (IS_DISCOUNT_SUMMARY) or
- * applies them at once. Applying writes the cart and discount rows with UpdatebLoyalCartTables,
- * which also presses hold/recall so Counterpoint reloads the ticket. With
+ * applies them at once. Applying hides the summary, then writes the cart and discount rows with
+ * UpdatebLoyalCartTables, which also presses hold/recall so Counterpoint reloads the ticket. With
  * IS_CALCULATE_DISCOUNT_WARNING the cashier is told when no discount applies. A failed or
  * cancelled calculation closes the form with Cancel and writes nothing.
  */
@@ -67,6 +67,9 @@ namespace ralraRix
 
         private void Apply()
         {
+            // Off the screen before the key, so the register is in front again.
+            Hide();
+            Application.DoEvents();
             _processor.UpdatebLoyalCartTables(_calculatedCart);
             DialogResult = DialogResult.OK;
             Close();

@@ -47,8 +47,12 @@ public static class PaymentEngineRoutes
                 switch (op.Name.LocalName)
                 {
                     case "GetCardBalance":
-                        reply = Card("Approved", ledger.Available(Find(false)));
+                    {
+                        // A card number the ledger doesn't hold is a gift card not provisioned.
+                        var a = Find(false);
+                        reply = a == null && S("CardNumber") != null ? Card("Invalid", 0, "Gift card is not provisioned.") : Card("Approved", ledger.Available(a));
                         break;
+                    }
                     case "CardAuthorize":
                     {
                         var a = Find(false);
@@ -96,7 +100,8 @@ public static class PaymentEngineRoutes
                     }
                     case "GiftCardActivate":
                         if (S("CardNumber") is not { } gc || Amount() < 0) reply = Card("Invalid", 0, "A card number and an amount of 0 or more are required.");
-                        else if (ledger.Cards.ContainsKey(gc)) reply = Card("Declined", ledger.Available(ledger.Cards[gc]), "Gift card is already active.");
+                        // A card held with no balance is provisioned, not yet sold.
+                        else if (ledger.Cards.TryGetValue(gc, out var held) && held.Balance != 0) reply = Card("Declined", ledger.Available(held), "Gift card is already active.");
                         else
                         {
                             ledger.Cards[gc] = new() { Balance = Amount() };

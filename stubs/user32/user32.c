@@ -3,8 +3,11 @@
  * Only the functions the code imports. A window handle is an X11 window id; a window's class is its
  * WM_CLASS (class or instance name), its title its WM_NAME. WM_CLOSE becomes a WM_DELETE_WINDOW
  * client message. A window's thread and process id are its _NET_WM_PID. Keystrokes (keybd_event)
- * go to the focused window through XTest. Built with gcc into User32.dll and user32.dll (copies) by
- * build.sh.
+ * go to the focused window through XTest. The foreground window is the top-level window holding the
+ * focus. When the window holding it closes, X (with no window manager) leaves the focus on no window,
+ * while Windows gives it back to the window that had it before (a dialog's owner, the register): so
+ * GetForegroundWindow, finding the focus on no window, gives it back to the window it last found in
+ * front, if that is still shown. Built with gcc into User32.dll and user32.dll (copies) by build.sh.
  */
 #include <X11/Xlib.h>
 #include <X11/Xutil.h>
@@ -88,14 +91,35 @@ static Window toplevel(Window w)
     return 0;
 }
 
+static int ignore_error(Display *d, XErrorEvent *e) { return 0; }
+
+/* Raises and focuses the window, ignoring the errors of a window closed meanwhile. */
+static void raise_and_focus(Window w)
+{
+    int (*previous)(Display *, XErrorEvent *) = XSetErrorHandler(ignore_error);
+    XRaiseWindow(dpy, w);
+    XSetInputFocus(dpy, w, RevertToParent, CurrentTime);
+    XSync(dpy, False);
+    XSetErrorHandler(previous);
+}
+
+int IsWindowVisible(intptr_t hwnd);
+
+/* The window last found in front. */
+static Window front;
+
 intptr_t GetForegroundWindow(void)
 {
     Window focus;
     int revert;
     if (!display()) return 0;
     XGetInputFocus(dpy, &focus, &revert);
+    if ((focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy)) && front && IsWindowVisible((intptr_t)front)) {
+        raise_and_focus(front);
+        XGetInputFocus(dpy, &focus, &revert);
+    }
     if (focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy)) return 0;
-    return (intptr_t)toplevel(focus);
+    return (intptr_t)(front = toplevel(focus));
 }
 
 intptr_t SetActiveWindow(intptr_t hwnd)
@@ -191,18 +215,11 @@ int AttachThreadInput(uint32_t from, uint32_t to, int attach)
     return 1;
 }
 
-static int ignore_error(Display *d, XErrorEvent *e) { return 0; }
-
 /* Raises and focuses the window; nonzero when it holds the focus afterwards. */
 int SetForegroundWindow(intptr_t hwnd)
 {
-    int (*previous)(Display *, XErrorEvent *);
     if (!display() || !hwnd) return 0;
-    previous = XSetErrorHandler(ignore_error);
-    XRaiseWindow(dpy, (Window)hwnd);
-    XSetInputFocus(dpy, (Window)hwnd, RevertToParent, CurrentTime);
-    XSync(dpy, False);
-    XSetErrorHandler(previous);
+    raise_and_focus((Window)hwnd);
     return GetForegroundWindow() == hwnd;
 }
 
