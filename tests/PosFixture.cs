@@ -61,6 +61,15 @@ namespace Tests
         /// <summary>Keys the register window received, in order (e.g. "F9").</summary>
         public string[] Keys => File.ReadAllLines(KeyLog);
 
+        /// <summary>The keys the register logged during run; the register logs a key once it has rewritten the cart, so the log is read once it stops growing.</summary>
+        public string[] NewKeys(Action run)
+        {
+            var before = Keys.Length;
+            run();
+            for (var n = -1; n != Keys.Length; System.Threading.Thread.Sleep(500)) n = Keys.Length;
+            return Keys.Skip(before).ToArray();
+        }
+
         /// <summary>Sets (or adds) one element of the settings file, e.g. Setting("IS_DISCOUNT_SUMMARY", "true").</summary>
         public void Setting(string name, string value)
         {

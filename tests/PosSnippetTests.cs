@@ -18,11 +18,9 @@ namespace Tests
         public void FindCustomerAttachesTheCustomerAndItsDiscount()
         {
             _f.HoldCart();
-            var keys = _f.Keys.Length;
-            Assert.Equal(0, Run("findcustomer", "CustomerCode=L100"));
+            Assert.Equal(new[] { "F9", "F9" }, _f.NewKeys(() => Assert.Equal(0, Run("findcustomer", "CustomerCode=L100"))));
             Assert.Equal("C100", Cart("CustomerCode"));
             Assert.Equal(2m, LineDiscount("1"));
-            Assert.Equal(new[] { "F9", "F9" }, _f.Keys.Skip(keys));
         }
 
         [Fact]
@@ -76,11 +74,8 @@ namespace Tests
         {
             _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=G1&balance=50", "");
             _f.HoldCart();
-            var keys = _f.Keys.Length;
-            Assert.Equal(0, Run("giftcardbalance", "CardNumber=G1"));
+            Assert.Equal(new[] { "F9", "F9" }, _f.NewKeys(() => Assert.Equal(0, Run("giftcardbalance", "CardNumber=G1"))));
             Assert.Equal("LOYAL", Cart("CustomerCategoryCode")); // the cart written again once the page closed
-            Repo.WaitFor(() => _f.Keys.Length >= keys + 2, 5000); // the register logs a key after its rewrite, maybe after 002 ended
-            Assert.Equal(new[] { "F9", "F9" }, _f.Keys.Skip(keys));
         }
 
         [Fact]
@@ -88,11 +83,8 @@ namespace Tests
         {
             _f.Post($"/stand-in/Grid/{_f.AccessKey}/Held/SOHAllocated", "[{\"InventoryLocationCode\":\"MAIN\",\"ProductCode\":\"SKU1\",\"ResetQuantity\":7}]");
             _f.HoldCart();
-            var keys = _f.Keys.Length;
-            Assert.Equal(0, Run("checkinventory", "ProductCode=SKU1"));
+            Assert.Equal(new[] { "F9", "F9" }, _f.NewKeys(() => Assert.Equal(0, Run("checkinventory", "ProductCode=SKU1"))));
             Assert.Equal("LOYAL", Cart("CustomerCategoryCode")); // the cart written again once the page closed
-            Repo.WaitFor(() => _f.Keys.Length >= keys + 2, 5000); // the register logs a key after its rewrite, maybe after 002 ended
-            Assert.Equal(new[] { "F9", "F9" }, _f.Keys.Skip(keys));
         }
 
         [Fact]

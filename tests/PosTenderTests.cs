@@ -66,14 +66,6 @@ namespace Tests
         /// <summary>Types the card number into GiftForm's card box and presses Enter (Approve); Enter on the rest.</summary>
         private static Func<string, string> Card(string number) =>
             t => t == "lorlaVel - Gift and Loyalty" ? $"windowraise WID;mousemove --window WID 250 140 click 1;type {number};key Return" : Enter(t);
-        /// <summary>The keys the register logged during run; the register logs a key once it has rewritten the cart, so the log is read once it stops growing.</summary>
-        private string[] NewKeys(Action run)
-        {
-            var before = _f.Keys.Length;
-            run();
-            for (var n = -1; n != _f.Keys.Length; Thread.Sleep(500)) n = _f.Keys.Length;
-            return _f.Keys.Skip(before).ToArray();
-        }
         private List<string> Discounts() => _f.Rows("SELECT LineExternalId, Discount FROM lorlaVelCartLineDiscounts WHERE CartUid=@p0 ORDER BY DiscountSequenceNumber", _f.CartUid)
             .Select(r => $"{r[0]}:{Convert.ToDecimal(r[1]):0.00}").ToList();
         private (string, decimal, string) Payment()
@@ -88,7 +80,7 @@ namespace Tests
         public void ApplyDiscountWritesTheCustomersDiscounts()
         {
             _f.HoldCart("C100");
-            Assert.Equal(new[] { "F9", "F9" }, NewKeys(() => Assert.Equal(0, Run("applydiscount", Enter).Exit))); // hold/recall, then after the rows
+            Assert.Equal(new[] { "F9", "F9" }, _f.NewKeys(() => Assert.Equal(0, Run("applydiscount", Enter).Exit))); // hold/recall, then after the rows
             Assert.Equal(new[] { "1:2.00", "2:2.00" }, Discounts()); // 10 % of 20 x1 and of 10 x2, BLITDIS rows
         }
 
@@ -99,7 +91,7 @@ namespace Tests
             _f.Post("/stand-in/LoyaltyEngine/Carts/" + _f.CartUid, "{\"Coupons\":[\"SAVE5\"]}");
             _f.Setting("IS_DISCOUNT_SUMMARY", "true");
             List<string> seen = null;
-            var sent = NewKeys(() => seen = Run("previewdiscount", t => t == "lorlaVel Discount Summary" ? "key Return" : Enter(t)).Seen); // Apply
+            var sent = _f.NewKeys(() => seen = Run("previewdiscount", t => t == "lorlaVel Discount Summary" ? "key Return" : Enter(t)).Seen); // Apply
             _f.Setting("IS_DISCOUNT_SUMMARY", "false");
             Assert.Contains("lorlaVel Discount Summary", seen);
             Assert.Equal(new[] { "F9", "F9" }, sent);
@@ -122,7 +114,7 @@ namespace Tests
             _f.HoldCart("C100", ("SKU1", 20m, 1m));
             _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=L100&customerCode=C100&tenderCode=LOY&balance=25", "");
             // Hold/recall; the discount's rows, then the register's recalculation; after the payment row; paid in full, the complete button.
-            Assert.Equal(new[] { "F9", "F9", "F9", "F9", "F12" }, NewKeys(() => Run("loyalty", Enter)));
+            Assert.Equal(new[] { "F9", "F9", "F9", "F9", "F12" }, _f.NewKeys(() => Run("loyalty", Enter)));
             Assert.Equal(("LOY", 20m, "L100"), Payment());
             Assert.Equal(5m, Balance("L100", "C100", "LOY"));
         }
@@ -132,7 +124,7 @@ namespace Tests
         {
             _f.HoldCart();
             _f.Post("/stand-in/PaymentEngine/Cards?cardNumber=G1&balance=50", "");
-            Assert.Equal(new[] { "F9", "F9", "F12" }, NewKeys(() => Run("giftcard", Card("G1"))));
+            Assert.Equal(new[] { "F9", "F9", "F12" }, _f.NewKeys(() => Run("giftcard", Card("G1"))));
             Assert.Equal(("GIFT", 40m, "G1"), Payment());
             Assert.Equal(10m, Balance("G1", null, "GIFT"));
         }
@@ -200,7 +192,7 @@ namespace Tests
         {
             _f.HoldCart("C100");
             _f.Setting("EnablebLoyal", "false");
-            var sent = NewKeys(() => Run("applydiscount", t => t == "lorlaVel Counterpoint Connector" ? "key alt+e" : Enter(t))); // frmDisableEnablebLoyal: Enable
+            var sent = _f.NewKeys(() => Run("applydiscount", t => t == "lorlaVel Counterpoint Connector" ? "key alt+e" : Enter(t))); // frmDisableEnablebLoyal: Enable
             _f.Setting("EnablebLoyal", "true");
             Assert.Equal(new[] { "F9", "F9" }, sent);
             Assert.Equal(new[] { "1:2.00", "2:2.00" }, Discounts());
@@ -215,7 +207,7 @@ namespace Tests
             _f.HoldCart();
             _f.Setting(setting, value);
             List<string> seen = null;
-            var sent = NewKeys(() => seen = Run("applydiscount", t => t == "lorlaVel Counterpoint Connector" ? "key Escape" : Enter(t)).Seen);
+            var sent = _f.NewKeys(() => seen = Run("applydiscount", t => t == "lorlaVel Counterpoint Connector" ? "key Escape" : Enter(t)).Seen);
             _f.Setting(setting, restore);
             Assert.Equal(windows, seen.Count(t => t == "lorlaVel Counterpoint Connector"));
             Assert.Equal(keys, sent.Length);
