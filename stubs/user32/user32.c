@@ -108,18 +108,24 @@ int IsWindowVisible(intptr_t hwnd);
 /* The window last found in front. */
 static Window front;
 
-intptr_t GetForegroundWindow(void)
+/* The focused window, or 0 when the focus is on no window. */
+static Window focused(void)
 {
     Window focus;
     int revert;
-    if (!display()) return 0;
     XGetInputFocus(dpy, &focus, &revert);
-    if ((focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy)) && front && IsWindowVisible((intptr_t)front)) {
+    return focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy) ? 0 : focus;
+}
+
+intptr_t GetForegroundWindow(void)
+{
+    Window focus;
+    if (!display()) return 0;
+    if (!(focus = focused()) && front && IsWindowVisible((intptr_t)front)) {
         raise_and_focus(front);
-        XGetInputFocus(dpy, &focus, &revert);
+        focus = focused();
     }
-    if (focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy)) return 0;
-    return (intptr_t)(front = toplevel(focus));
+    return focus ? (intptr_t)(front = toplevel(focus)) : 0;
 }
 
 intptr_t SetActiveWindow(intptr_t hwnd)
