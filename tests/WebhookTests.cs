@@ -76,6 +76,9 @@ namespace Tests
             var first = Task.Run(() => Call("DataSync", command));
             Assert.True(Repo.WaitFor(() => (int)_f.Get("/stand-in/Grid/" + key)["openBatches"] == 1, 20000));
             Assert.Contains("already running", (string)Call("DataSync", command)["data"]);
+            // A request for it whose context fails leaves the running sync's slot in place.
+            Assert.Equal("error", (string)Call("DataSync", new { command.ServiceIntegrationUid, SessionKey = "unknown" })["status"]);
+            Assert.Contains("already running", (string)Call("DataSync", command)["data"]);
             Assert.Equal("success", (string)(await first)["status"]);
             Assert.Equal("Batch completed successfully.", (string)_f.Get("/stand-in/Grid/" + key)["lastClose"]["BatchMessage"]);
             // The run released its slot: the next call runs again.

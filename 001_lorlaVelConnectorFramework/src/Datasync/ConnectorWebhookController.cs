@@ -151,10 +151,15 @@ namespace lorlaVel.ConnectorFramework.Datasync
         {
             // The key is only the integration uid. Two integrations under the same login domain
             // can therefore sync at the same time, while one integration can never overlap itself.
-            var batchKey = $"{command.ServiceIntegrationUid}";
+            var batchKey = $"{command?.ServiceIntegrationUid}";
+            var slotClaimed = false;
 
             try
             {
+                if (command == null)
+                {
+                    throw new lorlaVelException("No command entity provided on your post request or invalid json provided");
+                }
                 // Context is stored on the controller instance, so later steps and the processor
                 // see the context built for this request.
                 Context = await ConnectorContext.CreateConnectorContextAsync(command, customGridUrl, customDomainUrl)
@@ -171,6 +176,8 @@ namespace lorlaVel.ConnectorFramework.Datasync
                     return Ok(ConnectorServerResponse.Success(
                         $"For ConnectorInstanceUid:-{command.ServiceIntegrationUid} and Login Domain:-{Context.LoginDomain}, batch is already running"));
                 }
+
+                slotClaimed = true;
 
                 await ConnectorProcessorFactory.CreateDataSyncProcessor(Context, ConnectorInfo).StartDataSyncAsync(command).ConfigureAwait(false);
 
@@ -192,10 +199,13 @@ namespace lorlaVel.ConnectorFramework.Datasync
             }
             catch (Exception ex)
             {
-                // Releases the slot on any failure, including a failure thrown by the processor.
-                // Without it, one failed run would block the integration until the app domain
-                // restarts.
-                _batchDictionary.TryRemove(batchKey, out _);
+                // Releases the slot this request claimed on any failure, including a failure thrown
+                // by the processor. Without it, one failed run would block the integration until the
+                // app domain restarts.
+                if (slotClaimed)
+                {
+                    _batchDictionary.TryRemove(batchKey, out _);
+                }
 
                 // Errors are returned with HTTP 200 and an error payload, the same way as
                 // OnException. Callers must read the response body to detect a failure.
