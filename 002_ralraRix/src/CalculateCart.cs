@@ -98,6 +98,7 @@ namespace ralraRix
 			this.bypassTimer.Enabled = false;
 			// The char converts to the double 1.0, full opacity.
 			this.Opacity = '\x0001';
+			this.bypassButton.Visible = true;
 
 		}
 
