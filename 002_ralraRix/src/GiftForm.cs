@@ -414,22 +414,17 @@ namespace ralraRix
                 switch (tenderTransaction.Action)
                 {
                     case TenderActions.Balance:
-                        // A failed status stops here only when the message is blank or reports an
-                        // unprovisioned card; any other failure message carries on into the
-                        // balance handling below, using the response's balance.
+                        // Any failed status stops here with a message; the response's balance is
+                        // used below only when the lookup succeeded.
                         if (response.Status != PaymentEngine.CardRequestStatus.Approved)
                         {
-                            if (string.IsNullOrWhiteSpace(response.Message) ||
-                                response.Message.Contains("Gift card is not provisioned"))
-                            {
-                                MessageBox.Show(this,
-                                    string.Format("Unable to get balance on card {0}. {1}",
-                                        tenderTransaction.GetCardNumberMask(), response.Message),
-                                    "lorlaVel - Gift and Loyalty Processing",
-                                    MessageBoxButtons.OK, MessageBoxIcon.Error,
-                                    MessageBoxDefaultButton.Button1);
-                                break;
-                            }
+                            MessageBox.Show(this,
+                                string.Format("Unable to get balance on card {0}. {1}",
+                                    tenderTransaction.GetCardNumberMask(), response.Message),
+                                "lorlaVel - Gift and Loyalty Processing",
+                                MessageBoxButtons.OK, MessageBoxIcon.Error,
+                                MessageBoxDefaultButton.Button1);
+                            break;
                         }
                         if (Operation == Operations.Loyalty)
                         {
