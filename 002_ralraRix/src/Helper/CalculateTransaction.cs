@@ -89,7 +89,7 @@ namespace ralraRix.Helper
 
                     //Apply order discount percent on item,If  the value greater than 0.When an order discount exists on the transaction prior to the cart being calculated (ExternallyAppliedDiscount == true)then the order discounts are already allocated to their respective items.
 
-                    if (!calculatedCart.Cart.ExternallyAppliedDiscount && line.OrderDiscount > 0)
+                    if (posLine != null && !calculatedCart.Cart.ExternallyAppliedDiscount && line.OrderDiscount > 0)
                     {
                         // Per-unit amounts become a percentage of the line total; OrderDiscount 2,
                         // Price 10 and Quantity 3 give 6 * 100 / 30 = 20.
@@ -198,15 +198,20 @@ namespace ralraRix.Helper
                     {
                         cartLine.ExternallyAppliedDiscount = true;
                         // The stored item discount is a line total, so it is divided by quantity
-                        // to match the cart's per-unit field; a zero quantity throws here.
-                        cartLine.Discount = itemDiscount / cartLine.Quantity;
+                        // to match the cart's per-unit field.
+                        if (cartLine.Quantity != 0)
+                        {
+                            cartLine.Discount = itemDiscount / cartLine.Quantity;
+                        }
                     }
 
                     var orderDiscount = _posDBHelper.GetLineOrderDiscount(ticketLine.DOC_ID, ticketLine.LIN_SEQ_NO);
-                    cartLine.OrderDiscount = orderDiscount / cartLine.Quantity;
-                    // The cart's discount is the sum of the per-unit order discounts, not of the
-                    // line totals.
-                    totalOrderDiscount += orderDiscount / cartLine.Quantity;
+                    if (cartLine.Quantity != 0)
+                    {
+                        cartLine.OrderDiscount = orderDiscount / cartLine.Quantity;
+                    }
+                    // The cart's discount is the sum of the order discount line totals.
+                    totalOrderDiscount += orderDiscount;
                     lines.Add(cartLine);
                 }
 
