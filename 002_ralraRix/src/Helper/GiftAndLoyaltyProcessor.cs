@@ -186,8 +186,10 @@ namespace ralraRix.Helper
                     var aUri = new Uri(alert.SnippetUrl);
                     var alertUrl = aUri.AbsolutePath.TrimStart('/');
 
-                    var alertDialog = new frmAlerts(_processor, alert.SnippetUrl, alertUrl);
-                    alertDialog.ShowDialog(ModalOwner.Get());
+                    using (var alertDialog = new frmAlerts(_processor, alert.SnippetUrl, alertUrl))
+                    {
+                        alertDialog.ShowDialog(ModalOwner.Get());
+                    }
                 }
             }
         }
@@ -245,6 +247,12 @@ namespace ralraRix.Helper
             if (cart.Cart.Discount > 0 || cart.Cart.Lines.Sum(x => x.Discount) > 0)
             {
                 cart = CalculateWithCounterpoint(calculatedCart);
+                if (cart == null)
+                {
+                    MessageBox.Show("Unable to connect to lorlaVel's engines. Connector must be able to communicate with lorlaVel in order to perform gift and loyalty.",
+                        "lorlaVel Counterpoint Connector", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    return calculatedCart.Cart;
+                }
             }
             var updatedCart = cart.Cart;
             //get ticket total(tenders w accounting can be charged for more than total cart amount)
@@ -329,6 +337,12 @@ namespace ralraRix.Helper
             if (cart.Cart.Discount > 0 || cart.Cart.Lines.Sum(x => x.Discount) > 0)
             {
                 cart = CalculateWithCounterpoint(calculatedCart);
+                if (cart == null)
+                {
+                    MessageBox.Show("Unable to connect to lorlaVel's engines. Connector must be able to communicate with lorlaVel in order to perform gift and loyalty.",
+                        "lorlaVel Counterpoint Connector", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    return calculatedCart.Cart;
+                }
             }
             updatedCart = cart.Cart;
 
