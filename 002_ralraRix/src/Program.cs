@@ -283,11 +283,11 @@ namespace ralraRix
             if (IsNoSessionKey())
                 return false;
 
-            // The void path waits up to 5 seconds and then always returns false, so Run never
-            // executes and no completion keystroke is sent.
+            // The void path waits until the release and clear finish, or a cancel, and then always
+            // returns false, so Run never executes and no completion keystroke is sent.
             if (isVoidTicket)
             {
-                PumpUntilComplete(IsVoidCurrentTicketAsync(), 5);
+                PumpUntilComplete(IsVoidCurrentTicketAsync(), int.MaxValue);
                 return false;
             }
 
