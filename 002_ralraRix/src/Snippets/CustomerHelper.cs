@@ -73,11 +73,11 @@ namespace ralraRix.Snippets
                 }
 
                 // The ticket gets the customer only when the add or update reports success, and it
-                // is given the untrimmed code.
+                // is given the code found locally, or the service's code when the customer was added.
                 if (isCustomerUpdated)
                 {
 
-                    posDbHelper.SetCustomertoTicket(ticketNumber, customer.Code);
+                    posDbHelper.SetCustomertoTicket(ticketNumber, string.IsNullOrWhiteSpace(customerCode) ? customer.Code : customerCode);
                 }
             }
             catch (Exception ex)
