@@ -32,8 +32,9 @@ namespace DataSyncService.Helper.CommitCart
         /// </summary> 
         private static void SetupResolver()
         {
-            // Adds a handler every time an instance is built. Handlers accumulate, though each
-            // returns the same assembly.
+            // Removes any earlier registration first, so only one handler stays attached however
+            // many instances are built.
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomainOnAssemblyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainOnAssemblyResolve;
         }
 
