@@ -130,14 +130,15 @@ namespace DataSyncService.Helper
                 if (string.IsNullOrWhiteSpace(whereClause))
                 {
                     // Deleted customers are paged by DELETE_DT in the same way active customers
-                    // are paged by ROW_TS.
-                    str = string.Format("select * from [dbo].[RS_DEL_AR_CUST] order by DELETE_DT offset {0} rows fetch next {1} rows only", rowCount, changeCount);
+                    // are paged by ROW_TS, except that a page also takes every further row that
+                    // shares the DELETE_DT of its last row.
+                    str = string.Format("select top ({1}) with ties * from (select * from [dbo].[RS_DEL_AR_CUST] order by DELETE_DT offset {0} rows) t order by DELETE_DT", rowCount, changeCount);
                     if (!string.IsNullOrWhiteSpace(filter))
                     {
                         // Unlike the ROW_TS query, the filter is passed as text and SQL Server
                         // converts it to compare with DELETE_DT, so it is expected in the same
                         // format this method writes.
-                        str = string.Format("select * from [dbo].[RS_DEL_AR_CUST] Where DELETE_DT > @filter order by DELETE_DT offset {0} rows fetch next {1} rows only", rowCount, changeCount);
+                        str = string.Format("select top ({1}) with ties * from (select * from [dbo].[RS_DEL_AR_CUST] Where DELETE_DT > @filter order by DELETE_DT offset {0} rows) t order by DELETE_DT", rowCount, changeCount);
                     }
                 }
                 else
