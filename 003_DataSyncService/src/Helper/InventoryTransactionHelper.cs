@@ -33,7 +33,7 @@ namespace DataSyncService.Helper
             NCRInvProduct ncrProduct = null;
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {
-                var sql = "SELECT i.ITEM_NO, i.QTY_ON_HND, i.AVG_COST, i.LST_COST, p.ITEM_VEND_NO, p.CATEG_COD, p.SUBCAT_COD FROM IM_INV i join IM_ITEM p on i.ITEM_NO = p.ITEM_NO where i.ITEM_NO = @ITEM_NO and LOC_ID = @LOC_ID";
+                var sql = "SELECT i.ITEM_NO, i.QTY_ON_HND, i.AVG_COST, i.LST_COST, p.DESCR, p.PRC_1, p.ITEM_VEND_NO, p.CATEG_COD, p.SUBCAT_COD FROM IM_INV i join IM_ITEM p on i.ITEM_NO = p.ITEM_NO where i.ITEM_NO = @ITEM_NO and LOC_ID = @LOC_ID";
                 using (var cmd = new System.Data.SqlClient.SqlCommand(sql, conn))
                 {
                     // A 1200-second timeout allows long-running queries on large tables, far
@@ -178,9 +178,8 @@ namespace DataSyncService.Helper
                     cmd.Parameters.AddWithValue("@ITEM_NO", productCode);
                     cmd.Parameters.AddWithValue("@LOC_ID", locationId);
                     cmd.Parameters.AddWithValue("@QTY_ON_HND", quantity);
-                    // The timestamp is passed as a culture-formatted string, so the server must be
-                    // able to convert it back to a date.
-                    cmd.Parameters.AddWithValue("@LST_MAINT_DT", DateTime.UtcNow.ToString());
+                    // The timestamp is passed as a DateTime value, so no text conversion is needed.
+                    cmd.Parameters.AddWithValue("@LST_MAINT_DT", DateTime.UtcNow);
 
                     // These conditions must match the ones that built the WHERE clause above, or
                     // the parameter set and the SQL disagree.
@@ -513,7 +512,7 @@ namespace DataSyncService.Helper
         {
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {
-                var query = string.Format($"UPDATE [{_configHelper.DATABASENAME}].[dbo].[IM_INV] SET QTY=@QTY WHERE EVENT_NO=@EVENT_NO");
+                var query = string.Format($"UPDATE [{_configHelper.DATABASENAME}].[dbo].[IM_ADJ_HIST] SET QTY=@QTY WHERE EVENT_NO=@EVENT_NO");
                 using (var cmd = new System.Data.SqlClient.SqlCommand(query, conn))
                 {
                     cmd.CommandTimeout = 1200;
