@@ -42,7 +42,7 @@ namespace DataSyncService.Helper
         }
 
         /// <summary>
-        /// Fetch every IM_INV_CELL row for the given (item, loc) pairs in a single query and
+        /// Fetch every IM_INV_CELL row for the given (item, loc) pairs in chunked queries and
         /// group the results by "ITEM_NO|LOC_ID".
         /// Pairs not represented in the result simply have no qualifying rows.
         /// </summary>
@@ -60,41 +60,45 @@ namespace DataSyncService.Helper
                 return result;
             }
 
-            // Build a parameterized predicate list. SqlClient caps named parameters at ~2100, so a
-            // caller passing thousands of pairs would throw.
-            var paramList = pairs.Select((_, i) => $"(ITEM_NO = @p{i} AND LOC_ID = @l{i})").ToList();
-            // Each pair uses two parameters, so three pairs bind @p0..@p2 and @l0..@l2 (six
-            // parameters), joined by OR.
-            string sSQL = $"SELECT ITEM_NO, LOC_ID, DIM_1_UPR, DIM_2_UPR, DIM_3_UPR, QTY_AVAIL " +
-                          $"FROM [{_configHelper.DATABASENAME}].[dbo].[IM_INV_CELL] WITH (NOLOCK) " +
-                          $"WHERE {string.Join(" OR ", paramList)}";
-
-            using (SqlConnection conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
-            using (SqlCommand cmd = new SqlCommand(sSQL, conn))
+            // Build a parameterized predicate list. SqlClient caps named parameters at ~2100, so
+            // pairs are queried in chunks of 1000 (2000 parameters each).
+            for (int start = 0; start < pairs.Count; start += 1000)
             {
-                // Parameter names must use the same index i as the predicates built above, or SQL
-                // Server reports undeclared variables.
-                for (int i = 0; i < pairs.Count; i++)
+                var chunk = pairs.Skip(start).Take(1000).ToList();
+                var paramList = chunk.Select((_, i) => $"(ITEM_NO = @p{i} AND LOC_ID = @l{i})").ToList();
+                // Each pair uses two parameters, so three pairs bind @p0..@p2 and @l0..@l2 (six
+                // parameters), joined by OR.
+                string sSQL = $"SELECT ITEM_NO, LOC_ID, DIM_1_UPR, DIM_2_UPR, DIM_3_UPR, QTY_AVAIL " +
+                              $"FROM [{_configHelper.DATABASENAME}].[dbo].[IM_INV_CELL] WITH (NOLOCK) " +
+                              $"WHERE {string.Join(" OR ", paramList)}";
+
+                using (SqlConnection conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
+                using (SqlCommand cmd = new SqlCommand(sSQL, conn))
                 {
-                    cmd.Parameters.Add($"@p{i}", System.Data.SqlDbType.VarChar).Value = pairs[i].ItemCode;
-                    cmd.Parameters.Add($"@l{i}", System.Data.SqlDbType.VarChar).Value = pairs[i].LocationId;
-                }
-                cmd.CommandTimeout = 1200;
-                await conn.OpenAsync().ConfigureAwait(false);
-                using (SqlDataReader oReader = await cmd.ExecuteReaderAsync().ConfigureAwait(false))
-                {
-                    while (await oReader.ReadAsync().ConfigureAwait(false))
+                    // Parameter names must use the same index i as the predicates built above, or SQL
+                    // Server reports undeclared variables.
+                    for (int i = 0; i < chunk.Count; i++)
                     {
-                        var row = ReadMatrixInventoryRow(oReader);
-                        var key = $"{row.ITEM_NO}|{row.LOC_ID}";
-                        // One pair can return several rows, one per dimension combination, so rows
-                        // are collected into a list per key.
-                        if (!result.TryGetValue(key, out var bucket))
+                        cmd.Parameters.Add($"@p{i}", System.Data.SqlDbType.VarChar).Value = chunk[i].ItemCode;
+                        cmd.Parameters.Add($"@l{i}", System.Data.SqlDbType.VarChar).Value = chunk[i].LocationId;
+                    }
+                    cmd.CommandTimeout = 1200;
+                    await conn.OpenAsync().ConfigureAwait(false);
+                    using (SqlDataReader oReader = await cmd.ExecuteReaderAsync().ConfigureAwait(false))
+                    {
+                        while (await oReader.ReadAsync().ConfigureAwait(false))
                         {
-                            bucket = new List<MatrixInventory>();
-                            result[key] = bucket;
+                            var row = ReadMatrixInventoryRow(oReader);
+                            var key = $"{row.ITEM_NO}|{row.LOC_ID}";
+                            // One pair can return several rows, one per dimension combination, so rows
+                            // are collected into a list per key.
+                            if (!result.TryGetValue(key, out var bucket))
+                            {
+                                bucket = new List<MatrixInventory>();
+                                result[key] = bucket;
+                            }
+                            bucket.Add(row);
                         }
-                        bucket.Add(row);
                     }
                 }
             }
