@@ -100,6 +100,7 @@ namespace DataSyncService.Helper
                             if (categoryChanges.Count >= 100)
                             {
                                 await SaveChangesAsync(categoryChanges).ConfigureAwait(true);
+                                categoryChanges.Clear();
                             }
 
                             // Saves the mark every 200 accepted rows, so a restart after a crash
@@ -144,8 +145,7 @@ namespace DataSyncService.Helper
 
                 _log.LogInfo(lastMessageDelete);
 
-                // The mark is persisted only on this path. The catch below updates it in memory
-                // only.
+                // The mark is persisted and moved only on this path.
                 _lastSyncDeletedCategory = syncDate.ToString();
 
                 await SetAndSaveStateDataAsync("LastSyncDeletedCategory",_lastSyncDeletedCategory, exceptionEntityList).ConfigureAwait(true);
@@ -157,9 +157,6 @@ namespace DataSyncService.Helper
 
                 _log.LogException(ex, "ImportDeletedCategoriesAsync");
 
-                // On an unexpected failure, the in-memory mark still moves to the latest date
-                // seen, but no state is saved here.
-                _lastSyncDeletedCategory = syncDate.ToString();
                 return _lastSyncDeletedCategory;
             }
         }
@@ -278,6 +275,7 @@ namespace DataSyncService.Helper
                             if (productChanges.Count >= 100)
                             {
                                 await SaveChangesAsync(productChanges).ConfigureAwait(true);
+                                productChanges.Clear();
                             }
 
                             if (nSynced != 0 && nSynced % 200 == 0)
@@ -331,7 +329,6 @@ namespace DataSyncService.Helper
 
                 _log.LogException(ex, "ImportProductsAsync");
 
-                _lastSyncProduct = syncDate.ToString();
                 return _lastSyncProduct;
             }
         }
@@ -436,6 +433,7 @@ namespace DataSyncService.Helper
                             if (productChanges.Count >= 100)
                             {
                                 await SaveChangesAsync(productChanges).ConfigureAwait(true);
+                                productChanges.Clear();
                             }
 
                         }
@@ -477,7 +475,6 @@ namespace DataSyncService.Helper
 
                 _log.LogException(ex, "ImportDeletedProductsAsync");
 
-                _lastSyncDeletedProducts = syncDate.ToString();
                 return _lastSyncDeletedProducts;
             }
         }
@@ -686,6 +683,7 @@ namespace DataSyncService.Helper
                                 if (sohAllocatedChanges.Count >= 100)
                                 {
                                     await SaveChangesAsync(sohAllocatedChanges).ConfigureAwait(true);
+                                    sohAllocatedChanges.Clear();
                                 }
 
                                 if (nSynced != 0 && nSynced % 200 == 0)
@@ -710,6 +708,7 @@ namespace DataSyncService.Helper
                     if (sohAllocatedChanges.Any())
                     {
                         await SaveChangesAsync(sohAllocatedChanges).ConfigureAwait(true);
+                        sohAllocatedChanges.Clear();
                     }
 
                     if (exceptionEntityList.Any())
@@ -740,7 +739,6 @@ namespace DataSyncService.Helper
                 _isImportInventoryTranSync = false;
                 LogError(ex, "ImportSOHAllocatedAsync");
                 _log.LogException(ex, "ImportSOHAllocatedAsync");
-                _lastSyncSOHAllocated = syncDate.ToString();
                 return _lastSyncSOHAllocated;
             }
         }

@@ -236,6 +236,7 @@ namespace DataSyncService.Helper
                             if (productMatrixChanges.Count >= 100)
                             {
                                 await SaveChangesAsync(productMatrixChanges).ConfigureAwait(true);
+                                productMatrixChanges.Clear();
                             }
                             // Every 200 items, the date reached so far and the failed list are
                             // saved. A stop partway through then resumes near this point.
@@ -278,12 +279,10 @@ namespace DataSyncService.Helper
             }
             catch (Exception ex)
             {
-                // On an outer failure the flag is cleared, but the in-memory date is still moved
-                // to the latest date reached. That date is returned and not saved here.
+                // On an outer failure the flag is cleared and the date stays where it was.
                 _isImportProductMatrixSync = false;
                 LogError(ex, nameof(ImportProductMatrixAsync));
                 _log.LogException(ex, nameof(ImportProductMatrixAsync));
-                _lastSyncProductMatrix = syncDate.ToString();
                 return _lastSyncProductMatrix;
             }
         }
@@ -345,6 +344,7 @@ namespace DataSyncService.Helper
                             if (productMatrixChanges.Count >= 100)
                             {
                                 await SaveChangesAsync(productMatrixChanges).ConfigureAwait(true);
+                                productMatrixChanges.Clear();
                             }
                             // Checkpoint every 200 deletes, using the same key that
                             // GetExceptionEntityTupleList reads.
@@ -381,7 +381,6 @@ namespace DataSyncService.Helper
             {
                 LogError(ex, nameof(ImportDeletedProductMatrixAsync));
                 _log.LogException(ex, nameof(ImportDeletedProductMatrixAsync));
-                _lastSyncDeletedProductMatrix = syncDate.ToString();
                 return _lastSyncDeletedProductMatrix;
             }
         }
@@ -564,7 +563,6 @@ namespace DataSyncService.Helper
                 _isImportIsVariantProductsSync = false;
                 LogError(ex, nameof(ImportProductsVariantTypeAsync));
                 _log.LogException(ex, nameof(ImportProductsVariantTypeAsync));
-                _lastSyncIsVariantProducts = syncDate.ToString();
                 return _lastSyncIsVariantProducts;
             }
         }

@@ -163,9 +163,6 @@ namespace DataSyncService.Helper
             {
                 LogError(ex, "ImportDeleteIsVariantTypeProductAsync");
                 _log.LogException(ex, "ImportDeleteIsVariantTypeProductAsync");
-                // Even after a failure, the last date reached is returned and kept in memory, but
-                // it is not written to the stored state here.
-                _lastSyncDeleteIsVariantTypeProducts = syncDate.ToString();
                 return _lastSyncDeleteIsVariantTypeProducts;
             }
         }
@@ -221,6 +218,7 @@ namespace DataSyncService.Helper
                 if (productChanges.Count >= 100)
                 {
                     await this.SaveChangesAsync(productChanges).ConfigureAwait(true);
+                    productChanges.Clear();
                 }
             }
 
@@ -276,6 +274,7 @@ namespace DataSyncService.Helper
                 if (productChanges.Count >= 100)
                 {
                     await this.SaveChangesAsync(productChanges).ConfigureAwait(true);
+                    productChanges.Clear();
                 }
 
                 return productChanges;
@@ -412,6 +411,7 @@ namespace DataSyncService.Helper
                                     if (productVariantChanges.Count >= 100)
                                     {
                                         await this.SaveChangesAsync(productVariantChanges).ConfigureAwait(true);
+                                        productVariantChanges.Clear();
                                     }
 
                                     // Checkpoints the date every 200 variants so a restart resumes
@@ -461,7 +461,6 @@ namespace DataSyncService.Helper
                 _isImportProductVariantSync = false;
                 LogError(ex, "ImportProductVariantAsync");
                 _log.LogException(ex, "ImportProductVariantAsync");
-                _lastSyncProductVariant = syncDate.ToString();
                 return _lastSyncProductVariant;
             }
         }
@@ -532,6 +531,7 @@ namespace DataSyncService.Helper
             if (productChanges.Count >= 100)
             {
                 await this.SaveChangesAsync(productChanges).ConfigureAwait(true);
+                productChanges.Clear();
             }
             return productChanges;
         }
@@ -597,6 +597,7 @@ namespace DataSyncService.Helper
                             if (transactionChanges.Count >= 100)
                             {
                                 await this.SaveChangesAsync(transactionChanges).ConfigureAwait(true);
+                                transactionChanges.Clear();
                             }
 
                             // nSynced only grows when a ticket is queued. If a ticket is skipped
@@ -644,12 +645,10 @@ namespace DataSyncService.Helper
 
             catch (Exception ex)
             {
-                // The last date reached is kept in memory, but the state is not saved on this
-                // path.
+                // The date stays where it was and the state is not saved on this path.
                 _isImportSalesTransactionSync = false;
                 LogError(ex, "ImportSalesTransactionAsync");
                 _log.LogException(ex, "ImportSalesTransactionAsync");
-                _lastSyncSalesTransaction = syncDate.ToString();
             }
         }
         #endregion

@@ -68,7 +68,10 @@ namespace DataSyncService.Helper
                             }
 
                             if (supplierChanges.Count >= 100)
+                            {
                                 await SaveChangesAsync(supplierChanges).ConfigureAwait(true);
+                                supplierChanges.Clear();
+                            }
 
                             if (nSynced != 0 && nSynced % 200 == 0)
                                 await SetAndSaveStateDataAsync("LastSyncDeletedProductsSupplier", syncDate.ToString(), exceptionEntityList).ConfigureAwait(true);
@@ -102,7 +105,6 @@ namespace DataSyncService.Helper
             {
                 LogError(ex, "ImportDeletedProductsSupplierAsync");
                 _log.LogException(ex, "ImportDeletedProductsSupplierAsync");
-                _lastSyncDeletedProductsSupplier = syncDate.ToString();
                 return _lastSyncDeletedProductsSupplier;
             }
         }
@@ -175,7 +177,10 @@ namespace DataSyncService.Helper
                             }
 
                             if (reasonCodeChanges.Count >= 100)
+                            {
                                 await SaveChangesAsync(reasonCodeChanges).ConfigureAwait(true);
+                                reasonCodeChanges.Clear();
+                            }
 
                             if (nSynced != 0 && nSynced % 200 == 0)
                                 await SetAndSaveStateDataAsync("LastSyncReasonCode", syncDate.ToString(), exceptionEntityList).ConfigureAwait(true);
@@ -211,7 +216,6 @@ namespace DataSyncService.Helper
                 _isImportReasonCodeSync = false;
                 LogError(ex, "ImportReasonCodeAsync");
                 _log.LogException(ex, "ImportReasonCodeAsync");
-                _lastSyncReasonCodes = syncDate.ToString();
                 return _lastSyncReasonCodes;
             }
         }
@@ -368,7 +372,10 @@ namespace DataSyncService.Helper
                             }
 
                             if (deletedReasonCodeChanges.Count >= 100)
+                            {
                                 await SaveChangesAsync(deletedReasonCodeChanges).ConfigureAwait(true);
+                                deletedReasonCodeChanges.Clear();
+                            }
 
                             if (nSynced != 0 && nSynced % 200 == 0)
                                 await SetAndSaveStateDataAsync("LastSyncDeletedReasonCode", syncDate.ToString(), exceptionEntityList).ConfigureAwait(true);
@@ -402,7 +409,6 @@ namespace DataSyncService.Helper
             {
                 LogError(ex, "ImportDeletedReasonCodeAsync");
                 _log.LogException(ex, "ImportDeletedReasonCodeAsync");
-                _lastSyncDeletedReasonCodes = syncDate.ToString();
                 return _lastSyncDeletedReasonCodes;
             }
         }
