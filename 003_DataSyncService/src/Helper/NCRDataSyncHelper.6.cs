@@ -28,6 +28,7 @@ namespace DataSyncService.Helper
 			Tuple<string, int> tuple = null;
 			var productDBHelper = new ProductDBHelper();
 			var productVariantChange = new List<EntityChange<ProductVariant>>();
+			var sentTuples = new List<Tuple<string, int>>();
 			List<NCRProduct> ncrProductList = null;
 			// Single quotes are doubled so an item number containing an apostrophe stays inside
 			// its SQL literal. For example, AB'1 becomes ITEM_NO = 'AB''1'. The entries are joined
@@ -122,6 +123,7 @@ namespace DataSyncService.Helper
 						if (productVariantChange.Count >= 100)
 						{
 							await SaveChangesAsync(productVariantChange).ConfigureAwait(true);
+							productVariantChange.Clear();
 						}
 					}
 					catch (Exception exception)
@@ -129,7 +131,11 @@ namespace DataSyncService.Helper
 						var errorMessage = "ImportProductVariantExceptionsAsync";
 						// Item2 is the attempt count. A count of 3 requeues the item with 4, while
 						// a count of 4 drops it, so an item gets at most five attempts.
-						if (tuple?.Item2 + 1 < 5)
+						if (!exceptionEntityList.Contains(tuple))
+						{
+							errorMessage += $" - Variant Product (ITEM_NO: {tuple?.Item1}) is already requeued or removed from The Exception Entity List.";
+						}
+						else if (tuple?.Item2 + 1 < 5)
 						{
 							// A new tuple is added rather than the old one being changed. Tuple
 							// equality is by value, so the removal below drops only the old count.
@@ -145,15 +151,20 @@ namespace DataSyncService.Helper
 						_log.LogException(exception, errorMessage);
 					}
 				}
-				// The item leaves the list once its matrix rows are handled. If it failed, it now
-				// stays only as the requeued copy with the higher count.
-				exceptionEntityList.Remove(tuple);
+				// The item leaves the list once its changes are sent. If it failed, it now stays
+				// only as the requeued copy with the higher count.
+				sentTuples.Add(tuple);
 			}
 
 			// Sends whatever remains after the last batch.
 			if (productVariantChange.Any())
 			{
 				await SaveChangesAsync(productVariantChange).ConfigureAwait(true);
+			}
+
+			foreach (var sent in sentTuples)
+			{
+				exceptionEntityList.Remove(sent);
 			}
 
 			return exceptionEntityList;
@@ -172,6 +183,7 @@ namespace DataSyncService.Helper
 			List<NCRProduct> ncrProductList = null;
 			var finalProducts = new List<EntityChange<Product>>();
 			var gridItemCodes = new List<GridItemCode>();
+			var sentTuples = new List<Tuple<string, int>>();
 			var strProdIds = exceptionEntityList.Select(x => $"ITEM_NO = '{x.Item1?.Replace("'", "''")}'");
 			var whrClause = string.Join(" OR ", strProdIds);
 			ncrProductList = productDBHelper.GetNCRProducts(null, 0, whrClause);
@@ -182,6 +194,7 @@ namespace DataSyncService.Helper
 			{
 				try
 				{
+					tuple = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, product.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
 					// Only matrix items are checked. Other items are skipped, and their exception
 					// entries are not removed here.
 					if (string.IsNullOrWhiteSpace(product.DIM_COD) || product.TRK_METH.Equals("N"))
@@ -189,7 +202,6 @@ namespace DataSyncService.Helper
 						continue;
 					}
 					var ncrProductMatrixList = productDBHelper.GetNCRProductMatrix(product.ITEM_NO);
-					tuple = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, product.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
 					var lists = productDBHelper.GetGridItemCodes(product.ITEM_NO);
 					var items = lists;
 					// With no matrix rows left, every child product listed in the grid codes is
@@ -221,8 +233,9 @@ namespace DataSyncService.Helper
 						}
 						await ProcessForDeletedChildProduct(finalProducts, items, gridItemCodes).ConfigureAwait(true);
 					}
-					// On success the entry is dropped from the exception list.
-					exceptionEntityList.Remove(tuple);
+					// On success the entry is dropped from the exception list once the changes are
+					// sent.
+					sentTuples.Add(tuple);
 				}
 				catch (Exception exception)
 				{
@@ -236,7 +249,7 @@ namespace DataSyncService.Helper
 					}
 					else
 					{
-						logmessage += $" - Removing Variant Product (ITEM_NO: {tuple.Item1}) from The Exception Entity List as it has failed for the 5th time.";
+						logmessage += $" - Removing Variant Product (ITEM_NO: {tuple?.Item1}) from The Exception Entity List as it has failed for the 5th time.";
 					}
 					exceptionEntityList.Remove(tuple);
 					LogError(exception, logmessage);
@@ -247,6 +260,11 @@ namespace DataSyncService.Helper
 			if (finalProducts.Any())
 			{
 				await SaveChangesAsync(finalProducts).ConfigureAwait(true);
+			}
+
+			foreach (var sent in sentTuples)
+			{
+				exceptionEntityList.Remove(sent);
 			}
 
 			return exceptionEntityList;
