@@ -534,9 +534,10 @@ namespace DataSyncService.Helper
                             {
                                 LogError(ex, nameof(ImportProductsVariantTypeAsync));
                                 _log.LogException(ex, nameof(ImportProductsVariantTypeAsync));
-                                // A failed variant records its parent ITEM_NO. Several failing
-                                // variants of one item add several entries.
-                                exceptionEntityList.Add(Tuple.Create(iminv.ITEM_NO, 0));
+                                // A failed variant records its parent ITEM_NO once, however many
+                                // of its variants fail.
+                                if (!exceptionEntityList.Contains(Tuple.Create(iminv.ITEM_NO, 0)))
+                                    exceptionEntityList.Add(Tuple.Create(iminv.ITEM_NO, 0));
                             }
                         }
                     }

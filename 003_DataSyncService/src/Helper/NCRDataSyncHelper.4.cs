@@ -426,9 +426,10 @@ namespace DataSyncService.Helper
                                 {
                                     LogError(ex, "ImportProductVariantAsync");
                                     _log.LogException(ex, "ImportProductVariantAsync");
-                                    // The whole item is marked for retry when any one of its
-                                    // matrix rows fails.
-                                    exceptionEntityList.Add(new Tuple<string, int>(product.ITEM_NO, 0));
+                                    // The whole item is marked for retry, once, when any one of
+                                    // its matrix rows fails.
+                                    if (!exceptionEntityList.Contains(new Tuple<string, int>(product.ITEM_NO, 0)))
+                                        exceptionEntityList.Add(new Tuple<string, int>(product.ITEM_NO, 0));
                                 }
                             }
                         }

@@ -35,6 +35,7 @@ namespace DataSyncService.Helper
             var productDb = new ProductDBHelper();
             var products = new List<EntityChange<Product>>();
             List<NCRProduct> ncrProductsList = null;
+            var sentTuples = new List<Tuple<string, int>>();
 
             productDb.CreateGridItemsDbTable();
 
@@ -122,8 +123,8 @@ namespace DataSyncService.Helper
                         }
 
                         // Changes pile up across all products and are sent in one call after the
-                        // loop; a failure while sending there is not caught here and leaves no
-                        // retry entry.
+                        // loop; a failure while sending there is not caught here, and the entries
+                        // of the products already handled then stay in the list.
                         products = await LoadVariantProductChangesAsync(
                             products, product, name, itemNumber).ConfigureAwait(true);
                     }
@@ -133,16 +134,16 @@ namespace DataSyncService.Helper
                         // Item2 counts earlier failures. A new entry with count + 1 is appended
                         // while that stays below 5, so a key is tried at most five times. After
                         // the fifth failure the entry is only removed.
-                        if (currentTupleBeingProcessed != null && currentTupleBeingProcessed.Item2 + 1 < 5)
+                        if (currentTupleBeingProcessed != null && exceptionEntityList.Contains(currentTupleBeingProcessed) && currentTupleBeingProcessed.Item2 + 1 < 5)
                         {
                             // The new tuple is appended to the list being returned, not to the
                             // list being looped over, so it waits for the next pass.
                             exceptionEntityList.Add(Tuple.Create(currentTupleBeingProcessed.Item1, currentTupleBeingProcessed.Item2 + 1));
                             message += $" - Exception IsVariant Product (ITEM_NO: {currentTupleBeingProcessed.Item1}) failed to be sent to lorlaVel. retry count: {currentTupleBeingProcessed.Item2 + 1}";
                         }
-                        else
+                        else if (exceptionEntityList.Contains(currentTupleBeingProcessed))
                         {
-                            message += $" - Removing IsVariant Product (ITEM_NO: {currentTupleBeingProcessed.Item1}) from The Exception Entity List as it has failed for the 5th time.";
+                            message += $" - Removing IsVariant Product (ITEM_NO: {currentTupleBeingProcessed?.Item1}) from The Exception Entity List as it has failed for the 5th time.";
                         }
                         // Removes the old tuple whether or not a replacement was appended, so each
                         // key holds at most one entry after a failure.
@@ -155,14 +156,19 @@ namespace DataSyncService.Helper
                 }
 
                 // Runs after the matrix loop even when a row failed. The failing row already
-                // swapped its tuple for a new one, so this Remove finds nothing to drop in that
-                // case.
-                exceptionEntityList.Remove(currentTupleBeingProcessed);
+                // swapped its tuple for a new one, so the later Remove finds nothing to drop in
+                // that case.
+                sentTuples.Add(currentTupleBeingProcessed);
             }
 
             if (products.Any())
             {
                 await SaveChangesAsync(products).ConfigureAwait(true);
+            }
+
+            foreach (var sent in sentTuples)
+            {
+                exceptionEntityList.Remove(sent);
             }
 
             return exceptionEntityList;
@@ -178,6 +184,7 @@ namespace DataSyncService.Helper
             Tuple<string, int> currentTupleBeingProcessed = null;
             var productDb = new ProductDBHelper();
             var productMatrix = new List<EntityChange<ProductMatrix>>();
+            var sentTuples = new List<Tuple<string, int>>();
             List<NCRProduct> ncrProductsList = null;
             var itemNumberList = exceptionEntityList.Select(x => $"ITEM_NO = '{x.Item1?.Replace("'", "''")}'");
             var itemNumberListQuoted = string.Join(" OR ", itemNumberList);
@@ -210,8 +217,10 @@ namespace DataSyncService.Helper
             {
                 try
                 {
+                    currentTupleBeingProcessed = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, product.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
+
                     // Inside the try, so a null TRK_METH throwing here goes through the retry
-                    // handling with whatever tuple was set for the previous product.
+                    // handling with this product's tuple.
                     if (string.IsNullOrWhiteSpace(product.DIM_COD) || product.TRK_METH.Equals("N"))
                     {
                         //the only time to sync this item is when tracking by matrix and the dimension is set
@@ -228,19 +237,17 @@ namespace DataSyncService.Helper
 
                     var item = LoadProductMatrix(product);
 
-                    // The tuple is removed as soon as the change is queued, before the change is
-                    // actually sent.
-                    currentTupleBeingProcessed = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, product.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
-
+                    // The tuple is removed only after the queued changes have been sent.
                     productMatrix.Add(new EntityChange<ProductMatrix> { Entity = item, ChangeType = entityChangeType });
 
-                    exceptionEntityList.Remove(currentTupleBeingProcessed);
+                    sentTuples.Add(currentTupleBeingProcessed);
 
-                    // Sends once 100 changes are waiting. The list is not cleared here, so the
-                    // same changes go out again with later batches and with the final send.
+                    // Sends once 100 changes are waiting, then clears the list so each change
+                    // goes out once.
                     if (productMatrix.Count >= 100)
                     {
                         await SaveChangesAsync(productMatrix).ConfigureAwait(true);
+                        productMatrix.Clear();
                     }
                 }
                 catch (Exception ex)
@@ -267,6 +274,11 @@ namespace DataSyncService.Helper
                 await SaveChangesAsync(productMatrix).ConfigureAwait(true);
             }
 
+            foreach (var sent in sentTuples)
+            {
+                exceptionEntityList.Remove(sent);
+            }
+
             return exceptionEntityList;
         }
 
@@ -280,6 +292,8 @@ namespace DataSyncService.Helper
             Tuple<string, int> currentTupleBeingProcessed = null;
             var dch = new CategoryDBHelper();
             var subcategoryStaging = new List<EntityChange<Category>>();
+            var sentTuples = new List<Tuple<string, int>>();
+            var originalEntities = exceptionEntityList.ToList();
             List<IM_SUBCAT_COD> subcatcoLIst = null;
             var itemNumberList = exceptionEntityList.Select(x => $"CATEG_COD = '{x.Item1?.Replace("'", "''")}'");
             var itemNumberListQuoted = string.Join(" OR ", itemNumberList);
@@ -324,13 +338,19 @@ namespace DataSyncService.Helper
                     currentTupleBeingProcessed = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, category.CATEG_COD, StringComparison.InvariantCultureIgnoreCase));
                     var t = LoadCategory(category);
 
-                    // Unlike the product paths, the tuple is removed here only on failure, so a
-                    // category that succeeds stays in the returned list.
+                    // As in the product paths, the tuple is removed once the changes are sent; a
+                    // retry entry added for the same code in this pass is kept.
                     subcategoryStaging.Add(new EntityChange<Category> { Entity = t, ChangeType = entityChangeType });
+
+                    if (originalEntities.Contains(currentTupleBeingProcessed))
+                    {
+                        sentTuples.Add(currentTupleBeingProcessed);
+                    }
 
                     if (subcategoryStaging.Count >= 100)
                     {
                         await SaveChangesAsync(subcategoryStaging).ConfigureAwait(true);
+                        subcategoryStaging.Clear();
                     }
                 }
                 catch (Exception ex)
@@ -343,20 +363,24 @@ namespace DataSyncService.Helper
                     }
                     else
                     {
-                        message += $" - Removing Category (CATEG_COD: {currentTupleBeingProcessed.Item1}) from The Exception Entity List as it has failed for the 5th time.";
+                        message += $" - Removing Category (CATEG_COD: {currentTupleBeingProcessed?.Item1}) from The Exception Entity List as it has failed for the 5th time.";
                     }
                     exceptionEntityList.Remove(currentTupleBeingProcessed);
 
                     LogError(ex, message);
                     _log.LogException(ex, message);
                 }
+            }
 
-                // This check sits inside the loop, so the staged list, which is never cleared, is
-                // sent again after every row.
-                if (subcategoryStaging.Any())
-                {
-                    await SaveChangesAsync(subcategoryStaging).ConfigureAwait(true);
-                }
+            // Sends whatever is still staged once, after the loop.
+            if (subcategoryStaging.Any())
+            {
+                await SaveChangesAsync(subcategoryStaging).ConfigureAwait(true);
+            }
+
+            foreach (var sent in sentTuples)
+            {
+                exceptionEntityList.Remove(sent);
             }
 
             return exceptionEntityList;
@@ -374,6 +398,7 @@ namespace DataSyncService.Helper
             {
                 var dch = new CategoryDBHelper();
                 var deptStaging = new List<EntityChange<Department>>();
+                var sentTuples = new List<Tuple<string, int>>();
                 List<IM_CATEG_COD> deptStagingList = null;
                 var itemNumberList = exceptionEntityList.Select(x => $"CATEG_COD = '{x.Item1?.Replace("'", "''")}'");
                 var itemNumberListQuoted = string.Join(" OR ", itemNumberList);
@@ -424,11 +449,14 @@ namespace DataSyncService.Helper
 
                         deptStaging.Add(new EntityChange<Department> { Entity = t, ChangeType = entityChangeType });
 
-                        // Sends every 100 staged changes without clearing, so earlier changes are
-                        // sent again in later batches and in the final send.
+                        sentTuples.Add(currentTupleBeingProcessed);
+
+                        // Sends every 100 staged changes and then clears them, so each change is
+                        // sent once.
                         if (deptStaging.Count >= 100)
                         {
                             await SaveChangesAsync(deptStaging).ConfigureAwait(true);
+                            deptStaging.Clear();
                         }
                     }
                     catch (Exception ex)
@@ -441,10 +469,10 @@ namespace DataSyncService.Helper
                         }
                         else
                         {
-                            message += $" - Removing Department (CATEG_COD: {currentTupleBeingProcessed.Item1}) from The Exception Entity List as it has failed for the 5th time.";
+                            message += $" - Removing Department (CATEG_COD: {currentTupleBeingProcessed?.Item1}) from The Exception Entity List as it has failed for the 5th time.";
                         }
-                        // As with categories, a department is removed from the list only after a
-                        // failure; one that succeeds keeps its entry.
+                        // As with categories, a department that succeeds has its entry removed
+                        // only once its change has been sent.
                         exceptionEntityList.Remove(currentTupleBeingProcessed);
 
                         LogError(ex, message);
@@ -455,6 +483,11 @@ namespace DataSyncService.Helper
                 if (deptStaging.Any())
                 {
                     await SaveChangesAsync(deptStaging).ConfigureAwait(true);
+                }
+
+                foreach (var sent in sentTuples)
+                {
+                    exceptionEntityList.Remove(sent);
                 }
             }
             catch (Exception e)
