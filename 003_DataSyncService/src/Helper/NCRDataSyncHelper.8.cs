@@ -32,6 +32,7 @@ namespace DataSyncService.Helper
             Tuple<string, int> currentProductException = null;
             var productDbHelper = new ProductDBHelper();
             var entityRecords = new List<EntityChange<Product>>();
+            var pendingProductExceptions = new List<Tuple<string, int>>();
             try
             {
                 var productList = GetProductExceptions(exceptionEntityList, productDeletes);
@@ -61,10 +62,8 @@ namespace DataSyncService.Helper
                             string.Equals(x.Item1, product.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
 
 
-                        // Errors from loading or saving are caught here and only logged, so they
-                        // do not reach the retry-count handler below. The entry is not re-added,
-                        // and because removal comes after loading, a record whose load fails stays
-                        // on the list with the same count.
+                        // Errors from loading or saving are logged here and passed on to the
+                        // retry-count handler below.
                         try
                         {
                             entityRecords.Add(new EntityChange<Product>
@@ -72,10 +71,9 @@ namespace DataSyncService.Helper
                                 Entity = await LoadProductAsync(product),
                                 ChangeType = changeType
                             });
-                            // The entry is removed once the change is queued, not once it is
-                            // saved. If the later SaveChangesAsync fails, the record is already
-                            // off the list and is not retried.
-                            exceptionEntityList.Remove(currentProductException);
+                            // The entry is removed once its batch is saved. If SaveChangesAsync
+                            // fails, the record stays on the list and is retried.
+                            pendingProductExceptions.Add(currentProductException);
                             // Changes are sent in batches of 100. The list is cleared only after a
                             // save returns, so a failed save leaves the batch in place for the
                             // next save attempt or the final flush.
@@ -83,6 +81,9 @@ namespace DataSyncService.Helper
                             {
                                 await SaveChangesAsync(entityRecords).ConfigureAwait(true);
                                 entityRecords.Clear();
+                                foreach (var pending in pendingProductExceptions)
+                                    exceptionEntityList.Remove(pending);
+                                pendingProductExceptions.Clear();
                             }
 
                         }
@@ -90,6 +91,7 @@ namespace DataSyncService.Helper
                         {
                             LogError(e, $"ImportProductExceptionsAsync");
                             _log.LogException(e, $"ImportProductExceptionsAsync");
+                            throw;
                         }
 
                     }
@@ -113,7 +115,7 @@ namespace DataSyncService.Helper
                         else
                         {
                             methodName +=
-                              $" - Removing Product (ITEM_NO: {currentProductException.Item1}) " +
+                              $" - Removing Product (ITEM_NO: {currentProductException?.Item1}) " +
                               $"from The Exception Entity List as it has failed for the 5th time.";
                         }
                         // This runs on both branches, so a record at its limit leaves the list and
@@ -130,6 +132,8 @@ namespace DataSyncService.Helper
                 if (entityRecords.Any())
                 {
                     await SaveChangesAsync(entityRecords).ConfigureAwait(true);
+                    foreach (var pending in pendingProductExceptions)
+                        exceptionEntityList.Remove(pending);
                 }
 
             }
@@ -157,6 +161,7 @@ namespace DataSyncService.Helper
             Tuple<string, int> currentSupplierException = null;
             var primaryVendorDbHelper = new PrimaryVendorDBHelper();
             var entityRecords = new List<EntityChange<Supplier>>();
+            var pendingSupplierExceptions = new List<Tuple<string, int>>();
 
             List<PrimaryVendor> vendors = null;
             // One filter is built with an OR clause for each queued key. Single quotes are doubled
@@ -212,14 +217,17 @@ namespace DataSyncService.Helper
                         Entity = LoadProductSupplier(vendor),
                         ChangeType = changeType
                     });
-                    // Removal happens before the batch save, so a failed save still drops the key.
-                    // Unlike the product path, a save failure is counted by the handler below
-                    // against the last matched entry only.
-                    exceptionEntityList.Remove(currentSupplierException);
+                    // Removal waits until the batch is saved, so a failed save keeps the keys.
+                    // A save failure is counted by the handler below against the last matched
+                    // entry only.
+                    pendingSupplierExceptions.Add(currentSupplierException);
                     if (entityRecords.Count >= 100)
                     {
                         await SaveChangesAsync(entityRecords).ConfigureAwait(true);
                         entityRecords.Clear();
+                        foreach (var pending in pendingSupplierExceptions)
+                            exceptionEntityList.Remove(pending);
+                        pendingSupplierExceptions.Clear();
                     }
                 }
                 catch (Exception e)
@@ -238,7 +246,7 @@ namespace DataSyncService.Helper
                     else
                     {
                         methodName +=
-                          $" - Removing Product Supplier (VEND_NO: {currentSupplierException.Item1}) " +
+                          $" - Removing Product Supplier (VEND_NO: {currentSupplierException?.Item1}) " +
                           $"from The Exception Entity List as it has failed for the 5th time.";
                     }
                     // This runs after either branch, so the old tuple is replaced or the exhausted
@@ -252,6 +260,8 @@ namespace DataSyncService.Helper
             if (entityRecords.Any())
             {
                 await SaveChangesAsync(entityRecords).ConfigureAwait(true);
+                foreach (var pending in pendingSupplierExceptions)
+                    exceptionEntityList.Remove(pending);
             }
 
             return exceptionEntityList;
@@ -276,6 +286,7 @@ namespace DataSyncService.Helper
             List<ARShipAddress> sa = null;
             var shippingAddressHelper = new ARShipAddressHelper();
             var entityRecords = new List<EntityChange<ShippingAddress>>();
+            var pendingShippingAddressExceptions = new List<Tuple<string, int>>();
 
             // Quotes are escaped the same way as in the supplier filter. Shipping addresses have
             // no delete path and are always sent as Update changes.
@@ -305,13 +316,16 @@ namespace DataSyncService.Helper
                         Entity = LoadShipmentAddress(shipAddress),
                         ChangeType = EntityChangeType.Update
                     });
-                    // The key leaves the list before the batch is saved. Entries with no matching
+                    // The key leaves the list once its batch is saved. Entries with no matching
                     // row stay on the list unchanged, with no count increase.
-                    exceptionEntityList.Remove(currentShippingAddressException);
+                    pendingShippingAddressExceptions.Add(currentShippingAddressException);
                     if (entityRecords.Count >= 100)
                     {
                         await SaveChangesAsync(entityRecords).ConfigureAwait(true);
                         entityRecords.Clear();
+                        foreach (var pending in pendingShippingAddressExceptions)
+                            exceptionEntityList.Remove(pending);
+                        pendingShippingAddressExceptions.Clear();
                     }
                 }
                 catch (Exception e)
@@ -329,7 +343,7 @@ namespace DataSyncService.Helper
                     else
                     {
                         methodName +=
-                          $" - Removing Shipping Address (SHIP_ADRS_ID: {currentShippingAddressException.Item1})" +
+                          $" - Removing Shipping Address (SHIP_ADRS_ID: {currentShippingAddressException?.Item1})" +
                           $" from The Exception Entity List as it has failed for the 5th time.";
                     }
                     exceptionEntityList.Remove(currentShippingAddressException);
@@ -341,6 +355,8 @@ namespace DataSyncService.Helper
             if (entityRecords.Any())
             {
                 await SaveChangesAsync(entityRecords).ConfigureAwait(true);
+                foreach (var pending in pendingShippingAddressExceptions)
+                    exceptionEntityList.Remove(pending);
             }
 
             return exceptionEntityList;
@@ -359,6 +375,7 @@ namespace DataSyncService.Helper
             List<IM_CATEG_COD> cats = null;
             var departmentDbHelper = new DepartmentDBHelper();
             var entityRecords = new List<EntityChange<Department>>();
+            var pendingDepartmentExceptions = new List<Tuple<string, int>>();
 
             var q = string.Join(" OR ",
               exceptionEntityList.Select(x => $"CATEG_COD = '{x.Item1?.Replace("'", "''")}'"));
@@ -417,14 +434,17 @@ namespace DataSyncService.Helper
                         StringComparison.InvariantCultureIgnoreCase));
                     entityRecords.Add(new EntityChange<Department>
                     { Entity = LoadDepartment(dept), ChangeType = changeType });
-                    // Removal comes before the batch save, so a failed save drops the key from
+                    // Removal waits for the batch save, so a failed save keeps the keys for
                     // retry. The catch below charges the failure only to the department matched
                     // last.
-                    exceptionEntityList.Remove(currentDepartmentException);
+                    pendingDepartmentExceptions.Add(currentDepartmentException);
                     if (entityRecords.Count >= 100)
                     {
                         await SaveChangesAsync(entityRecords).ConfigureAwait(true);
                         entityRecords.Clear();
+                        foreach (var pending in pendingDepartmentExceptions)
+                            exceptionEntityList.Remove(pending);
+                        pendingDepartmentExceptions.Clear();
                     }
 
                 }
@@ -444,7 +464,7 @@ namespace DataSyncService.Helper
                     else
                     {
                         methodName +=
-                          $" - Removing Department (CATEG_COD: {currentDepartmentException.Item1}) " +
+                          $" - Removing Department (CATEG_COD: {currentDepartmentException?.Item1}) " +
                           $"from The Exception Entity List as it has failed for the 5th time.";
                     }
                     exceptionEntityList.Remove(currentDepartmentException);
@@ -457,6 +477,8 @@ namespace DataSyncService.Helper
             if (entityRecords.Any())
             {
                 await SaveChangesAsync(entityRecords).ConfigureAwait(true);
+                foreach (var pending in pendingDepartmentExceptions)
+                    exceptionEntityList.Remove(pending);
             }
             return exceptionEntityList;
 
