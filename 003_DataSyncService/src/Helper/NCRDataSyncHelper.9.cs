@@ -41,6 +41,7 @@ namespace DataSyncService.Helper
             _log.LogInfo("###################### Importing SalesTransaction Entity Exceptions from NCR CounterPoint ############################");
 
             List<EntityChange<SalesTransaction>> entities = new List<EntityChange<SalesTransaction>>();
+            List<Tuple<string, int>> pendingItems = new List<Tuple<string, int>>();
 
             NCRTicketHelper objOrderHstTktHelper = new NCRTicketHelper();
 
@@ -66,6 +67,7 @@ namespace DataSyncService.Helper
                 {
                     try
                     {
+                        exceptionItem = exceptionEntityList.FirstOrDefault(x => x.Item1 == order.DOC_ID);
                         salesTrans = MapOrderHstTktToSalesTransaction(order, objOrderHstTktHelper);
 
                         // A ticket that maps to null is skipped before the removal below, so its
@@ -83,13 +85,13 @@ namespace DataSyncService.Helper
                             ChangeType = EntityChangeType.EntityAddedOrUpdated
                         });
 
-                        // Taking the item out here means it is not retried next run unless a
-                        // failure below adds it back with a higher count.
-                        exceptionEntityList.Remove(exceptionItem);
+                        // Taking the item out once its batch is saved means it is not retried next
+                        // run unless a failure below adds it back with a higher count.
+                        pendingItems.Add(exceptionItem);
 
-                        // The batch is saved once it reaches the connector size, or once the last
-                        // pending id has been taken out of the list.
-                        if (entities.Count >= _connectorCountSalesTransaction || exceptionEntityList.Count < 1)
+                        // The batch is saved once it reaches the connector size, or once every id
+                        // left in the list is waiting in this batch.
+                        if (entities.Count >= _connectorCountSalesTransaction || exceptionEntityList.Count <= pendingItems.Count)
                         {
                             // ConfigureAwait(true) makes the method resume on the captured
                             // context.
@@ -98,6 +100,10 @@ namespace DataSyncService.Helper
                             {
                                 Message = "** Saving Sales Transaction Entity **" + entities.Count
                             });
+                            entities.Clear();
+                            foreach (var pending in pendingItems)
+                                exceptionEntityList.Remove(pending);
+                            pendingItems.Clear();
                         }
                     }
                     catch (Exception ex)
@@ -145,6 +151,8 @@ namespace DataSyncService.Helper
                 {
                     Message = "** Saving Sales Transaction Entity **" + entities.Count
                 });
+                foreach (var pending in pendingItems)
+                    exceptionEntityList.Remove(pending);
             }
 
             // The returned list holds only the items still to be retried, each with its current
@@ -168,6 +176,7 @@ namespace DataSyncService.Helper
             ReasonCodeDBHelper reasonCodeDBHelper = new ReasonCodeDBHelper();
 
             Tuple<string, int> exceptionItem = null;
+            List<Tuple<string, int>> pendingItems = new List<Tuple<string, int>>();
 
             // Assign counter point reason code ID's
             var reasonCodeListQuery = exceptionEntityList.Select(x => "REAS_COD = '" + (x.Item1 ?? string.Empty).Replace("'", "''") + "'");
@@ -224,11 +233,16 @@ namespace DataSyncService.Helper
                         ChangeType = changeType
                     });
 
-                    exceptionEntityList.Remove(exceptionItem);
+                    // The item is taken out of the list once its batch is saved.
+                    pendingItems.Add(exceptionItem);
 
                     if (entities.Count >= _connectorCountReasonCode)
                     {
                         await SaveChangesAsync(entities).ConfigureAwait(true);
+                        entities.Clear();
+                        foreach (var pending in pendingItems)
+                            exceptionEntityList.Remove(pending);
+                        pendingItems.Clear();
                     }
                 }
                 catch (Exception ex)
@@ -262,6 +276,8 @@ namespace DataSyncService.Helper
             if (entities.Any())
             {
                 await SaveChangesAsync(entities).ConfigureAwait(true);
+                foreach (var pending in pendingItems)
+                    exceptionEntityList.Remove(pending);
             }
 
             return exceptionEntityList;
