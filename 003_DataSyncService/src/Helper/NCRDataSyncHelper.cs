@@ -457,6 +457,8 @@ namespace DataSyncService.Helper
                     return await ImportCustomerExceptionsAsync(exceptionEntityList, true).ConfigureAwait(true);
                 case "LastSyncProduct":
                     return await ImportProductExceptionsAsync(exceptionEntityList).ConfigureAwait(true);
+                case "LastSyncDeleteProduct":
+                    return await ImportProductExceptionsAsync(exceptionEntityList, true).ConfigureAwait(true);
                 case "LastSyncSalesTransaction":
                     return await ImportSalesTransExceptionsAsync(exceptionEntityList).ConfigureAwait(true);
                 default:
