@@ -47,6 +47,7 @@ namespace DataSyncService.Helper
             // record. If an exception comes before the lookup for the current product, the
             // previous product's tuple gets re-counted.
             Tuple<string, int> itemTuple = null;
+            var pendingTuples = new List<Tuple<string, int>>();
             foreach (var product in ncrProducts)
             {
                 try
@@ -89,15 +90,17 @@ namespace DataSyncService.Helper
                         }
                     }
 
-                    // The entry is removed once the change is queued, before it is saved. A later
-                    // batch failure in SaveChangesAsync goes to the catch with whichever tuple was
-                    // matched last.
-                    exceptionEntityList.Remove(itemTuple);
-                    // Changes are flushed in batches of 100. Whether SaveChangesAsync empties the
-                    // list is not visible here, so the threshold check relies on that behaviour.
+                    // The entry is removed once its batch is saved. A batch failure in
+                    // SaveChangesAsync goes to the catch with whichever tuple was matched last.
+                    pendingTuples.Add(itemTuple);
+                    // Changes are flushed in batches of 100, and the list is emptied after each
+                    // flush.
                     if (changes.Count >= 100)
                     {
                         await SaveChangesAsync(changes).ConfigureAwait(true);
+                        changes.Clear();
+                        foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
+                        pendingTuples.Clear();
                     }
                 }
                 catch (Exception ex)
@@ -131,6 +134,7 @@ namespace DataSyncService.Helper
             // This sends the final partial batch. It must finish before the local variant cleanup
             // below, so the deletes reach the platform before local variant details go.
             if (changes.Any()) await SaveChangesAsync(changes).ConfigureAwait(true);
+            foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
 
             if (productDeletes && deletedProducts.Any())
             {
@@ -150,6 +154,7 @@ namespace DataSyncService.Helper
             try
             {
                 Tuple<string, int> itemTuple = null;
+                var pendingTuples = new List<Tuple<string, int>>();
                 var changes = new List<EntityChange<Customer>>();
                 var dbHelper = new CustomerDBHelper();
                 string whereClause = string.Join(" OR ", exceptionEntityList.Select(x => $"CUST_NO = '{x.Item1?.Replace("'", "''")}'"));
@@ -178,18 +183,18 @@ namespace DataSyncService.Helper
                 {
                     try
                     {
+                        itemTuple = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, customer.CUST_NO, StringComparison.InvariantCultureIgnoreCase));
                         var newCustomer = LoadCustomer(customer);
                         // If LoadCustomer returns null, the entry is neither sent nor removed, so
                         // it stays for the next run without using up a retry.
                         if (newCustomer != null)
                         {
-                            itemTuple = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, customer.CUST_NO, StringComparison.InvariantCultureIgnoreCase));
                             changes.Add(new EntityChange<Customer>
                             {
                                 Entity = newCustomer,
                                 ChangeType = changeType
                             });
-                            exceptionEntityList.Remove(itemTuple);
+                            pendingTuples.Add(itemTuple);
                         }
 
                         // This check sits outside the null test, so the flush is also considered
@@ -197,6 +202,9 @@ namespace DataSyncService.Helper
                         if (changes.Count() >= 100)
                         {
                             await SaveChangesAsync(changes).ConfigureAwait(true);
+                            changes.Clear();
+                            foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
+                            pendingTuples.Clear();
                         }
                     }
                     catch (Exception ex)
@@ -220,6 +228,7 @@ namespace DataSyncService.Helper
                 }
 
                 if (changes.Any()) await SaveChangesAsync(changes).ConfigureAwait(true);
+                foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
 
                 return exceptionEntityList;
             }
@@ -250,10 +259,11 @@ namespace DataSyncService.Helper
 
                 var whereClause = string.Join(" OR ", exceptionEntityList.Select(x => $"ITEM_NO = '{x.Item1?.Replace("'", "''")}'"));
 
-              // itemTuple and transactions are shared across every location. A failure in one
-              // location can therefore re-count the tuple last matched in another location.
+              // itemTuple and transactions are shared across every location; itemTuple is looked
+              // up again for each row.
               Tuple<string, int> itemTuple = null;
                 var transactions = new List<EntityChange<SOHAllocated>>();
+                var pendingTuples = new List<Tuple<string, int>>();
                 foreach (var ncrLocation in _ncrLocations)
                 {
                     List<Iminv> transactionSourcedTransactions = null;
@@ -281,6 +291,7 @@ namespace DataSyncService.Helper
                         {
                             try
                             {
+                                itemTuple = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, tran.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
                                 var product = GetNCRProduct(dbHelper, tran);
                                 // Products with STAT "V" are skipped without touching their retry
                                 // entry.
@@ -289,7 +300,6 @@ namespace DataSyncService.Helper
                                     continue;
                                 }
 
-                                itemTuple = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, tran.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
                                 LoadMatrixInventoryTransaction(transactions, tran);
 
                                 // This dereferences product even when GetNCRProduct returned null;
@@ -304,11 +314,14 @@ namespace DataSyncService.Helper
                                         Entity = LoadInventoryTransaction(tran),
                                         ChangeType = EntityChangeType.Create
                                     });
-                                    exceptionEntityList.Remove(itemTuple);
+                                    pendingTuples.Add(itemTuple);
                                 }
 
                                 if (transactions.Count < 100) continue;
                                 await SaveChangesAsync(transactions).ConfigureAwait(true);
+                                transactions.Clear();
+                                foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
+                                pendingTuples.Clear();
                             }
                             catch (Exception ex)
                             {
@@ -334,6 +347,9 @@ namespace DataSyncService.Helper
                     // This flushes what is left after each location's pages run out, so nothing
                     // queued for one location waits for the next location.
                     if (transactions.Any()) await SaveChangesAsync(transactions).ConfigureAwait(true);
+                    transactions.Clear();
+                    foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
+                    pendingTuples.Clear();
                 }
 
                 return exceptionEntityList;
