@@ -448,7 +448,7 @@ namespace DataSyncService.Helper
             }
             catch (Exception)
             {
-                return new List<GridItemCode>();
+                throw;
             }
         }
 
