@@ -105,42 +105,48 @@ namespace DataSyncService.Helper
                 return result;
             }
 
-            // Create parameter placeholders: @p0, @p1, @p2, etc.
-            var parameterNames = itemList.Select((_, i) => $"@p{i}").ToList();
-            var paramList = string.Join(", ", parameterNames);
-
-            // Doubling "]" keeps the configured database name inside a single bracketed
-            // identifier.
-            var sqlQuery = "SELECT ITEM_NO, TRK_METH, STAT FROM [" + (_configHelper.DATABASENAME ?? string.Empty).Replace("]", "]]") + "].[dbo].[IM_ITEM] WITH (NOLOCK) WHERE ITEM_NO IN (" + paramList + ")";
-
-            using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
+            // SQL Server accepts at most 2100 parameters per request, so items are queried in batches.
+            const int batchSize = 2000;
+            for (int offset = 0; offset < itemList.Count; offset += batchSize)
             {
-                using (var cmd = new SqlCommand(sqlQuery, conn))
+                var batch = itemList.Skip(offset).Take(batchSize).ToList();
+                // Create parameter placeholders: @p0, @p1, @p2, etc.
+                var parameterNames = batch.Select((_, i) => $"@p{i}").ToList();
+                var paramList = string.Join(", ", parameterNames);
+
+                // Doubling "]" keeps the configured database name inside a single bracketed
+                // identifier.
+                var sqlQuery = "SELECT ITEM_NO, TRK_METH, STAT FROM [" + (_configHelper.DATABASENAME ?? string.Empty).Replace("]", "]]") + "].[dbo].[IM_ITEM] WITH (NOLOCK) WHERE ITEM_NO IN (" + paramList + ")";
+
+                using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
                 {
-                    // Add all parameters
-                    for (int i = 0; i < itemList.Count; i++)
+                    using (var cmd = new SqlCommand(sqlQuery, conn))
                     {
-                        cmd.Parameters.Add(parameterNames[i], System.Data.SqlDbType.VarChar).Value = itemList[i];
-                    }
-
-                    cmd.CommandTimeout = 1200;
-                    await conn.OpenAsync().ConfigureAwait(false);
-                    using (var oReader = await cmd.ExecuteReaderAsync().ConfigureAwait(false))
-                    {
-                        while (await oReader.ReadAsync().ConfigureAwait(false))
+                        // Add all parameters
+                        for (int i = 0; i < batch.Count; i++)
                         {
-                            var dr = new NCRProduct()
-                            {
-                                ITEM_NO = oReader["ITEM_NO"]?.ToString(),
-                                STAT = oReader["STAT"]?.ToString(),
-                                TRK_METH = oReader["TRK_METH"]?.ToString()
-                            };
+                            cmd.Parameters.Add(parameterNames[i], System.Data.SqlDbType.VarChar).Value = batch[i];
+                        }
 
-                            if (!string.IsNullOrEmpty(dr.ITEM_NO))
+                        cmd.CommandTimeout = 1200;
+                        await conn.OpenAsync().ConfigureAwait(false);
+                        using (var oReader = await cmd.ExecuteReaderAsync().ConfigureAwait(false))
+                        {
+                            while (await oReader.ReadAsync().ConfigureAwait(false))
                             {
-                                // When two rows map to the same case-insensitive key, the later
-                                // row wins.
-                                result[dr.ITEM_NO] = dr;
+                                var dr = new NCRProduct()
+                                {
+                                    ITEM_NO = oReader["ITEM_NO"]?.ToString(),
+                                    STAT = oReader["STAT"]?.ToString(),
+                                    TRK_METH = oReader["TRK_METH"]?.ToString()
+                                };
+
+                                if (!string.IsNullOrEmpty(dr.ITEM_NO))
+                                {
+                                    // When two rows map to the same case-insensitive key, the later
+                                    // row wins.
+                                    result[dr.ITEM_NO] = dr;
+                                }
                             }
                         }
                     }
