@@ -24,6 +24,7 @@ namespace DataSyncService.Helper.SubmitCart
 
         static void SetupResolver()
         {
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomainOnAssemblyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainOnAssemblyResolve;
         }
 
@@ -77,7 +78,7 @@ namespace DataSyncService.Helper.SubmitCart
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 
@@ -89,7 +90,7 @@ namespace DataSyncService.Helper.SubmitCart
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 
@@ -97,7 +98,7 @@ namespace DataSyncService.Helper.SubmitCart
         {
             try
             {
-                // Unlike lookup, accrual and cancel, commit failures reach the caller as
+                // Unlike lookup, commit failures reach the caller as
                 // exceptions.
                 return  await _service.CartResource.CommitAsync(commitCommand).ConfigureAwait(false);
             }
