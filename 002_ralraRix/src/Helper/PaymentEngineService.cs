@@ -87,12 +87,14 @@ namespace ralraRix.Helper
 
                 var completedTask = await Task.WhenAny(tasks).ConfigureAwait(false);
 
-                // Close runs before the result is inspected; if Close or the awaited response
-                // throws, the catch aborts the channel instead.
-                svc.Close();
-
+                // Close runs only after the response has been awaited; if the awaited response or
+                // Close throws, or the call is cancelled, the catch aborts the channel instead.
                 if (completedTask == responseTask)
-                    return await responseTask.ConfigureAwait(false);
+                {
+                    var result = await responseTask.ConfigureAwait(false);
+                    svc.Close();
+                    return result;
+                }
                 else
                     throw new OperationCanceledException(cancelToken);
             }

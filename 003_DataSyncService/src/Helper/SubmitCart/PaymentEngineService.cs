@@ -110,12 +110,13 @@ namespace DataSyncService.Helper.SubmitCart {
         // effect on the server after a cancellation.
         var completedTask = await Task.WhenAny(tasks).ConfigureAwait(false);
 
-        // Close runs before the result is inspected; if Close or the awaited response throws, the
-        // catch aborts the channel instead.
-        svc.Close();
-
-        if( completedTask == responseTask )
-          return await responseTask.ConfigureAwait(false);
+        // Close runs only after the response has been awaited; if the awaited response or Close
+        // throws, or the call is cancelled, the catch aborts the channel instead.
+        if( completedTask == responseTask ) {
+          var result = await responseTask.ConfigureAwait(false);
+          svc.Close();
+          return result;
+        }
         else
           throw new OperationCanceledException(cancelToken);
 
@@ -148,10 +149,11 @@ namespace DataSyncService.Helper.SubmitCart {
 
         var completedTask = await Task.WhenAny(tasks).ConfigureAwait(false);
 
-        svc.Close();
-
-        if( completedTask == responseTask )
+        if( completedTask == responseTask ) {
+          await responseTask.ConfigureAwait(false);
+          svc.Close();
           return;
+        }
         else
           throw new OperationCanceledException(cancelToken);
 
