@@ -82,6 +82,7 @@ namespace DataSyncService.Model
                                 STR_ID = reader["STR_ID"].ToString(),
                                 EVENT_NO = reader["EVENT_NO"].ToString(),                                
                                 TKT_NO = reader["TKT_NO"].ToString(),                                
+                                DOC_GUID = reader["DOC_GUID"].ToString(),
                                 TKT_DT = reader["TKT_DT"].ToString(),
                                 TKT_TYP = reader["TKT_TYP"].ToString(),
                                 DRW_ID = reader["DRW_ID"].ToString(),
