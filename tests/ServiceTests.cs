@@ -169,7 +169,10 @@ namespace Tests
             _f.Sql("INSERT INTO IM_INV (ITEM_NO, LOC_ID, QTY_ON_HND) VALUES ('SHIRT', 'MAIN', 3)");
             _f.Sql("INSERT INTO IM_INV_CELL (ITEM_NO, LOC_ID, DIM_1_UPR, DIM_2_UPR, DIM_3_UPR, QTY_ON_HND) VALUES ('SHIRT', 'MAIN', 'M', '*', '*', 3)");
             _f.Post($"/stand-in/Grid/{key}/Held/ProductVariant", "[{\"ProductCode\":\"SHIRT~M\",\"MatrixCode\":\"SHIRT\",\"DimensionValues\":[\"M\"]}]");
-            _f.Post($"/stand-in/Grid/{key}/Exports/InventoryTransaction", "[{\"Id\":7,\"InventoryLocationCode\":\"MAIN\",\"Lines\":[{\"ProductCode\":\"SHIRT~M\",\"Quantity\":2}]}]");
+            // PANTS~S has a cell but no IM_INV row at MAIN: it fails and its cell stays.
+            _f.Sql("INSERT INTO IM_INV_CELL (ITEM_NO, LOC_ID, DIM_1_UPR, DIM_2_UPR, DIM_3_UPR, QTY_ON_HND) VALUES ('PANTS', 'MAIN', 'S', '*', '*', 3)");
+            _f.Post($"/stand-in/Grid/{key}/Held/ProductVariant", "[{\"ProductCode\":\"PANTS~S\",\"MatrixCode\":\"PANTS\",\"DimensionValues\":[\"S\"]}]");
+            _f.Post($"/stand-in/Grid/{key}/Exports/InventoryTransaction", "[{\"Id\":7,\"InventoryLocationCode\":\"MAIN\",\"Lines\":[{\"ProductCode\":\"SHIRT~M\",\"Quantity\":2},{\"ProductCode\":\"PANTS~S\",\"Quantity\":2}]}]");
             var s = new Scheduler();
             await Run<bool>(s, "ConnectorCheckinAsync");
             await Run(s, "BackendConnectorAsync");
@@ -180,6 +183,7 @@ namespace Tests
             Assert.Equal("[{\"N\":1}]", (string)grid["commands"][0]["Results"]);
             Assert.Contains("Category: ", _f.Get($"/stand-in/Logger/{key}")["events"].ToString());
             Assert.Equal((5m, 2m), (Convert.ToDecimal(_f.Sql("SELECT QTY_ON_HND FROM IM_INV_CELL WHERE ITEM_NO = 'SHIRT'")), Convert.ToDecimal(_f.Sql("SELECT QTY FROM IM_ADJ_HIST_CELL WHERE ITEM_NO = 'SHIRT'"))));
+            Assert.Equal(3m, Convert.ToDecimal(_f.Sql("SELECT QTY_ON_HND FROM IM_INV_CELL WHERE ITEM_NO = 'PANTS'")));
         }
 
         [Fact]

@@ -82,6 +82,8 @@ namespace DataSyncService.Processors
         /// </summary>
         void CheckLocationDictionary(string inventoryLocationCode)
         {
+            if (inventoryLocationCode == null)
+                return;
             if (_locations.ContainsKey(inventoryLocationCode))
                 return;
 
@@ -157,20 +159,20 @@ namespace DataSyncService.Processors
                         }
                         else
                         {
+                            var gridParentItem = await _inventoryTransactionHelper.GetNCRInvProductAsync(matrixCode, inventoryTrans.InventoryLocationCode).ConfigureAwait(false);
+                            if (gridParentItem == null)
+                            {
+                                Context.Logger.LogWarning("*** InventoryTransaction - ProductCode =" + matrixCode + " not found in NCR Counterpoint");
+                                ack.Status = lorlaVel.ChangeStatus.Failed;
+                                ack.Error = "*** InventoryTransaction - ProductCode =" + matrixCode + " not found in NCR Counterpoint";
+                                continue;
+                            }
                             // The quantity may be negative. For example, 10 on hand plus a line of
                             // -3 gives 7.
                             var newQty = gridItem.QTY_ON_HND + line.Quantity;
                             await _inventoryTransactionHelper.UpdateGridProductIMINVAsync(matrixCode, inventoryTrans.InventoryLocationCode, newQty, dim1, dim2, dim3).ConfigureAwait(false);
 
-                            // The cell has already been written at this point. If the parent item
-                            // is missing, no history or event entry is written for this line, so
-                            // the reference check will not stop it from being applied again on a
-                            // retry.
-                            var gridParentItem = await _inventoryTransactionHelper.GetNCRInvProductAsync(matrixCode, inventoryTrans.InventoryLocationCode).ConfigureAwait(false);
-                            if (gridParentItem != null)
-                            {
-                                await AdjustGridProductInventoryAsync(inventoryTrans, line, gridParentItem, matrixCode, refNumber, gridItem.QTY_ON_HND, dim1, dim2, dim3).ConfigureAwait(false);
-                            }
+                            await AdjustGridProductInventoryAsync(inventoryTrans, line, gridParentItem, matrixCode, refNumber, gridItem.QTY_ON_HND, dim1, dim2, dim3).ConfigureAwait(false);
                         }
                     }
                 }
