@@ -116,12 +116,14 @@ namespace DataSyncService
                 if (!_configurationHelper.IS_LORLAVEL_SETTINGS_TESTPASS || !_configurationHelper.IS_NCR_DATABASE_SETTINGS_TESTPASS)
                 {
                     _log.LogInfo("ConnectorCheckinAsync: Settings test failed - lorlaVel or NCR database settings did not pass. Skipping checkin.");
+                    _isConnectorStatusOk = false;
                     return false;
                 }
 
                 if (!_configurationHelper.ENABLE_lorlaVel)
                 {
                     _log.LogInfo("ConnectorCheckinAsync: lorlaVel is disabled (ENABLE_lorlaVel = false). Skipping checkin.");
+                    _isConnectorStatusOk = false;
                     return false;
                 }
 
@@ -151,6 +153,7 @@ namespace DataSyncService
                     _log.LogInfo("ConnectorCheckinAsync is returning null");
                     _log.LogInfo("--------------------------------------------------------------------------------------------------------------");
 
+                    _isConnectorStatusOk = false;
                     return false;
                 }
 
@@ -201,7 +204,7 @@ namespace DataSyncService
         {
             try
             {
-                _schedulerTimer = new System.Timers.Timer();
+                _schedulerTimer = _schedulerTimer ?? new System.Timers.Timer();
                 _schedulerTimer.Interval = _schedulerTimerInterval;
             }
             catch (Exception ex)
