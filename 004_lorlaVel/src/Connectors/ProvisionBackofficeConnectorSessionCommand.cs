@@ -5,14 +5,14 @@ namespace lorlaVel.Connectors
     public class ProvisionBackofficeConnectorSessionCommand : ProvisionSessionCommand
     {
         /// <summary>
-        /// The scope is kept in a private property, so it stays internal to this object.
+        /// The scope is exposed as a public property so it travels with the command.
         /// </summary>
         public ProvisionBackofficeConnectorSessionCommand(ConnectorScope connectorScope)
         {
             ConnectorScope = connectorScope;
         }
 
-        private ConnectorScope ConnectorScope { get; set; }
+        public ConnectorScope ConnectorScope { get; set; }
 
         /// <summary>
         /// These device, store and org unit fields mirror ProvisionDeviceSessionCommand.
