@@ -10,6 +10,6 @@ namespace lorlaVel.Connectors
         /// <summary>
         /// Key identifying the calling integration.
         /// </summary>
-        public string ConnectorKey { get; set; }
+        public new string ConnectorKey { get => base.ConnectorKey; set => base.ConnectorKey = value; }
     }
 }
