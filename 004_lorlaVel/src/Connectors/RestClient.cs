@@ -150,8 +150,8 @@ namespace lorlaVel.Connectors
         public async Task<TResponse> GetRawAsync<TResponse>(RestRequest request, CancellationToken? token = default, string accessToken = null)
         {
             using var httpRequest = GetHttpRequest(HttpMethod.Get, request.Resource, accessToken);
-            var httpResponse = await this.Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
-            var response = await this.ProcessHttpResponseAsync<TResponse>(httpResponse);
+            using var httpResponse = await this.Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
+            var response = await this.ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
             return response;
         }
 
@@ -241,7 +241,7 @@ namespace lorlaVel.Connectors
             await ProcessHttpStatusCodeAsync(response).ConfigureAwait(false);
             // A zero-length body that declares a JSON media type is rejected here instead of being
             // handed to the formatter.
-            if (response.Content.Headers.ContentLength == 0 && (response.Content.Headers.ContentType.MediaType.Equals("application/json", StringComparison.InvariantCultureIgnoreCase) || response.Content.Headers.ContentType.MediaType.Equals("text/json", StringComparison.InvariantCultureIgnoreCase)))
+            if (response.Content.Headers.ContentLength == 0 && response.Content.Headers.ContentType != null && (response.Content.Headers.ContentType.MediaType.Equals("application/json", StringComparison.InvariantCultureIgnoreCase) || response.Content.Headers.ContentType.MediaType.Equals("text/json", StringComparison.InvariantCultureIgnoreCase)))
                 throw new ApiException("BadFormat", "Response must be in JSON");
 
             return await response.Content.ReadAsAsync<TEntity>().ConfigureAwait(false);
