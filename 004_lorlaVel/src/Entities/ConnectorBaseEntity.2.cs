@@ -40,7 +40,7 @@ namespace lorlaVel.Entities
         protected IDictionary<string, object> CustomProperties
         {
             get {
-                if (_customProperties == null) {
+                if (_customProperties == null || !ReferenceEquals(_customProperties, CustomFields)) {
                     _customProperties = CustomFields as IDictionary<string, object>;
                 }
 
@@ -166,6 +166,9 @@ namespace lorlaVel.Entities
 
                 // ExternalIds is skipped so the collection is not shared between the two entities.
                 if (property.Key == "ExternalIds")
+                    continue;
+
+                if (StandardPropertyInfo.Any(p => p.Name == property.Key && !p.CanWrite))
                     continue;
 
                 var propertyDescriptor = source.GetPropertyDescriptor(property.Key);

@@ -34,8 +34,8 @@ namespace lorlaVel.Entities
         private PropertyInfo[] _standardPropertyInfo;
 
         /// <summary>
-        /// Starts as an empty ExpandoObject. Assigning it directly leaves an already cached
-        /// dictionary view in place; RemoveAllCustomFields replaces it and also resets that cache.
+        /// Starts as an empty ExpandoObject. Assigning it directly, or through RemoveAllCustomFields,
+        /// gives CustomProperties a fresh dictionary view on its next read.
         /// </summary>
         [ReportColumn(Internal = true, Order = 5000)]
         [System.Text.Json.Serialization.JsonConverter(typeof(Converters.ExpandoObjectConverter))]
@@ -52,7 +52,7 @@ namespace lorlaVel.Entities
             {
                 // Cast once; the dictionary is the ExpandoObject itself, so writes through it
                 // change CustomFields directly.
-                if (_customProperties == null)
+                if (_customProperties == null || !ReferenceEquals(_customProperties, CustomFields))
                 {
                     _customProperties = CustomFields as IDictionary<string, object>;
                 }
@@ -218,6 +218,11 @@ namespace lorlaVel.Entities
                 if (item.Key == "ExternalIds")
                 {
                     continue;//never overwrite ExternalIds...
+                }
+
+                if (StandardPropertyInfo.Any(p => p.Name == item.Key && !p.CanWrite))
+                {
+                    continue;
                 }
 
                 // The descriptor reports the runtime type of the source's current value, or object
