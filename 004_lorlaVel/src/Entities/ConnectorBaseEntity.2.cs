@@ -179,12 +179,14 @@ namespace lorlaVel.Entities
                 }
 
                 // The check uses the runtime type of the source value, so a null value reports
-                // object and is still copied. Any other reference type is skipped.
+                // object; it is copied unless declared as a reference type other than string or
+                // object. Any other reference type is skipped.
+                var declaredType = property.Value == null ? source.StandardPropertyInfo.FirstOrDefault(p => p.Name == property.Key)?.PropertyType : null;
                 if (propertyDescriptor.PropertyType.IsEnum || propertyDescriptor.PropertyType.IsValueType)
                     this[property.Key] = property.Value;
                 else if (propertyDescriptor.PropertyType == typeof(string))
                     this[property.Key] = property.Value;
-                else if (propertyDescriptor.PropertyType == typeof(object))
+                else if (propertyDescriptor.PropertyType == typeof(object) && (declaredType == null || declaredType.IsValueType || declaredType == typeof(string) || declaredType == typeof(object)))
                     this[property.Key] = property.Value;
             }
         }

@@ -227,8 +227,8 @@ namespace lorlaVel.Entities
 
                 // The descriptor reports the runtime type of the source's current value, or object
                 // when that value is null. Null-valued properties of any declared type therefore
-                // reach the object branch and are copied as null. Non-null values of other
-                // reference types are skipped.
+                // reach the object branch and are copied as null, unless declared as a reference
+                // type other than string or object. Non-null values of other reference types are skipped.
                 var propDesc = source.GetPropertyDescriptor(item.Key);
 
                 if (propDesc == null)
@@ -256,7 +256,11 @@ namespace lorlaVel.Entities
                 }
                 if (propDesc.PropertyType == typeof(object))  //Free-Form Object Properties can simply be copied over
                 {
-                    this[item.Key] = item.Value;
+                    var declaredType = item.Value == null ? source.StandardPropertyInfo.FirstOrDefault(p => p.Name == item.Key)?.PropertyType : null;
+                    if (declaredType == null || declaredType.IsValueType || declaredType == typeof(string) || declaredType == typeof(object))
+                    {
+                        this[item.Key] = item.Value;
+                    }
                     continue;
                 }
                 //Reference Type Properties will be skipped since 'Mapping' to a different object simply 
