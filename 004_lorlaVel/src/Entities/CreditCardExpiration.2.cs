@@ -89,6 +89,11 @@ namespace lorlaVel.Entities
         /// </summary>
         public int CompareTo(object obj)
         {
+            if (obj is CreditCardExpiration)
+            {
+                return CompareTo((CreditCardExpiration)obj);
+            }
+
             if (obj is Date)
             {
                 return _date.CompareTo(new Date(((Date)obj).Year, ((Date)obj).Month, 1));
@@ -177,7 +182,7 @@ namespace lorlaVel.Entities
         {
             var separatorPresent = false;
 
-            if (s.Length < 4 || s.Length > 7)
+            if (s == null || s.Length < 4 || s.Length > 7)
                 return @default;
 
             if (s.Length % 2 == 1)

@@ -91,6 +91,7 @@ namespace lorlaVel.Entities
             // A Date or DateTime argument is first reduced to the first of its month, so day 15
             // and day 1 of the same month both compare equal to that month's expiration. Any other
             // type is rejected.
+            if (obj is CreditCardExpiration) return CompareTo((CreditCardExpiration)obj);
             if (obj is Date) return _date.CompareTo(new Date(((Date)obj).Year, ((Date)obj).Month, 1));
             if (obj is DateTime) return _date.CompareTo(new Date(((DateTime)obj).Year, ((DateTime)obj).Month, 1));
             throw new ArgumentException("Cannot compare to object of type " + obj.GetType().FullName + ".");
@@ -175,7 +176,7 @@ namespace lorlaVel.Entities
         public static CreditCardExpiration? TryParse(string s, CreditCardExpiration? @default = null)
         {
             var hasSeparator = false;
-            if (s.Length < 4 || s.Length > 7) return @default;
+            if (s == null || s.Length < 4 || s.Length > 7) return @default;
             if (s.Length % 2 == 1)
             {
                 if (s[2] != '/' && s[2] != '-' && s[2] != '.') return @default;
