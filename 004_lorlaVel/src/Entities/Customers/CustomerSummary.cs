@@ -88,35 +88,50 @@ namespace lorlaVel.Entities.Customers
 
         #region Properties
 
-        public Guid Uid { get; set; }
+        private Guid _uid;
+        public Guid Uid { get => _uid; set { _uid = value; MarkProtoDirty(); } }
 
-        public string? ExternalId { get; set; }
+        private string? _externalId;
+        public string? ExternalId { get => _externalId; set { _externalId = value; MarkProtoDirty(); } }
 
-        public string? Code { get; set; }
+        private string? _code;
+        public string? Code { get => _code; set { _code = value; MarkProtoDirty(); } }
 
-        public string? FirstName { get; set; }
+        private string? _firstName;
+        public string? FirstName { get => _firstName; set { _firstName = value; MarkProtoDirty(); } }
 
-        public string? LastName { get; set; }
+        private string? _lastName;
+        public string? LastName { get => _lastName; set { _lastName = value; MarkProtoDirty(); } }
 
-        public string? CompanyName { get; set; }
+        private string? _companyName;
+        public string? CompanyName { get => _companyName; set { _companyName = value; MarkProtoDirty(); } }
 
-        public string? LoyaltyCardNumber { get; set; }
+        private string? _loyaltyCardNumber;
+        public string? LoyaltyCardNumber { get => _loyaltyCardNumber; set { _loyaltyCardNumber = value; MarkProtoDirty(); } }
         
-        public string? EmailAddress { get; set; }
+        private string? _emailAddress;
+        public string? EmailAddress { get => _emailAddress; set { _emailAddress = value; MarkProtoDirty(); } }
 
-        public string? EmailAddress2 { get; set; }
+        private string? _emailAddress2;
+        public string? EmailAddress2 { get => _emailAddress2; set { _emailAddress2 = value; MarkProtoDirty(); } }
         
-        public string? MobilePhone { get; set; }
+        private string? _mobilePhone;
+        public string? MobilePhone { get => _mobilePhone; set { _mobilePhone = value; MarkProtoDirty(); } }
 
-        public string? Phone1 { get; set; }
+        private string? _phone1;
+        public string? Phone1 { get => _phone1; set { _phone1 = value; MarkProtoDirty(); } }
 
-        public string? Phone2 { get; set; }
+        private string? _phone2;
+        public string? Phone2 { get => _phone2; set { _phone2 = value; MarkProtoDirty(); } }
         
-        public string? FaxNumber { get; set; }
+        private string? _faxNumber;
+        public string? FaxNumber { get => _faxNumber; set { _faxNumber = value; MarkProtoDirty(); } }
 
-        public string? RegisteredCard { get; set; }
+        private string? _registeredCard;
+        public string? RegisteredCard { get => _registeredCard; set { _registeredCard = value; MarkProtoDirty(); } }
 
-        public string? MobileDeviceId { get; set; }
+        private string? _mobileDeviceId;
+        public string? MobileDeviceId { get => _mobileDeviceId; set { _mobileDeviceId = value; MarkProtoDirty(); } }
         #endregion
     }
 }
