@@ -23,26 +23,42 @@ namespace lorlaVel.Entities.Engagement
     private volatile global::lorlaVel.Entities.Engagement.Protos.EngagementEvent _proto;
 
     // Version for serialization migration
-    public int Version { get; set; } = 1;
+    private int _version = 1;
+    public int Version { get => _version; set { _version = value; MarkProtoDirty(); } }
 
-    public string EventType { get; set; }
-    public Guid Uid { get; set; }
+    private string _eventType;
+    public string EventType { get => _eventType; set { _eventType = value; MarkProtoDirty(); } }
+    private Guid _uid;
+    public Guid Uid { get => _uid; set { _uid = value; MarkProtoDirty(); } }
 
-    public string ExternalId { get; set; }
-    public DateTime? Created { get; set; }
-    public DateTime? CreatedLocal { get; set; }
+    private string _externalId;
+    public string ExternalId { get => _externalId; set { _externalId = value; MarkProtoDirty(); } }
+    private DateTime? _created;
+    public DateTime? Created { get => _created; set { _created = value; MarkProtoDirty(); } }
+    private DateTime? _createdLocal;
+    public DateTime? CreatedLocal { get => _createdLocal; set { _createdLocal = value; MarkProtoDirty(); } }
 
-    public CustomerSummary Customer { get; set; }
+    private CustomerSummary _customer;
+    public CustomerSummary Customer { get => _customer; set { _customer = value; MarkProtoDirty(); } }
 
-    public Guid? CartUid { get; set; }
-    public Guid? DeviceUid { get; set; }
-    public string StoreCode { get; set; }
-    public string DeviceCode { get; set; }
-    public string ChannelCode { get; set; }
-    public string CashierCode { get; set; }
-    public string SalesRepCode { get; set; }
-    public bool InternalEvent { get; set; }
-    public int RetryCount { get; set; }
+    private Guid? _cartUid;
+    public Guid? CartUid { get => _cartUid; set { _cartUid = value; MarkProtoDirty(); } }
+    private Guid? _deviceUid;
+    public Guid? DeviceUid { get => _deviceUid; set { _deviceUid = value; MarkProtoDirty(); } }
+    private string _storeCode;
+    public string StoreCode { get => _storeCode; set { _storeCode = value; MarkProtoDirty(); } }
+    private string _deviceCode;
+    public string DeviceCode { get => _deviceCode; set { _deviceCode = value; MarkProtoDirty(); } }
+    private string _channelCode;
+    public string ChannelCode { get => _channelCode; set { _channelCode = value; MarkProtoDirty(); } }
+    private string _cashierCode;
+    public string CashierCode { get => _cashierCode; set { _cashierCode = value; MarkProtoDirty(); } }
+    private string _salesRepCode;
+    public string SalesRepCode { get => _salesRepCode; set { _salesRepCode = value; MarkProtoDirty(); } }
+    private bool _internalEvent;
+    public bool InternalEvent { get => _internalEvent; set { _internalEvent = value; MarkProtoDirty(); } }
+    private int _retryCount;
+    public int RetryCount { get => _retryCount; set { _retryCount = value; MarkProtoDirty(); } }
 
     /// <summary>
     /// Starts dirty, so the first Proto read builds the proto.

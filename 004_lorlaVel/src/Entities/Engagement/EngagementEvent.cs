@@ -38,6 +38,24 @@ namespace lorlaVel.Entities.Engagement
         /// </summary>
         private int _protoDirty = 1; // Start dirty so first access builds cache
 
+        private string _eventType;
+        private int _version = 1;
+        private Guid _uid;
+        private string _externalId;
+        private DateTime? _created;
+        private DateTime? _createdLocal;
+        private CustomerSummary _customer;
+        private Guid? _cartUid;
+        private Guid? _deviceUid;
+        private string _storeCode;
+        private string _deviceCode;
+        private string _channelCode;
+        private string _cashierCode;
+        private string _salesRepCode;
+        private string _submittedVia;
+        private bool _internalEvent;
+        private int _retryCount;
+
         #endregion
 
         /// <summary>
@@ -90,100 +108,100 @@ namespace lorlaVel.Entities.Engagement
         /// Ensures, when EngagementEvent JSON is parsed, by EventType, it can treated as the correct class type.
         /// Can use .GetType().Name to compare against EventType.
         /// </summary>
-        public string EventType { get; set; }
+        public string EventType { get => _eventType; set { _eventType = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the event version.
         /// </summary>
-        public int Version { get; set; } = 1;
+        public int Version { get => _version; set { _version = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the Uid.
         /// </summary>
         /// <value>The Uid.</value>
-        public Guid Uid { get; set; }
+        public Guid Uid { get => _uid; set { _uid = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the ExternalId.
         /// </summary>
         /// <value>The ExternalId.</value>
-        public string ExternalId { get; set; }
+        public string ExternalId { get => _externalId; set { _externalId = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the Created.
         /// </summary>
         /// <value>The Created.</value>
-        public DateTime? Created { get; set; }
+        public DateTime? Created { get => _created; set { _created = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the created local date/time.
         /// </summary>
         /// <value>The created local date/time.</value>
-        public DateTime? CreatedLocal { get; set; }
+        public DateTime? CreatedLocal { get => _createdLocal; set { _createdLocal = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the Customer.
         /// </summary>
         /// <value>The Customer.</value>
-        public CustomerSummary Customer { get; set; }
+        public CustomerSummary Customer { get => _customer; set { _customer = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the CartUid.
         /// </summary>
         /// <value>The CartUid.</value>
-        public Guid? CartUid { get; set; }
+        public Guid? CartUid { get => _cartUid; set { _cartUid = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the DeviceUid.
         /// </summary>
         /// <value>The DeviceUid.</value>
-        public Guid? DeviceUid { get; set; }
+        public Guid? DeviceUid { get => _deviceUid; set { _deviceUid = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the StoreCode.
         /// </summary>
         /// <value>The StoreCode.</value>
-        public string StoreCode { get; set; }
+        public string StoreCode { get => _storeCode; set { _storeCode = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the DeviceCode.
         /// </summary>
         /// <value>The DeviceCode.</value>
-        public string DeviceCode { get; set; }
+        public string DeviceCode { get => _deviceCode; set { _deviceCode = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the ChannelCode.
         /// </summary>
         /// <value>The ChannelCode.</value>
-        public string ChannelCode { get; set; }
+        public string ChannelCode { get => _channelCode; set { _channelCode = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the CashierCode.
         /// </summary>
         /// <value>The CashierCode.</value>
-        public string CashierCode { get; set; }
+        public string CashierCode { get => _cashierCode; set { _cashierCode = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets the SalesRepCode.
         /// </summary>
         /// <value>The SalesRepCode.</value>
-        public string SalesRepCode { get; set; }
+        public string SalesRepCode { get => _salesRepCode; set { _salesRepCode = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Gets or sets how the engagement event was submitted.
         /// </summary>
         /// <value>How the engagement event was submitted.</value>
-        public string SubmittedVia { get; set; }
+        public string SubmittedVia { get => _submittedVia; set { _submittedVia = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Marks this event as an internal, control flow event.
         /// </summary>
-        public bool InternalEvent { get; set; }
+        public bool InternalEvent { get => _internalEvent; set { _internalEvent = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Number of times this event has been retried after a handler failure.
         /// </summary>
-        public int RetryCount { get; set; }
+        public int RetryCount { get => _retryCount; set { _retryCount = value; MarkProtoDirty(); } }
 
         /// <summary>
         /// Is this a system event?
