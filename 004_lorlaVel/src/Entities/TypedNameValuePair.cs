@@ -37,6 +37,7 @@ namespace lorlaVel.Entities
 
         private T _value = default(T);
         private string _serializedValue;
+        private bool _valueLoaded;
         [JsonIgnore]
         /// <summary>
         /// A typed object value.  This is the data that this field stores.
@@ -47,7 +48,7 @@ namespace lorlaVel.Entities
             {
                 // Deserialization is deferred until the first read, then cached in _value; if it
                 // yields null, the payload is parsed again on every read.
-                if (_value == null)
+                if (_value == null || !_valueLoaded)
                 {
                     if (_serializedValue != null)
                     {
@@ -61,12 +62,13 @@ namespace lorlaVel.Entities
                         // Deserializing into the recorded type keeps a derived type's own fields
                         // instead of just those of T.
                         _value = (T)JsonConvert.DeserializeObject(_serializedValue, valueType);
+                        _valueLoaded = true;
                     }
                 }
 
                 return _value;
             }
-            set => _value = value;
+            set { _value = value; _valueLoaded = true; }
         }
 
         /// <summary>
