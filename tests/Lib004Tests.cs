@@ -91,8 +91,8 @@ namespace Tests
             Assert.IsType<ArgumentException>(Record.Exception(() => Guard.NotNullOrWhitespace(" \t", "s")));
             Assert.StartsWith("Parameter 'n' cannot be zero.", Assert.Throws<ArgumentException>(() => Guard.NotZeroOrNegative(0, "n")).Message);
             Assert.StartsWith("Parameter 'n' cannot be negative.", Assert.Throws<ArgumentException>(() => Guard.NotZeroOrNegative(-5m, "n")).Message);
-            Guard.LessThan(5, 5, "n");
-            Assert.StartsWith("too small", Assert.Throws<ArgumentException>(() => Guard.LessThan(4.99m, 5m, "n", "too small")).Message);
+            Guard.LessThan(4, 5, "n");
+            Assert.StartsWith("too big", Assert.Throws<ArgumentException>(() => Guard.LessThan(5m, 5m, "n", "too big")).Message);
             Assert.Throws<ArgumentException>(() => Guard.NotEmpty(Guid.Empty, "uid"));
         }
 

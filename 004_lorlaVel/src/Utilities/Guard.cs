@@ -84,9 +84,9 @@ namespace lorlaVel.Utilities
         {
             DebugGuard.NotNullOrWhitespace(parameter, nameof(parameter));
 
-            // Throws only when value is strictly below comparisonValue. LessThan(5, 5, ...) passes
-            // and LessThan(4, 5, ...) throws.
-            if (value < comparisonValue)
+            // Throws when value is greater than or equal to comparisonValue. LessThan(4, 5, ...) passes
+            // and LessThan(5, 5, ...) throws.
+            if (value >= comparisonValue)
             {
                 if (message == null) message = $"Parameter '{parameter}' cannot great than or equal to {comparisonValue}.";
                 throw new ArgumentException(message, parameter);
@@ -145,8 +145,8 @@ namespace lorlaVel.Utilities
         {
             DebugGuard.NotNullOrWhitespace(parameter, nameof(parameter));
 
-            // Equal values pass; only a value below comparisonValue throws, e.g. 4.99m against 5m.
-            if (value < comparisonValue)
+            // Equal values throw; only a value below comparisonValue passes, e.g. 4.99m against 5m.
+            if (value >= comparisonValue)
             {
                 if (message == null) message = $"Parameter '{parameter}' cannot great than or equal to {comparisonValue}.";
                 throw new ArgumentException(message, parameter);
