@@ -100,7 +100,7 @@ namespace lorlaVel.Utilities
             // Removing from the end keeps the lower indexes valid. With Count 5 and index 2, items
             // 0 and 1 remain. An index at or above Count removes nothing, and an index of 0 or
             // less clears the list.
-            for (int removedIndex = list.Count - 1; removedIndex >= index; removedIndex--)
+            for (int removedIndex = list.Count - 1; removedIndex >= Math.Max(index, 0); removedIndex--)
                 list.RemoveAt(removedIndex);
         }
     }
