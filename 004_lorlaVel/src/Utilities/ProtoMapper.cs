@@ -138,9 +138,10 @@ public static class ProtoMapper
         {
             var value = mapping.ProtoGetter(proto);
 
-            // A null proto value is skipped unless there is no HasX presence property or presence
-            // reports set, so unset optional fields leave the entity value untouched.
-            if (value == null && !ShouldMapDefault(mapping, proto)) continue;
+            // A null proto value, or any value for a nullable entity property, is skipped unless
+            // there is no HasX presence property or presence reports set, so unset optional fields
+            // leave the entity value untouched.
+            if ((value == null || mapping.IsOptional) && !ShouldMapDefault(mapping, proto)) continue;
 
             var convertedValue = ConvertValueFromProto(value, mapping);
             // A null result never overwrites the entity, so empty strings, empty bytes and
@@ -229,7 +230,7 @@ public static class ProtoMapper
         {
             var value = mapping.ProtoGetter(proto);
 
-            if (value == null && !ShouldMapDefault(mapping, proto)) continue;
+            if ((value == null || mapping.IsOptional) && !ShouldMapDefault(mapping, proto)) continue;
 
             var convertedValue = ConvertValueFromProto(value, mapping);
             if (convertedValue != null)
@@ -452,6 +453,18 @@ public static class ProtoMapper
             return Timestamp.FromDateTime(utc);
         }
 
+        // int -> long
+        if (valueType == typeof(int) && targetType == typeof(long))
+        {
+            return (long)(int)value;
+        }
+
+        // float -> double
+        if (valueType == typeof(float) && targetType == typeof(double))
+        {
+            return (double)(float)value;
+        }
+
         if (value is IProtoConvertible convertible)
         {
             return convertible.ToProto();
@@ -514,6 +527,18 @@ public static class ProtoMapper
         {
             var ts = (Timestamp)value;
             return ts.ToDateTime();
+        }
+
+        // long -> int
+        if (valueType == typeof(long) && entityUnderlying == typeof(int))
+        {
+            return (int)(long)value;
+        }
+
+        // double -> float
+        if (valueType == typeof(double) && entityUnderlying == typeof(float))
+        {
+            return (float)(double)value;
         }
 
         // Direct assignment for compatible types
@@ -588,6 +613,8 @@ public static class ProtoMapper
             case float f: protoValue.NumberValue = f; break;
             // Decimal is narrowed to double, so precision beyond double is lost.
             case decimal m: protoValue.NumberValue = (double)m; break;
+            case Guid g: protoValue.StringValue = g.ToString(); break;
+            case DateTime dt: protoValue.StringValue = dt.ToString("O"); break;
             // Lists of value types such as List<int> do not match IEnumerable<object> and fall
             // through to JSON serialization as a string.
             case IEnumerable<object> list:
