@@ -13,7 +13,7 @@ namespace Tests
             using (var sql = StandIn.StartSqlServer())
             {
                 new ConfigurationRepository().Save(new Configurations { DATABASE_CONNECTION_STR = sql.ConnectionString, DATABASENAME = "CPSQL" });
-                Configurations.Instance = null; // the setter reloads the settings file
+                Configurations.Instance = null; // the next read reloads the settings file
                 DiscountSets.ItemLevelDiscountId = DiscountSets.OrderLevelDiscountId = null;
 
                 Assert.False(DiscountSets.IsDiscountSets());

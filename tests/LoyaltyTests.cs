@@ -27,7 +27,7 @@ namespace Tests
                 Devices = new[] { new { StoreCode = "S1", DeviceCode = "D1", ShippingAllocationCode = "SHIP", SalesTaxAllocationCode = "TAX" } },
             });
             new ConfigurationRepository().Save(new Configurations { ACCESS_KEY = session.AccessKey, DEVICE_CODE = "D1", STORE_CODE = "S1" });
-            Configurations.Instance = null; // the setter reloads the settings file
+            Configurations.Instance = null; // the next read reloads the settings file
             return await lorlaVelService.GetServiceUrlsAsync(new HttpClient(), "standin", _url);
         }
 

@@ -16,7 +16,7 @@ namespace Tests
         public RegisterDbFixture()
         {
             new ConfigurationRepository().Save(new Configurations { DATABASE_CONNECTION_STR = Sql.ConnectionString, DATABASENAME = "CPSQL", GIFTCARD_TENDER_CODE = "GC" });
-            Configurations.Instance = null; // the setter reloads the settings file
+            Configurations.Instance = null; // the next read reloads the settings file
             Run("INSERT INTO PS_PAY_COD (PAY_COD) VALUES ('GC'); INSERT INTO SY_USR (USR_ID, IS_MGR) VALUES ('MGR', 'Y'), ('CASHIER', 'N');" +
                 "INSERT INTO PS_DOC_HDR (DOC_ID, TKT_NO) VALUES (7, 'T7'); INSERT INTO PS_DOC_HDR_TOT (DOC_ID, TOT, TOT_TND) VALUES (7, 100, 30);" +
                 "INSERT INTO PS_DISC_COD (DISC_ID, DISC_COD) VALUES (100000000000001, 'BLITDIS')");

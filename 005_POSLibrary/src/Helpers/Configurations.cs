@@ -23,8 +23,7 @@ namespace POSLibrary.Helpers
 
             set
             {
-                var repo = new ConfigurationRepository();
-                _instance = repo.Get();
+                _instance = value;
             }
         }
         public string SNIPPET_URL { get; set; }
