@@ -62,6 +62,7 @@ namespace POSLibrary.Helpers
 
         private static void SetupResolver()
         {
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomainOnAssemblyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainOnAssemblyResolve;
         }
 
