@@ -21,8 +21,9 @@ namespace POSLibrary.Helpers
                 }
                 return ServiceUrls;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LoggerHelper.Instance.WriteLogError(ex, "ServiceURLHelper - GetServiceUrlsAsync");
             }
             return null;
 
