@@ -27,6 +27,9 @@ namespace Tests
                 Assert.True(DiscountSets.IsDiscountSets());
                 Assert.Equal("100000000000002", DiscountSets.OrderLevelDiscountId);
             }
+            // The register's database is gone: the lookup's error is no setup.
+            DiscountSets.ItemLevelDiscountId = DiscountSets.OrderLevelDiscountId = null;
+            Assert.False(DiscountSets.IsDiscountSets());
         }
     }
 }

@@ -34,6 +34,7 @@ namespace POSLibrary.Models
             {
 
                 LoggerHelper.Instance.WriteLogError(ex, "DiscountSets - IsDiscountSets");
+                result = false;
             }
             
             return result;
@@ -152,6 +153,7 @@ namespace POSLibrary.Models
             }
             catch (Exception)
             {
+                throw;
             }
 
             return nextIdCounter;
