@@ -645,7 +645,7 @@ namespace ralraRix
 
         /// <summary>
         /// Opens the screen or runs the processor named by the first argument. The switch yields a
-        /// plain form in snippetForm, a snippet host in loyakty, or no form for the gift and
+        /// plain form in snippetForm, a snippet host in snippetHost, or no form for the gift and
         /// loyalty processor. Cancel handlers are added before each modal dialog opens so a cancel
         /// during ShowDialog closes the right window; they stack with Main's flag-setting handler.
         /// </summary>
@@ -655,7 +655,7 @@ namespace ralraRix
                 return;
 
             Form snippetForm = null;
-            frmbloyalSnippet loyakty = null;
+            frmbloyalSnippet snippetHost = null;
             CalculatedCart calculatedCart = null;
 
             // For actions other than pretender, register the cancel handler once
@@ -685,34 +685,34 @@ namespace ralraRix
             switch (commandArguments[0].ToLower())
             {
                 case "findcustomer":
-                    loyakty = new frmbloyalSnippet(new FindCustomerPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new FindCustomerPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "quicksignup":
-                    loyakty = new frmbloyalSnippet(new QuickSignUpPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new QuickSignUpPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "quickedit":
-                    loyakty = new frmbloyalSnippet(new QuickEditPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new QuickEditPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "viewcustomer":
-                    loyakty = new frmbloyalSnippet(new ViewCustomerPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new ViewCustomerPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "applycoupon":
-                    loyakty = new frmbloyalSnippet(new ApplyCouponPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new ApplyCouponPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "createorder":
-                    loyakty = new frmbloyalSnippet(new CreateOrderPOSSnippetMeta(ticket, _service, deviceSessionKey, null));
+                    snippetHost = new frmbloyalSnippet(new CreateOrderPOSSnippetMeta(ticket, _service, deviceSessionKey, null));
                     break;
                 case "giftcardbalance":
-                    loyakty = new frmbloyalSnippet(new CheckGiftCardBalancePOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new CheckGiftCardBalancePOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "checkinventory":
-                    loyakty = new frmbloyalSnippet(new CheckInventoryPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new CheckInventoryPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "quicklink":
-                    loyakty = new frmbloyalSnippet(new QuickLinkPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new QuickLinkPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "excludediscount":
-                    loyakty = new frmbloyalSnippet(new ExcludeDiscountPOSSnippetMeta(ticket, _service, deviceSessionKey));
+                    snippetHost = new frmbloyalSnippet(new ExcludeDiscountPOSSnippetMeta(ticket, _service, deviceSessionKey));
                     break;
                 case "applydiscount":
                     // applydiscount and previewdiscount open the same summary form with the same
@@ -790,13 +790,13 @@ namespace ralraRix
                     }
                 }
             }
-            else if (loyakty != null && !loyakty.IsDisposed)
+            else if (snippetHost != null && !snippetHost.IsDisposed)
             {
                 // A cancel raised before the snippet opened disposes it without showing anything
                 // or running alerts.
                 if (_overlayCancelRequested)
                 {
-                    try { loyakty.Dispose(); } catch { }
+                    try { snippetHost.Dispose(); } catch { }
                     return;
                 }
 
@@ -807,16 +807,16 @@ namespace ralraRix
                     // ignored.
                     _pretenderOverlay.CancelRequested += (s, e) =>
                     {
-                        try { loyakty.Close(); } catch { }
+                        try { snippetHost.Close(); } catch { }
                     };
                 }
 
-                using (loyakty)
+                using (snippetHost)
                 {
-                    loyakty.TopMost = true;
-                    loyakty.ShowDialog(ModalOwner.Get());
+                    snippetHost.TopMost = true;
+                    snippetHost.ShowDialog(ModalOwner.Get());
                     // The calculated cart is read before the using block disposes the form.
-                    calculatedCart = loyakty.CalculatedCart;
+                    calculatedCart = snippetHost.CalculatedCart;
                 }
 
                 _pretenderOverlay?.Hide();
