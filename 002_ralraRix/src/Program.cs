@@ -178,7 +178,7 @@ namespace ralraRix
                     {
                         // Log upload gets at most five seconds while the main thread blocks; a
                         // slow upload is left running and any error is ignored.
-                        SubmitlogsAsync().Wait(TimeSpan.FromSeconds(5));
+                        SubmitLogsAsync().Wait(TimeSpan.FromSeconds(5));
                     }
                     catch { }
                 }
@@ -287,7 +287,7 @@ namespace ralraRix
             // returns false, so Run never executes and no completion keystroke is sent.
             if (isVoidTicket)
             {
-                PumpUntilComplete(IsVoidCurrentTicketAsync(), int.MaxValue);
+                PumpUntilComplete(VoidCurrentTicketAsync(), int.MaxValue);
                 return false;
             }
 
@@ -378,7 +378,7 @@ namespace ralraRix
         /// Releases every authorized gift and loyalty payment on this device's cart and then clears
         /// its rows; an Empty cart id means there is nothing to release.
         /// </summary>
-        private static async Task IsVoidCurrentTicketAsync()
+        private static async Task VoidCurrentTicketAsync()
         {
             Guid cartUid = _helper.GetCartUidFrombLoyalCartsTable(POSLibrary.Helpers.Configurations.Instance.STORE_CODE, POSLibrary.Helpers.Configurations.Instance.DEVICE_CODE);
 
@@ -387,7 +387,7 @@ namespace ralraRix
 
             // ConfigureAwait(false) lets the rest, including the table clear, run on a pool thread
             // without needing the main thread's DoEvents loop.
-            await ClearCartPaymentTableAsync(cartUid).ConfigureAwait(false);
+            await UnauthorizeCartPaymentsAsync(cartUid).ConfigureAwait(false);
 
             // Runs after every unauthorize attempt, successful or not, so failed releases lose
             // their rows too.
@@ -439,7 +439,7 @@ namespace ralraRix
         /// Covers all authorized gift and loyalty payments on the cart, not only deleted ones, and
         /// deletes no rows itself; ClearbLoyalTables removes them afterwards.
         /// </summary>
-        private static async Task ClearCartPaymentTableAsync(Guid cartUid)
+        private static async Task UnauthorizeCartPaymentsAsync(Guid cartUid)
         {
             var transactionCodes = _helper.GetAuthorizedGiftAndLoyaltyTransactionCodes(cartUid);
 
@@ -530,7 +530,7 @@ namespace ralraRix
         private static async Task SetShippingInformationAsync()
         {
             (string terminalShippingCode, string salesTaxCode) = await _service.GetbLoyalShippingInformationAsync().ConfigureAwait(true);
-            SetShippingAndSalesTaxCodesAsync(terminalShippingCode, salesTaxCode);
+            SetShippingAndSalesTaxCodes(terminalShippingCode, salesTaxCode);
         }
 
         /// <summary>
@@ -574,7 +574,7 @@ namespace ralraRix
         /// Swallows any upload error so logging cannot fail the run; its own continuation does not
         /// need the blocked main thread.
         /// </summary>
-        private static async Task SubmitlogsAsync()
+        private static async Task SubmitLogsAsync()
         {
             try
             {
@@ -590,7 +590,7 @@ namespace ralraRix
         /// Overwrites both shared configuration values, null included, with what the service
         /// returned.
         /// </summary>
-        private static void SetShippingAndSalesTaxCodesAsync(string shippingCode, string salesTaxCode)
+        private static void SetShippingAndSalesTaxCodes(string shippingCode, string salesTaxCode)
         {
             POSLibrary.Helpers.Configurations.Instance.SHIPPING_CHARGE_CODE = shippingCode;
             POSLibrary.Helpers.Configurations.Instance.SALES_TAX_CODE = salesTaxCode;
