@@ -231,14 +231,14 @@ namespace ralraRix.Helper
             return !line.ExternallyAppliedDiscount || (line.Quantity < 0 && !string.IsNullOrWhiteSpace(line.DiscountReasonCode) && (line.DiscountReasonCode.Equals("BLITDIS", StringComparison.InvariantCultureIgnoreCase)|| line.DiscountReasonCode.Equals("BLORDIS", StringComparison.InvariantCultureIgnoreCase)));
         }
 
-        decimal GetDiscountPercent(decimal orderDiscount, decimal totalAmount)
+        decimal GetDiscountPercent(decimal discount, decimal totalAmount)
         {
             // A zero base returns 0 instead of throwing DivideByZeroException.
             if (totalAmount == 0)
             {
                 return 0;
             }
-            return orderDiscount / totalAmount;
+            return discount / totalAmount;
         }
 
         void SaveCartTobLoyalTable(CalculatedCart calculatedCart)
@@ -246,9 +246,9 @@ namespace ralraRix.Helper
             _posDBHelper.SaveCartTobLoyalTable(calculatedCart, _holdTicket.STORE_ID, _holdTicket.STATION_ID, _holdTicket.CustomerCategoryCode);
         }
 
-        String GetCPDiscountId(string iTEM_LEVEL_DISCOUNT_TYPE_CODE)
+        String GetCPDiscountId(string discountCode)
         {
-            return _posDBHelper.GetDiscountId(iTEM_LEVEL_DISCOUNT_TYPE_CODE);
+            return _posDBHelper.GetDiscountId(discountCode);
         }
 
         void DeletebLoyalTableRows(Guid cartUid, string lorlaVelTableName)
