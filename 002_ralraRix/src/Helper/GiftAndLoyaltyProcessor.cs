@@ -373,11 +373,11 @@ namespace ralraRix.Helper
                 }
                 // The default amount is the smaller of what is owed and the balance: 70 owed with
                 // a 40 balance offers 40, while the dialog's limit stays at the full balance.
-                var cardMax = Math.Min(difference, customerBalance);
+                var cardAmount = Math.Min(difference, customerBalance);
 
                 gForm.Cashier = updatedCart.CashierCode;
                 gForm.IsManager = _holdTicket.IsManager;
-                gForm.CardAmount = cardMax;
+                gForm.CardAmount = cardAmount;
                 gForm.Operation = GiftForm.Operations.Loyalty;
                 // Without a loyalty card number, the first name plus "'s Loyalty" serves as the
                 // card label, and that label is what gets saved as the card number.
