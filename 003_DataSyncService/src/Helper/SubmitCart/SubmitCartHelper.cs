@@ -50,7 +50,7 @@ namespace DataSyncService.Helper.SubmitCart
         /// </summary>
         public async Task<bool> SubmitTicketsAsync(Func<Task<bool>> isConnectorHealthyAsync)
         {
-            var posDBHelper = new NCROrderHelper();
+            var orderHelper = new NCROrderHelper();
             int ticketCount = 0;
             int success = 0;
             int failures = 0;
@@ -63,7 +63,7 @@ namespace DataSyncService.Helper.SubmitCart
             // One read returns every ticket after the cursor, oldest first.
             var healthy = true;
             _sinceHealthCheck.Restart();
-            var tickets = posDBHelper.GetOrders(_lastSyncCommitCart).OrderBy(t => DateTime.TryParse(t.TKT_DT, out var d) ? d : DateTime.MinValue).ToList();
+            var tickets = orderHelper.GetOrders(_lastSyncCommitCart).OrderBy(t => DateTime.TryParse(t.TKT_DT, out var d) ? d : DateTime.MinValue).ToList();
 
             foreach (var ticket in tickets)
             {
@@ -73,7 +73,7 @@ namespace DataSyncService.Helper.SubmitCart
                 // A failed ticket is counted and skipped rather than retried. The sync time
                 // still moves past it on the next line, so it will not be picked up again in a
                 // later run.
-                if (await ProcessUnpostedTicketAsync(ticket, posDBHelper).ConfigureAwait(true))
+                if (await ProcessUnpostedTicketAsync(ticket, orderHelper).ConfigureAwait(true))
                     success += 1;
                 else
                     failures += 1;
@@ -97,10 +97,10 @@ namespace DataSyncService.Helper.SubmitCart
         /// <summary> 
         /// Process uncommitted tickets
         /// </summary>
-        /// <param name="posDBHelper">PosDBHelper instance</param>
+        /// <param name="orderHelper">NCROrderHelper instance</param>
         /// <returns>Ticket Posting Success</returns>
         private async Task<bool> ProcessUnpostedTicketAsync
-                               (OrderHelper ticket, NCROrderHelper posDBHelper)
+                               (OrderHelper ticket, NCROrderHelper orderHelper)
         {
             string ticketNumber = "";
             try
@@ -111,7 +111,7 @@ namespace DataSyncService.Helper.SubmitCart
                     ticketNumber = ticket.TKT_NO;
 
                 //Create a cart to submit
-                var cart = GetCartToBeSubmitted(ticketNumber, posDBHelper, ticket);
+                var cart = GetCartToBeSubmitted(ticketNumber, orderHelper, ticket);
 
                 //create a commit command
                 var submitCommand = new LE.SubmitCartCommand()
@@ -148,7 +148,7 @@ namespace DataSyncService.Helper.SubmitCart
         /// <summary>
         /// create cart data using the ticket data from POS database
         /// </summary>
-        private LE.Cart GetCartToBeSubmitted(string ticketNumber, NCROrderHelper posDBHelper,
+        private LE.Cart GetCartToBeSubmitted(string ticketNumber, NCROrderHelper orderHelper,
             OrderHelper ticket)
         {
             try
@@ -158,12 +158,12 @@ namespace DataSyncService.Helper.SubmitCart
                 {
                     SourceExternalId = ticketNumber,
                     ReferenceNumber = ticket.TKT_NO,
-                    Payments = GetCartPayments(posDBHelper.GetPayments(ticket.DOC_ID)),
-                    Customer = GetCustomer(ticket.CUST_NO, ticket.STR_ID, posDBHelper),
+                    Payments = GetCartPayments(orderHelper.GetPayments(ticket.DOC_ID)),
+                    Customer = GetCustomer(ticket.CUST_NO, ticket.STR_ID, orderHelper),
                 };
 
                 //create cart line items
-                var (lines, orderDiscount) = GetCartLines(posDBHelper.GetLines(ticket.DOC_ID), posDBHelper);
+                var (lines, orderDiscount) = GetCartLines(orderHelper.GetLines(ticket.DOC_ID), orderHelper);
                 // GetCartLines returns (null, 0) when it fails. The miscellaneous charge Add below
                 // would then throw, and the outer catch turns the whole cart into null.
                 cart.Lines = lines;
@@ -177,7 +177,7 @@ namespace DataSyncService.Helper.SubmitCart
                 }
 
                 //Misc. Charge as a line item
-                var miscCharge = posDBHelper.GetMiscCharge(ticket.DOC_ID);
+                var miscCharge = orderHelper.GetMiscCharge(ticket.DOC_ID);
                 // The miscellaneous charge is sent as a single line with quantity 1, not as a cart
                 // field. For example, a charge of 5.00 becomes one line priced at 5.00.
                 if (miscCharge != 0m)
@@ -204,12 +204,12 @@ namespace DataSyncService.Helper.SubmitCart
         /// <summary>
         /// Get Customer from POS database if CUST_NO is not a default CUST_NO
         /// </summary>  
-        private LE.Customer GetCustomer(string CUST_NO, string STR_ID, NCROrderHelper posDBHelper)
+        private LE.Customer GetCustomer(string CUST_NO, string STR_ID, NCROrderHelper orderHelper)
         {
             if (string.IsNullOrWhiteSpace(CUST_NO))
                 return null;
 
-            var defaultCustNo = posDBHelper.GetDefaultCustomerCode(STR_ID);
+            var defaultCustNo = orderHelper.GetDefaultCustomerCode(STR_ID);
             // The store's default customer code, compared case-insensitively, stands for an
             // anonymous sale, so no customer is attached.
             if (string.Equals(CUST_NO, defaultCustNo, StringComparison.InvariantCultureIgnoreCase))
@@ -365,11 +365,11 @@ namespace DataSyncService.Helper.SubmitCart
         /// to calculate reward points redeem 
         /// </summary>
         private void GetOrderPayments(NCROrderHelper
-            posDBHelper, OrderHelper order, LE.CommitCartCommand commitCommand)
+            orderHelper, OrderHelper order, LE.CommitCartCommand commitCommand)
         {
             try
             {
-                var payments = posDBHelper.GetPayments(order.DOC_ID);
+                var payments = orderHelper.GetPayments(order.DOC_ID);
 
                 if (payments == null || payments.Count == 0)
                     return;
