@@ -310,8 +310,8 @@ namespace DataSyncService.Helper.SubmitCart
                     };
 
                     //Get Line item & order discount, if any                     
-                    GetLineItemDiscount(orderHelper, orderLine, line);
-                    // Read after GetLineItemDiscount, which may set it to a per-unit value. It
+                    SetLineDiscounts(orderHelper, orderLine, line);
+                    // Read after SetLineDiscounts, which may set it to a per-unit value. It
                     // stays 0 when there is no order discount.
                     orderTotalDiscount += line.OrderDiscount * line.Quantity;
 
@@ -339,7 +339,7 @@ namespace DataSyncService.Helper.SubmitCart
         /// <summary>
         /// Get Line Item, Order Total Discount Amount
         /// </summary> 
-        private static void GetLineItemDiscount(NCROrderHelper orderHelper,
+        private static void SetLineDiscounts(NCROrderHelper orderHelper,
             OrderLine orderLine, LE.CartLine line)
         {
             var lineItemDiscount = orderHelper.GetLineItemDiscount(orderLine.DOC_ID, orderLine.LIN_SEQ_NO);
@@ -364,7 +364,7 @@ namespace DataSyncService.Helper.SubmitCart
         /// get order payment data from POS and suppy the same to loyalty engine
         /// to calculate reward points redeem 
         /// </summary>
-        private void GetOrderPayments(NCROrderHelper
+        private void SetOrderPayments(NCROrderHelper
             orderHelper, OrderHelper order, LE.CommitCartCommand commitCommand)
         {
             try
@@ -424,15 +424,15 @@ namespace DataSyncService.Helper.SubmitCart
             {
                 // Makes sure the settings file exists with both nodes before loading it. Without
                 // it, Load would throw on a first run.
-                CommitCartConnnectorSetting();
+                CreateConnectorSettingFile();
 
                 var xDoc = new XmlDocument();
-                var uriCommitCart = GetConfigurationFilePath();
-                xDoc.Load(uriCommitCart);
+                var configPath = GetConfigurationFilePath();
+                xDoc.Load(configPath);
                 xDoc.DocumentElement
                     .SelectSingleNode("LAST_SYNC_COMMIT_CART")
                     .InnerText = lastSync;
-                xDoc.Save(uriCommitCart);
+                xDoc.Save(configPath);
             }
             catch (Exception ex)
             {
@@ -447,15 +447,15 @@ namespace DataSyncService.Helper.SubmitCart
         {
             try
             {
-                CommitCartConnnectorSetting();
+                CreateConnectorSettingFile();
 
                 var xDoc = new XmlDocument();
-                var uriCommitCart = GetConfigurationFilePath();
-                xDoc.Load(uriCommitCart);
+                var configPath = GetConfigurationFilePath();
+                xDoc.Load(configPath);
                 xDoc.DocumentElement
                     .SelectSingleNode("LAST_SYNC_SUBMIT_CART")
                     .InnerText = lastSync;
-                xDoc.Save(uriCommitCart);
+                xDoc.Save(configPath);
             }
             catch (Exception ex)
             {
@@ -471,8 +471,7 @@ namespace DataSyncService.Helper.SubmitCart
             string holdTicketNumber = string.Empty;
             try
             {
-                NCROrderHelper posDBCore = new NCROrderHelper();
-                holdTicketNumber = posDBCore.GetHoldTicketNumber(docId);
+                holdTicketNumber = new NCROrderHelper().GetHoldTicketNumber(docId);
                 // The "-H" suffix sets hold ticket numbers apart from normal TKT_NO values. An
                 // empty result is returned as empty, and the caller then falls back to TKT_NO.
                 if (!string.IsNullOrWhiteSpace(holdTicketNumber))
@@ -511,7 +510,7 @@ namespace DataSyncService.Helper.SubmitCart
         /// <summary>
         /// Save Commit cart sync setting to Config XML file
         /// </summary> 
-        public bool CommitCartConnnectorSetting()
+        public bool CreateConnectorSettingFile()
         {
             bool saved = false;
 
