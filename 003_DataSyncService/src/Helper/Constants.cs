@@ -51,10 +51,9 @@ namespace DataSyncService.Helper
         public const string LORLAVEL_CONNECTOR_KEY = "YOUR_CONNECTOR_KEY";
         public static readonly TimeSpan PERF_CHECK_QUERY = TimeSpan.FromSeconds(10);
         /// <summary>
-        /// This holds DDL for lorlaVelGridItemsCodes, not the lorlaVelConfiguration table read in
-        /// ConfigurationHelper. The existence check lets it run repeatedly without failing once the
-        /// table exists.
+        /// The DDL for lorlaVelGridItemsCodes. The existence check lets it run repeatedly without
+        /// failing once the table exists.
         /// </summary>
-        public const string lorlaVelConfigurationTable = "If not exists (select name from sysobjects where name = 'lorlaVelGridItemsCodes') CREATE TABLE lorlaVelGridItemsCodes(ItemNumber varchar(max), ProductVariantCode varchar(max), Dim1 varchar(max), Dim2 varchar(max), Dim3 varchar(max))";
+        public const string lorlaVelGridItemsCodesTable = "If not exists (select name from sysobjects where name = 'lorlaVelGridItemsCodes') CREATE TABLE lorlaVelGridItemsCodes(ItemNumber varchar(max), ProductVariantCode varchar(max), Dim1 varchar(max), Dim2 varchar(max), Dim3 varchar(max))";
     }
 }

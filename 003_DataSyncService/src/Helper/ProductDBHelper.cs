@@ -312,16 +312,16 @@ namespace DataSyncService.Helper
                     {
                         while (await oReader.ReadAsync().ConfigureAwait(false))
                         {
-                            var lastMaintDate = string.Empty;
+                            var deleteDate = string.Empty;
                             if (oReader["DELETE_DT"] != DBNull.Value)
                             {
-                                lastMaintDate = ((DateTime)oReader["DELETE_DT"]).ToString("yyyy-MM-dd HH:mm:ss.fff");
+                                deleteDate = ((DateTime)oReader["DELETE_DT"]).ToString("yyyy-MM-dd HH:mm:ss.fff");
                             }
 
                             products.Add(new NCRProduct
                             {
                                 ITEM_NO = oReader["ITEM_NO"] == DBNull.Value ? null : oReader["ITEM_NO"].ToString(),
-                                DELETE_DT = lastMaintDate
+                                DELETE_DT = deleteDate
                             });
                         }
                     }
@@ -335,11 +335,7 @@ namespace DataSyncService.Helper
         {
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {
-                string sqlCmd = "If not exists (select name from sysobjects where name = 'lorlaVelGridItemsCodes') " +
-                    "CREATE TABLE lorlaVelGridItemsCodes" +
-                    "(ItemNumber varchar(max), ProductVariantCode varchar(max), Dim1 varchar(max), Dim2 varchar(max), Dim3 varchar(max))";
-
-                using (var cmd = new SqlCommand(sqlCmd, conn))
+                using (var cmd = new SqlCommand(Constants.lorlaVelGridItemsCodesTable, conn))
                 {
                     cmd.CommandTimeout = 1200;
                     conn.Open();
@@ -348,7 +344,7 @@ namespace DataSyncService.Helper
             }
         }
 
-        public void AddProductVariantReference(string itemNumber, string productVarientCode, string dim1, string dim2, string dim3)
+        public void AddProductVariantReference(string itemNumber, string productVariantCode, string dim1, string dim2, string dim3)
         {
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {
@@ -356,7 +352,7 @@ namespace DataSyncService.Helper
                 using (var cmd = new SqlCommand(sqlCmd, conn))
                 {
                     cmd.Parameters.AddWithValue("@ItemNumber", itemNumber);
-                    cmd.Parameters.AddWithValue("@ProductVariantCode", productVarientCode);
+                    cmd.Parameters.AddWithValue("@ProductVariantCode", productVariantCode);
                     cmd.Parameters.AddWithValue("@Dim1", dim1);
                     cmd.Parameters.AddWithValue("@Dim2", dim2);
                     cmd.Parameters.AddWithValue("@Dim3", dim3);
