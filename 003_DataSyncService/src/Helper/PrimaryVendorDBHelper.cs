@@ -63,13 +63,13 @@ namespace DataSyncService.Helper
                         while (await oReader.ReadAsync().ConfigureAwait(false))
                         {
                             // ROW_TS stays empty when the column is absent or NULL.
-                            string ld = string.Empty;
+                            string rowTs = string.Empty;
                             if (oReader.HasColumn("ROW_TS") && oReader["ROW_TS"] != DBNull.Value)
                             {
                                 // BitConverter produces dash-separated hex pairs. Removing the
                                 // dashes gives the prefix-free form that CONVERT style 2 accepts
                                 // when this value comes back as filter.
-                                ld = BitConverter.ToString((byte[])oReader["ROW_TS"]).Replace("-", string.Empty);
+                                rowTs = BitConverter.ToString((byte[])oReader["ROW_TS"]).Replace("-", string.Empty);
                             }
                             primaryVendors.Add(new PrimaryVendor
                             {
@@ -92,7 +92,7 @@ namespace DataSyncService.Helper
                                 CONTCT_2 = oReader.HasColumn("CONTCT_2") ? oReader["CONTCT_2"].ToString() : null,
                                 EMAIL_ADRS_1 = oReader.HasColumn("EMAIL_ADRS_1") ? oReader["EMAIL_ADRS_1"].ToString() : null,
                                 EMAIL_ADRS_2 = oReader.HasColumn("EMAIL_ADRS_2") ? oReader["EMAIL_ADRS_2"].ToString() : null,
-                                ROW_TS = ld,
+                                ROW_TS = rowTs,
                                 CATEG_COD = oReader.HasColumn("CATEG_COD") ? oReader["CATEG_COD"].ToString() : null,
                                 VEND_ACCT_NO = oReader.HasColumn("VEND_ACCT_NO") ? oReader["VEND_ACCT_NO"].ToString() : null,
                                 TERMS_COD = oReader.HasColumn("TERMS_COD") ? oReader["TERMS_COD"].ToString() : null,
@@ -142,21 +142,21 @@ namespace DataSyncService.Helper
                     {
                         while (await oReader.ReadAsync().ConfigureAwait(false))
                         {
-                            string ld = string.Empty;
+                            string deleteDate = string.Empty;
                             // DBNull.ToString() returns "", so this check stops a NULL DELETE_DT
                             // from reaching the DateTime cast, which would throw on DBNull.
                             if (oReader.HasColumn("DELETE_DT") && !string.IsNullOrWhiteSpace(oReader["DELETE_DT"].ToString()))
                             {
                                 // Millisecond precision and a fixed pattern let this string be
                                 // passed back as filter for the next page.
-                                ld = ((DateTime)oReader["DELETE_DT"]).ToString("yyyy-MM-dd HH:mm:ss.fff");
+                                deleteDate = ((DateTime)oReader["DELETE_DT"]).ToString("yyyy-MM-dd HH:mm:ss.fff");
                             }
                             // Deleted rows carry only the vendor number and the deletion time,
                             // which is stored in LST_MAINT_DT rather than a dedicated field.
                             primaryVendors.Add(new PrimaryVendor
                             {
                                 VEND_NO = oReader.HasColumn("VEND_NO") ? oReader["VEND_NO"].ToString() : null,
-                                LST_MAINT_DT = ld
+                                LST_MAINT_DT = deleteDate
                             });
                         }
                     }
