@@ -124,9 +124,8 @@ namespace DataSyncService.Helper
         /// True when any row has this SHIP_ADRS_ID, whatever customer it belongs to. The id is
         /// passed as its string form to match how the insert and update write SHIP_ADRS_ID.
         /// </summary>
-        public bool GetShippingAddressByCustomer(int shippingAddressId)
+        public bool ShippingAddressExists(int shippingAddressId)
         {
-            bool shippingAddressExist = false;
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {
                 // Unlike the paged read, this query names the database explicitly through
@@ -140,10 +139,9 @@ namespace DataSyncService.Helper
                     // ExecuteScalar returns null only when no row matches. A matching row whose
                     // CUST_NO is null comes back as DBNull, which is not null, so it still counts
                     // as existing.
-                    shippingAddressExist = (cmd.ExecuteScalar() != null) ? true : false;
+                    return cmd.ExecuteScalar() != null;
                 }
             }
-            return shippingAddressExist;
         }
 
         /// <summary>

@@ -135,9 +135,7 @@ namespace DataSyncService.Processors
                 {
                     // A true result means an address already exists for this entity, so it is
                     // updated rather than inserted.
-                    bool result = _helper.GetShippingAddressByCustomer(entity.Id);
-
-                    if (result)
+                    if (_helper.ShippingAddressExists(entity.Id))
                     {
                         await _helper.UpdateShippingAddressAsync(entity).ConfigureAwait(false);
                     }
