@@ -78,7 +78,7 @@ namespace DataSyncService.Helper
         /// </summary>
         /// <param name="itemCode">The item code.</param>
         /// <returns></returns>
-        public async Task<IMAdjustHistory> GetNCRGridedProductAsync(string itemCode, string locationId, string dimOne, string dimTwo, string dimThree)
+        public async Task<IMAdjustHistory> GetNCRGriddedProductAsync(string itemCode, string locationId, string dimOne, string dimTwo, string dimThree)
         {
             IMAdjustHistory product = null;
             using (SqlConnection conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))

@@ -73,7 +73,7 @@ namespace DataSyncService.Helper
         /// Gets the adjust history.
         /// The item code.
         /// The location identifier.
-        public async Task<IMAdjustHistory> GetNCRGridedProductAsync(string itemCode, string locationId, string dimOne, string dimTwo, string dimThree)
+        public async Task<IMAdjustHistory> GetNCRGriddedProductAsync(string itemCode, string locationId, string dimOne, string dimTwo, string dimThree)
         {
             IMAdjustHistory imAdjustHistory = null;
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
@@ -325,7 +325,7 @@ namespace DataSyncService.Helper
         }
 
         /// Adds the im adjust history for a fulfillment line.
-        public async Task AddIMAdjustHistoryFullfilmentAsync(NCRInvProduct product, string refNumber, string locationId, int eventNo, FulfillmentTransLine fulfillmentTransLine, decimal qtyOnHoldBefore, DateTime fulfillmentDate, string reasonCode)
+        public async Task AddIMAdjustHistoryFulfillmentAsync(NCRInvProduct product, string refNumber, string locationId, int eventNo, FulfillmentTransLine fulfillmentTransLine, decimal qtyOnHoldBefore, DateTime fulfillmentDate, string reasonCode)
         {
             using (var conn = new SqlConnection(_configHelper.DATABASE_CONNECTION_STR))
             {

@@ -148,7 +148,7 @@ namespace DataSyncService.Processors
                         // falls through to the "not found" failure.
                         var matrixCode = productVariant?.MatrixCode;
                         var gridItem = matrixCode != null
-                            ? await _inventoryTransactionHelper.GetNCRGridedProductAsync(matrixCode, inventoryTrans.InventoryLocationCode, dim1, dim2, dim3).ConfigureAwait(false)
+                            ? await _inventoryTransactionHelper.GetNCRGriddedProductAsync(matrixCode, inventoryTrans.InventoryLocationCode, dim1, dim2, dim3).ConfigureAwait(false)
                             : null;
                         if (gridItem == null)
                         {
