@@ -8,7 +8,7 @@ namespace POSLibrary.Helpers
 {
     public static class ServiceURLHelper
     {
-        private static Configurations _conHelper = Configurations.Instance;
+        private static Configurations _configurations = Configurations.Instance;
         public  static ServiceUrls ServiceUrls;
 
         public async static Task<ServiceUrls> GetServiceUrlsAsync()
@@ -17,7 +17,7 @@ namespace POSLibrary.Helpers
             {
                 if (ServiceUrls == null)
                 {
-                    ServiceUrls = await lorlaVelService.GetServiceUrlsAsync(new HttpClient(), _conHelper.LOGIN_DOMAIN, _conHelper.DOMAIN_URL).ConfigureAwait(false);
+                    ServiceUrls = await lorlaVelService.GetServiceUrlsAsync(new HttpClient(), _configurations.LOGIN_DOMAIN, _configurations.DOMAIN_URL).ConfigureAwait(false);
                 }
                 return ServiceUrls;
             }
