@@ -125,7 +125,7 @@ namespace lorlaVel.Entities
             return nativeValue;
         }
 
-        #region IEquitable<Weight>
+        #region IEquatable<Weight>
 
         public bool Equals(Weight other)
         {
