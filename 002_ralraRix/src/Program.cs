@@ -512,8 +512,7 @@ namespace ralraRix
                 await SetShippingInformationAsync().ConfigureAwait(true);
 
                 await CheckConnectorVersionAsync().ConfigureAwait(true);
-                var paymentProcessor = new PaymentProcessor(_serviceUrls, _deviceSessionKey);
-                _paymentService = paymentProcessor.GetPaymentService();
+                _paymentService = new PaymentProcessor(_serviceUrls, _deviceSessionKey).GetPaymentService();
             }
             catch (Exception ex)
             {
@@ -879,8 +878,7 @@ namespace ralraRix
 
         private static void ShowAlerts(CalculatedCart calculatedCart, CartProcessor cartProcessor)
         {
-            var alertProcessor = new AlertProcessor(calculatedCart, cartProcessor);
-            alertProcessor.Process();
+            new AlertProcessor(calculatedCart, cartProcessor).Process();
         }
 
         /// <summary>
@@ -915,8 +913,7 @@ namespace ralraRix
             // Shows the discount rule warning and returns false when DiscountSets reports no sets.
             if (!DiscountSets.IsDiscountSets())
             {
-                var frmbLoyalDiscountRuleWarning = new frmbLoyalDiscountRuleWarning();
-                frmbLoyalDiscountRuleWarning.ShowDialog();
+                new frmbLoyalDiscountRuleWarning().ShowDialog();
                 return false;
             }
             return true;
@@ -940,8 +937,7 @@ namespace ralraRix
 
                 if (string.IsNullOrEmpty(sessionKey))
                 {
-                    var frmOfflineWarning = new frmServerOfflineWarning();
-                    frmOfflineWarning.ShowDialog();
+                    new frmServerOfflineWarning().ShowDialog();
                     return string.Empty;
                 }
             }
@@ -991,8 +987,7 @@ namespace ralraRix
 
         private static void ShowMasterSettings()
         {
-            var frm = new frmConfiguration();
-            frm.ShowDialog();
+            new frmConfiguration().ShowDialog();
         }
 
         /// <summary>
@@ -1007,8 +1002,7 @@ namespace ralraRix
                 if (!_argument.Equals("pretender", StringComparison.InvariantCultureIgnoreCase) &&
                     !_argument.Equals("voidcurrentticket", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    var frmDisableEnablebLoyal = new frmDisableEnablebLoyal();
-                    frmDisableEnablebLoyal.ShowDialog();
+                    new frmDisableEnablebLoyal().ShowDialog();
                     POSLibrary.Helpers.Configurations.Instance = new ConfigurationRepository().Get();
                 }
             return POSLibrary.Helpers.Configurations.Instance.ENABLE_lorlaVel;
@@ -1023,8 +1017,7 @@ namespace ralraRix
             if (!POSLibrary.Helpers.Configurations.Instance.IS_LORLAVEL_SETTINGS_TESTPASS
                 || !POSLibrary.Helpers.Configurations.Instance.IS_NCR_SETTINGS_TESTPASS)
             {
-                var configurationSettingsWarning = new frmConfigurationSettingsWarning();
-                configurationSettingsWarning.ShowDialog();
+                new frmConfigurationSettingsWarning().ShowDialog();
                 return false;
             }
             WebBrowserHelper.FixBrowserVersion();
