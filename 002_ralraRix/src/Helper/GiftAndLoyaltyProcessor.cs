@@ -74,9 +74,7 @@ namespace ralraRix.Helper
         /// </summary>
         private void ProcessGiftAndLoyaltyTender(string type)
         {
-            CalculatedCart calculatedCart = null;
-
-            calculatedCart = CalculateCart();
+            var calculatedCart = CalculateCart();
 
             if (calculatedCart == null)
             {
@@ -200,13 +198,11 @@ namespace ralraRix.Helper
         /// </summary>
         private CalculatedCart CalculateCart()
         {
-            CalculatedCart calculatedCart = null;
             using (var calculateCart = new CalculateCart(_processor.CalculateCartAsync))
             {
                 calculateCart.ShowDialog(ModalOwner.Get());
-                calculatedCart = calculateCart.CalculatedCart;
+                return calculateCart.CalculatedCart;
             }
-            return calculatedCart;
         }
 
         /// <summary>
