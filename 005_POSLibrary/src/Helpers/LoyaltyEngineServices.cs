@@ -43,8 +43,7 @@ namespace POSLibrary.Helpers
         {
             try
             {
-                var profile = await _service.SystemResource.RegisterDeviceAsync(new RegisterDeviceCommand() { MachineName = Environment.MachineName, Version = version }, _cancelSource.Token).ConfigureAwait(false);
-                return profile;
+                return await _service.SystemResource.RegisterDeviceAsync(new RegisterDeviceCommand() { MachineName = Environment.MachineName, Version = version }, _cancelSource.Token).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -91,8 +90,7 @@ namespace POSLibrary.Helpers
         {
             try
             {
-                var cart = await _service.CartResource.GetBySourceExternalIdAsync(cartSourceExternalId, deviceCode, storeCode).ConfigureAwait(false);
-                return cart;
+                return await _service.CartResource.GetBySourceExternalIdAsync(cartSourceExternalId, deviceCode, storeCode).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -106,8 +104,7 @@ namespace POSLibrary.Helpers
         {
             try
             {
-                var cart = await _service.CartResource.GetAsync(cartUid, deviceCode, storeCode).ConfigureAwait(false);
-                return cart;
+                return await _service.CartResource.GetAsync(cartUid, deviceCode, storeCode).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -121,8 +118,7 @@ namespace POSLibrary.Helpers
         {
             try
             {
-                var cartApproval = await _service.CartResource.ApproveAsync(approveCommand).ConfigureAwait(false);
-                return cartApproval;
+                return await _service.CartResource.ApproveAsync(approveCommand).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -136,8 +132,7 @@ namespace POSLibrary.Helpers
         {
             try
             {
-                var cartCheckout = await _service.CartResource.CalculateAsync(calculateCartCommand).ConfigureAwait(false);
-                return cartCheckout;
+                return await _service.CartResource.CalculateAsync(calculateCartCommand).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -151,8 +146,7 @@ namespace POSLibrary.Helpers
         {
             try
             {
-                var cartCheckout = await _service.CartResource.CommitAsync(commitCommand).ConfigureAwait(false);
-                return cartCheckout;
+                return await _service.CartResource.CommitAsync(commitCommand).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -163,8 +157,7 @@ namespace POSLibrary.Helpers
 
         public async Task<CartCommitment> SubmitAsync(SubmitCartCommand submitCommand)
         {
-            var cartCheckout = await _service.CartResource.SubmitAsync(submitCommand).ConfigureAwait(false);
-            return cartCheckout;
+            return await _service.CartResource.SubmitAsync(submitCommand).ConfigureAwait(false);
 
         }
     }
