@@ -45,8 +45,7 @@ namespace  lorlaVel.Connectors
                 LoginDomain = _loginDomain
             });
 
-            var response = await _client.PostAsync<AccessKeyRequest, string>(request);
-            return response;
+            return await _client.PostAsync<AccessKeyRequest, string>(request);
 
         }
 

@@ -26,37 +26,32 @@ namespace lorlaVel.Connectors
         public async Task<ProvisionSession> CreateProvisionApplicationSessionAsync(ProvisionApplicationSessionCommand provisionCommand, CancellationToken? token = null)
         {
             var apiRequest = new RestRequest<ProvisionApplicationSessionCommand>("api/v4/ServiceProvisioning/Sessions/Applications", provisionCommand);
-            var response = await _client.PostAsync<ProvisionApplicationSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
-            return response;
+            return await _client.PostAsync<ProvisionApplicationSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
         }
 
         public async Task<ProvisionSession> CreateProvisionDeviceSessionAsync(ProvisionDeviceSessionCommand provisionDeviceCommand, CancellationToken? token = null)
         {
             var apiRequest = new RestRequest<ProvisionDeviceSessionCommand>("api/v4/ServiceProvisioning/Sessions/Devices", provisionDeviceCommand);
-            var response = await _client.PostAsync<ProvisionDeviceSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
-            return response;
+            return await _client.PostAsync<ProvisionDeviceSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
         }
 
         public async Task<ProvisionSession> CreateProvisionServiceProviderSessionAsync(ProvisionServiceProviderSessionCommand provisionCommand, CancellationToken? token = null)
         {
             var apiRequest = new RestRequest<ProvisionServiceProviderSessionCommand>("api/v4/ServiceProvisioning/Sessions/ServiceProviders", provisionCommand);
-            var response = await _client.PostAsync<ProvisionServiceProviderSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
-            return response;
+            return await _client.PostAsync<ProvisionServiceProviderSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
         }
 
         public async Task<ProvisionSession> CreateProvisionPluginSessionAsync(ProvisionPluginSessionCommand provisionCommand, CancellationToken? token = null)
         {
             var apiRequest = new RestRequest<ProvisionPluginSessionCommand>("api/v4/ServiceProvisioning/Sessions/Plugins", provisionCommand);
-            var response = await _client.PostAsync<ProvisionPluginSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
-            return response;
+            return await _client.PostAsync<ProvisionPluginSessionCommand, ProvisionSession>(apiRequest, token).ConfigureAwait(false);
         }
 
         public async Task<ProvisionSession> GetProvisionSessionAsync(string provisionKey, CancellationToken? token = null)
         {
             // The key is appended to the path as given, without encoding.
             var request = new RestRequest("api/v4/ServiceProvisioning/Sessions/" + provisionKey);
-            var response = await _client.GetAsync<ProvisionSession>(request, token).ConfigureAwait(false);
-            return response;
+            return await _client.GetAsync<ProvisionSession>(request, token).ConfigureAwait(false);
         }
     }
 }

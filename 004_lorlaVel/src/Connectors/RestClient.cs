@@ -110,8 +110,7 @@ namespace lorlaVel.Connectors
             httpRequest.Content = httpContent;
             // A null token means the request cannot be cancelled.
             using var httpResponse = await this.Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
-            var response = await this.ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
-            return response;
+            return await this.ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
         }
 
         public async Task PostRawNoReplyAsync<TRequest>(RestRequest<TRequest> request, CancellationToken? token = default, string accessToken = null)
@@ -151,8 +150,7 @@ namespace lorlaVel.Connectors
         {
             using var httpRequest = GetHttpRequest(HttpMethod.Get, request.Resource, accessToken);
             using var httpResponse = await this.Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
-            var response = await this.ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
-            return response;
+            return await this.ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
         }
 
         public async Task<TResponse> PutAsync<TRequest, TResponse>(RestRequest<TRequest> request,
@@ -172,8 +170,7 @@ namespace lorlaVel.Connectors
             using var httpRequest = GetHttpRequest(HttpMethod.Put, request.Resource, accessToken);
             httpRequest.Content = httpContent;
             using var httpResponse = await Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
-            var response = await ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
-            return response;
+            return await ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
         }
 
         public async Task PutAsync<TRequest>(RestRequest<TRequest> request, CancellationToken? token = default, string accessToken = null)
@@ -232,8 +229,7 @@ namespace lorlaVel.Connectors
         {
             using var httpRequest = GetHttpRequest(HttpMethod.Head, request.Resource, accessToken);
             using var httpResponse = await this.Client.SendAsync(httpRequest, token ?? CancellationToken.None).ConfigureAwait(false);
-            var response = await this.ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
-            return response;
+            return await this.ProcessHttpResponseAsync<TResponse>(httpResponse).ConfigureAwait(false);
         }
 
         private async Task<TEntity?> ProcessHttpResponseAsync<TEntity>(HttpResponseMessage response)
