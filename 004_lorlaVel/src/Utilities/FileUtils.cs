@@ -140,8 +140,7 @@ namespace lorlaVel.Utilities
                     using (JsonReader reader = new JsonTextReader(file))
                     {
                         JsonSerializer serializer = new JsonSerializer();
-                        var result = serializer.Deserialize<T>(reader);
-                        return result;
+                        return serializer.Deserialize<T>(reader);
                     }
                 }
                 catch (Exception ex)

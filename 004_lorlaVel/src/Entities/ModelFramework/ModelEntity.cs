@@ -495,11 +495,10 @@ namespace lorlaVel.Entities.ModelFramework
 
     private static Newtonsoft.Json.JsonSerializerSettings BuildSettings()
     {
-      var settings = new Newtonsoft.Json.JsonSerializerSettings
+      return new Newtonsoft.Json.JsonSerializerSettings
       {
         NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore,
       };
-      return settings;
     }
 
     protected string SerializeJson<TProfile>(TProfile profile) where TProfile : class
@@ -508,8 +507,7 @@ namespace lorlaVel.Entities.ModelFramework
       if (profile == null)
         return null;
 
-      string json = Newtonsoft.Json.JsonConvert.SerializeObject(profile, Settings);
-      return json;
+      return Newtonsoft.Json.JsonConvert.SerializeObject(profile, Settings);
     }
 
     protected TProfile DeserializeJson<TProfile>(string json) where TProfile : class
