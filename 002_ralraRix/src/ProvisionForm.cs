@@ -74,7 +74,7 @@ namespace ralraRix
         {
             // Every request gets a new Guid as its Uid. All values come from the text boxes as
             // typed, so letter case is kept.
-            var request = new ProvisionDeviceSessionCommand
+            return new ProvisionDeviceSessionCommand
             {
                 Uid = Guid.NewGuid(),
                 ConnectorKey = connectorKeyTextBox.Text,
@@ -83,7 +83,6 @@ namespace ralraRix
                 DeviceCode = deviceCodeTextBox.Text,
                 DeviceName = deviceNameTextBox.Text
             };
-            return request;
         }
 
         private void ProvisionForm_Load(object sender, EventArgs e)

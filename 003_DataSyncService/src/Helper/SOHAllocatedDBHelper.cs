@@ -175,13 +175,12 @@ namespace DataSyncService.Helper
                     {
                         while (await oReader.ReadAsync().ConfigureAwait(false))
                         {
-                            var row = new NCRProduct()
+                            return new NCRProduct()
                             {
                                 ITEM_NO = oReader.HasColumn("ITEM_NO") ? oReader["ITEM_NO"].ToString() : null,
                                 STAT = oReader.HasColumn("STAT") ? oReader["STAT"].ToString() : null,
                                 TRK_METH = oReader.HasColumn("TRK_METH") ? oReader["TRK_METH"].ToString() : null
                             };
-                            return row;
                         }
                     }
                 }

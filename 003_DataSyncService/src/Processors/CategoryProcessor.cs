@@ -89,13 +89,12 @@ namespace DataSyncService.Processors
             };
 
             // Every row is reported as Updated; new rows are not told apart from changed ones.
-            var entity = new EntityChange<Category>()
+            return new EntityChange<Category>()
             {
                 Entity = category,
                 ExternalId = category.ExternalId,
                 ChangeType = EntityChangeType.Updated
             };
-            return entity;
         }
         #endregion
 

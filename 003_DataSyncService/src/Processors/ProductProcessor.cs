@@ -266,14 +266,12 @@ namespace DataSyncService.Processors
                 productMapping.Weight = weight;
             }
 
-            var change = new EntityChange<Product>
+            return new EntityChange<Product>
             {
                 Entity = productMapping,
                 ExternalId = productMapping.ExternalId,
                 ChangeType = EntityChangeType.Add
             };
-
-            return change;
         }
 
         /// <summary>
@@ -344,14 +342,12 @@ namespace DataSyncService.Processors
                 productMapping.Weight = weight;
             }
 
-            var change = new EntityChange<Product>
+            return new EntityChange<Product>
             {
                 Entity = productMapping,
                 ExternalId = productMapping.ExternalId,
                 ChangeType = EntityChangeType.Add
             };
-
-            return change;
         }
 
         /// <summary>

@@ -85,14 +85,12 @@ namespace DataSyncService.Processors
 
             };
 
-            var change = new EntityChange<Supplier>
+            return new EntityChange<Supplier>
             {
                 Entity = productMapping,
                 ExternalId = productMapping.ExternalId,
                 ChangeType = EntityChangeType.Add
             };
-
-            return change;
         }
 
         /// <summary>
