@@ -193,8 +193,6 @@ namespace DataSyncService.Processors
             IEnumerable<InventoryLocation> inventoryLocations = await Context.GridService.InventoryResource.GetAllInventoryLocationsAsync().ConfigureAwait(false);
             if (inventoryLocations == null || !inventoryLocations.Any())
             {
-                inventoryLocations = new List<InventoryLocation>();
-
                 Context.Logger.LogInfo("Unable to find any Inventory Locations from lorlaVel.");
                 _localLogger.LogInfo("Unable to find any Inventory Locations from lorlaVel.");
                 return;
@@ -205,8 +203,7 @@ namespace DataSyncService.Processors
 
         private async Task<List<NCRLocation>> GetNCRLocationsAsync()
         {
-            var objNCRLocations = new NCRLocationDbHelper(_configuration);
-            return await objNCRLocations.GetNCRLocationsAsync().ConfigureAwait(false);
+            return await new NCRLocationDbHelper(_configuration).GetNCRLocationsAsync().ConfigureAwait(false);
         }
 
         private async Task LoadInventoryLocationsAsync(List<InventoryLocation> inventoryLocations)
