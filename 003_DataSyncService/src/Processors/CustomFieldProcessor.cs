@@ -74,7 +74,7 @@ namespace DataSyncService.Processors
             // Each code expands to at most six list value changes, so dividing by six keeps a page
             // within the requested change count; 100 gives 16 codes and at most 96 changes, and
             // Math.Max keeps counts below 6 at one code.
-            int rowsPerPage = Math.Max(1, changeCount / 6);
+            int rowsPerPage = Math.Max(1, changeCount / CustomFieldDBHelper.AttributeSlotCount);
             List<NCRCodeSlots> codes = await _helper.GetChangedCodesAsync(syncRowTs, rowsPerPage).ConfigureAwait(false);
 
             if (!codes.Any())
@@ -131,7 +131,7 @@ namespace DataSyncService.Processors
             }
 
             DateTime startMarker = GetSyncDate(_lastSyncDeletedListValues);
-            int rowsPerPage = Math.Max(1, deleteCount / 6);
+            int rowsPerPage = Math.Max(1, deleteCount / CustomFieldDBHelper.AttributeSlotCount);
             List<NCRCodeSlots> codes = await _helper.GetDeletedCodesAsync(startMarker.ToString(DeleteFilterFormat), rowsPerPage, _deletedRowCount).ConfigureAwait(false);
             // Added before the empty check, so an empty page leaves the offset where it was.
             _deletedRowCount += codes.Count;
