@@ -84,7 +84,7 @@ namespace DataSyncService.Helper
             // looked up again so the static id holds the new DISC_ID.
             if (GetItemTypeDiscountRule(configurations) == false)
             {
-                AddDiscountRule("BLITDIS", "lorlaVel Item Level Discount", "B", "L", configurations);
+                AddDiscountRule(Constants.ITEM_LEVEL_DISCOUNT_TYPE_CODE, Constants.ITEM_LEVEL_DISCOUNT_TYPE_NAME, "B", "L", configurations);
                 // The result of this second lookup is not checked; if the insert did not become
                 // visible, ItemLevelDiscountId remains unset.
                 GetItemTypeDiscountRule(configurations);
@@ -92,7 +92,7 @@ namespace DataSyncService.Helper
 
             if (GetOrderTypeDiscountRule(configurations) == false)
             {
-                AddDiscountRule("BLORDIS", "lorlaVel Order Level Discount", "B", "H", configurations);
+                AddDiscountRule(Constants.ORDER_LEVEL_DISCOUNT_TYPE_CODE, Constants.ORDER_LEVEL_DISCOUNT_TYPE_NAME, "B", "H", configurations);
                 GetOrderTypeDiscountRule(configurations);
             }
         }
