@@ -82,7 +82,7 @@ namespace CloseCounterpointHoldWindow
                 IntPtr childWnd1 = FindWindowEx(hWnd, hwndChildAfter, lpsClass, null);
 				
                 IntPtr childWnd2 = FindWindowEx(hWnd, childWnd1, lpsClass, null);
-                IntPtr childWnd3 = FindWindowEx(hWnd, childWnd2, "TSPanel", null);       
+                IntPtr childWnd3 = FindWindowEx(hWnd, childWnd2, lpsClass, null);       
                 // The handle is truncated to int for this test; a handle that is zero (not found)
                 // or whose low 32 bits read as negative counts as not found and keeps the loop
                 // polling.
