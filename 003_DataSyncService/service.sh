@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts or stops 003, the data sync service, under mono-service with both stand-ins (DESIGN 2, 3).
+# Starts or stops 003, the data sync service, under mono-service with both stand-ins.
 #   003_DataSyncService/service.sh start [INSTALL]  (default INSTALL = /tmp/lorlaVelRun; build first)
 #     - starts stubs/lorlaVelCloud on 127.0.0.1:$CLOUD_PORT (5080) and stubs/SqlServer on $SQL_PORT (14330,
 #       database INSTALL/counterpoint.db: the register's tables, the connector's tables, one

@@ -1,4 +1,4 @@
--- The connector's own tables in the register's database (DESIGN section 5). T-SQL for SQL Server;
+-- The connector's own tables in the register's database. T-SQL for SQL Server;
 -- each CREATE runs only when the table is missing, so the script can run again on every install.
 -- lorlaVelConfiguration: read by 003 ConfigurationHelper (tender codes, POS-enabled flag).
 if not exists (select name from sysobjects where name = 'lorlaVelConfiguration')
