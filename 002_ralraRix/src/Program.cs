@@ -751,7 +751,7 @@ namespace ralraRix
                     // Pretender keeps the overlay visible over its dialog so the user can cancel,
                     // hiding it only after the dialog returns; every other form hides the overlay
                     // first.
-                    if (snippetForm is frmbLoyalPreTender preTenderForm)
+                    if (snippetForm is frmbLoyalPreTender)
                     {
                         // Falls back to a new overlay when none exists yet.
                         _pretenderOverlay = _pretenderOverlay ?? new frmPretenderOverlay(timeoutMs: 5000);
