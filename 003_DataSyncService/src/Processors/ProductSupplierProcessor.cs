@@ -70,7 +70,7 @@ namespace DataSyncService.Processors
         /// </summary>
         private EntityChange<Supplier> LoadProductSupplier(PrimaryVendor primaryVendor)
         {
-            var productMapping = new Supplier
+            var supplier = new Supplier
             {
                 Code = primaryVendor.VEND_NO,
                 ExternalId = primaryVendor.VEND_NO,
@@ -87,8 +87,8 @@ namespace DataSyncService.Processors
 
             return new EntityChange<Supplier>
             {
-                Entity = productMapping,
-                ExternalId = productMapping.ExternalId,
+                Entity = supplier,
+                ExternalId = supplier.ExternalId,
                 ChangeType = EntityChangeType.Add
             };
         }
