@@ -78,8 +78,7 @@ namespace ralraRix.Helper
 
             if (calculatedCart == null)
             {
-                MessageBox.Show("Unable to connect to lorlaVel's engines. Connector must be able to communicate with lorlaVel in order to perform gift and loyalty.",
-                    "lorlaVel Counterpoint Connector", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                ShowEnginesUnreachable();
                 return;
             }
 
@@ -100,6 +99,15 @@ namespace ralraRix.Helper
             // before it is written. A cancelled loyalty dialog returns null, and that null is what
             // gets stored here.
             _processor.UpdatebLoyalCartTables(calculatedCart);
+        }
+
+        /// <summary>
+        /// The message for a calculation that returned no cart: a failure or a cancel.
+        /// </summary>
+        private static void ShowEnginesUnreachable()
+        {
+            MessageBox.Show("Unable to connect to lorlaVel's engines. Connector must be able to communicate with lorlaVel in order to perform gift and loyalty.",
+                "lorlaVel Counterpoint Connector", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
         }
 
         /// <summary>
@@ -245,8 +253,7 @@ namespace ralraRix.Helper
                 cart = CalculateWithCounterpoint(calculatedCart);
                 if (cart == null)
                 {
-                    MessageBox.Show("Unable to connect to lorlaVel's engines. Connector must be able to communicate with lorlaVel in order to perform gift and loyalty.",
-                        "lorlaVel Counterpoint Connector", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    ShowEnginesUnreachable();
                     return calculatedCart.Cart;
                 }
             }
@@ -335,8 +342,7 @@ namespace ralraRix.Helper
                 cart = CalculateWithCounterpoint(calculatedCart);
                 if (cart == null)
                 {
-                    MessageBox.Show("Unable to connect to lorlaVel's engines. Connector must be able to communicate with lorlaVel in order to perform gift and loyalty.",
-                        "lorlaVel Counterpoint Connector", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    ShowEnginesUnreachable();
                     return calculatedCart.Cart;
                 }
             }
