@@ -464,7 +464,9 @@ namespace ralraRix
                                     // resumes on the UI thread, so the message box and Close below
                                     // run there.
                                     var authRsp = await _service.AuthorizeCardAsync(tenderTransaction, _cancelSource.Token).ConfigureAwait(true);
-                                    _transCode = authRsp?.TransactionCode;
+                                    if (!IsAuthorized(tenderTransaction, authRsp))
+                                        break;
+                                    _transCode = authRsp.TransactionCode;
                                 }
 
                                 MessageBox.Show(this,
@@ -587,7 +589,9 @@ namespace ralraRix
                                 if (tenderTransaction.Amount > 0)
                                 {
                                     var authRsp = await _service.AuthorizeCardAsync(tenderTransaction, _cancelSource.Token).ConfigureAwait(true);
-                                    _transCode = authRsp?.TransactionCode;
+                                    if (!IsAuthorized(tenderTransaction, authRsp))
+                                        break;
+                                    _transCode = authRsp.TransactionCode;
                                 }
                                 DialogResult = DialogResult.OK;
                                 Close();
@@ -607,6 +611,22 @@ namespace ralraRix
         #endregion
 
         #region *Functions*
+
+        /// <summary>
+        /// A hold that is not approved shows why and keeps the dialog open, so no charge is
+        /// reported to the caller without one.
+        /// </summary>
+        private bool IsAuthorized(TenderTransaction tenderTransaction, PaymentEngine.CardResponse authRsp)
+        {
+            if (authRsp?.Status == PaymentEngine.CardRequestStatus.Approved)
+                return true;
+            MessageBox.Show(this,
+                string.Format("Unable to authorize card {0} for charge. {1}",
+                    tenderTransaction.GetCardNumberMask(), authRsp?.Message),
+                "lorlaVel - Gift and Loyalty Processing", MessageBoxButtons.OK, MessageBoxIcon.Error,
+                MessageBoxDefaultButton.Button1);
+            return false;
+        }
 
         /// <summary>
         /// Empties the number and restores the amount text from CardAmount; emptying the number
