@@ -128,6 +128,15 @@ namespace Tests
             Payment(b, "G2" + key, _f.Hold("G2" + key, 20));
             _f.Sql($"INSERT INTO lorlaVelCarts (CartUid, SourceExternalId, CreatedDate) VALUES ('{old}', 'T1', '{DateTime.Now.AddDays(-31):yyyy-MM-dd HH:mm:ss}')");
             Payment(old, "G3", "x");
+            // A line of no quantity with a line discount and a misc charge: its cart can't be built, so the cart the
+            // register calculated is not submitted and its payment not captured.
+            string c = Guid.NewGuid().ToString();
+            Ticket(2003, c);
+            _f.Sql("UPDATE PS_TKT_HIST_LIN SET QTY_SOLD = 0 WHERE DOC_ID = 2003");
+            _f.Sql("INSERT INTO PS_TKT_HIST_DISC (DOC_ID, LIN_SEQ_NO, APPLY_TO, DISC_AMT) VALUES (2003, 1, 'L', 2)");
+            _f.Sql("INSERT INTO PS_TKT_HIST_MISC_CHRG (DOC_ID, AMT) VALUES (2003, 5)");
+            _f.Post($"/api/v4/{key}/Carts/Calculate", $"{{\"Cart\":{{\"Uid\":\"{c}\",\"Lines\":[]}}}}");
+            Payment(c, "G4" + key, _f.Hold("G4" + key, 20));
             var s = new Scheduler();
             await Run<bool>(s, "ConnectorCheckinAsync");
             await Run(s, "SubmitCartsAsync");
@@ -138,6 +147,7 @@ namespace Tests
             Assert.Equal(25m, _f.Balance("N" + key));
             Assert.Equal(50m, _f.Balance("G2" + key));
             Assert.Equal(0, Convert.ToInt32(_f.Sql($"SELECT COUNT(*) FROM lorlaVelCartPayments WHERE CartUid = '{old}'")));
+            Assert.Equal(0, Convert.ToInt32(_f.Sql($"SELECT IsSubmitted FROM lorlaVelCartPayments WHERE CartUid = '{c}'")));
         }
 
         [Fact]
@@ -196,6 +206,18 @@ namespace Tests
             Assert.Equal(0, (await new ReasonCodeProcessor(ctx).ImportAsync()).EntityCount);
             _f.Sql("INSERT INTO PS_REAS_COD (REAS_COD, DESCR) VALUES ('R5B', 'b')");
             Assert.Equal(1, (await new ReasonCodeProcessor(ctx).ImportAsync()).EntityCount);
+        }
+
+        [Fact]
+        public async Task VariantsOfAnItemWithNoTrackingMethodAreSent()
+        {
+            var key = _f.Settings();
+            var ctx = await ConnectorContext.CreateConnectorContextAsync(key, null, _f.Cloud.BaseUrl);
+            _f.Post($"/stand-in/Grid/{key}/Held/ProductMatrix", "[{\"Code\":\"HAT6\"}]");
+            _f.Sql("INSERT INTO IM_ITEM (ITEM_NO, DESCR, DIM_COD) VALUES ('HAT6', 'Hat', 'SZ')");
+            _f.Sql("INSERT INTO IM_BARCOD (ITEM_NO, BARCOD_ID, BARCOD, SEQ_NO, DIM_1_UPR) VALUES ('HAT6', 'B', 'H6L', 1, 'L')");
+            await new ProductVariantProcessor(ctx).ImportAsync();
+            Assert.Contains("HAT6~L", _f.Get($"/stand-in/Grid/{key}")["held"].ToString());
         }
 
         private class Probe : CounterpointEntitySyncProcessor<Category>

@@ -55,9 +55,7 @@ namespace DataSyncService.Processors
                     continue;
                 }
 
-                // TRK_METH is not null-checked here, so a row without a tracking method throws
-                // instead of being skipped.
-                if (product.TRK_METH.Equals("N"))
+                if ("N".Equals(product.TRK_METH))
                 {
                     continue;
                 }

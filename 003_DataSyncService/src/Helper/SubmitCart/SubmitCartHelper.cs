@@ -112,6 +112,8 @@ namespace DataSyncService.Helper.SubmitCart
 
                 //Create a cart to submit
                 var cart = GetCartToBeSubmitted(ticketNumber, orderHelper, ticket);
+                if (cart == null)
+                    return false;
 
                 //create a commit command
                 var submitCommand = new LE.SubmitCartCommand()
@@ -196,8 +198,7 @@ namespace DataSyncService.Helper.SubmitCart
                 _log.LogException(ex, "Unable to create Cart to submit for Doc_ID:" + ticket.DOC_ID + " TKT_NO:" + ticket.TKT_NO);
             }
 
-            // A null cart is still submitted by the caller. The service response then decides
-            // whether the ticket counts as a success.
+            // The caller submits nothing for a null cart and counts the ticket as failed.
             return null;
         }
 
