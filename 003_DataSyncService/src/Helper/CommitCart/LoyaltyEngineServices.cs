@@ -60,9 +60,9 @@ namespace DataSyncService.Helper.CommitCart
                     deviceCode, storeCode).ConfigureAwait(true);
                 return result;
             }
-            catch (Exception)
+            catch (lorlaVel.Connectors.ApiException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
-                // Any error, including not found, is reported as null.
+                // Only a missing cart is reported as null; other errors reach the caller.
                 return null;
             }
         }

@@ -50,10 +50,10 @@ namespace DataSyncService.Helper.SubmitCart
                 // ConfigureAwait(false) resumes without the caller's synchronization context.
                 return  await _service.CartResource.GetBySourceExternalIdAsync(cartSourceExternalId, deviceCode, storeCode).ConfigureAwait(false);
             }
-            catch (Exception)
+            catch (ApiException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
-                // Any failure, whether not found or a network error, yields null, so callers
-                // cannot tell a missing cart from a failed call.
+                // Only a missing cart yields null; a network error or server fault reaches the
+                // caller as an exception.
                 return null;
             }
         }
