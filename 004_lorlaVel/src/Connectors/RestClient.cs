@@ -219,9 +219,10 @@ namespace lorlaVel.Connectors
 
         public async Task<TResponse> HeadAsync<TResponse>(RestRequest request, CancellationToken? token = default, string accessToken = null)
         {
-            // The envelope is taken from the body of the HEAD reply.
+            // A HEAD reply has no body, so HeadRawAsync's status check decides and default is
+            // returned; an envelope is unwrapped only when one is sent.
             var restResponse = await HeadRawAsync<RestResponse<TResponse>>(request, token, accessToken).ConfigureAwait(false);
-            return ProcessRestResponse(restResponse);
+            return restResponse == null ? default : ProcessRestResponse(restResponse);
         }
 
         public async Task<TResponse> HeadRawAsync<TResponse>(RestRequest request, CancellationToken? token = default,
