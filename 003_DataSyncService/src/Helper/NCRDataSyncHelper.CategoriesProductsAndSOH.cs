@@ -76,7 +76,7 @@ namespace DataSyncService.Helper
                             categoryChanges.Add(new EntityChange<Category>
                             {
                                 Entity = LoadCategory(category),
-                                ChangeType = EntityChangeType.Import
+                                ChangeType = EntityChangeType.Deleted
                             });
 
                             nSynced++;
@@ -659,8 +659,8 @@ namespace DataSyncService.Helper
                                 //if delete, Status = V for vod products
                                 NCRProduct product = GetNCRProduct(sohAllocatedDBHelper, tran);
 
-                                // Stock for voided products (STAT "V") is not uploaded.
-                                if (product != null && !string.IsNullOrWhiteSpace(product.STAT) && product.STAT.Equals("V"))
+                                // Stock for unknown or voided products (STAT "V") is not uploaded.
+                                if (product == null || (!string.IsNullOrWhiteSpace(product.STAT) && product.STAT.Equals("V")))
                                 {
                                     continue;
                                 }

@@ -260,7 +260,8 @@ namespace DataSyncService.Helper
                 var whereClause = string.Join(" OR ", exceptionEntityList.Select(x => $"ITEM_NO = '{x.Item1?.Replace("'", "''")}'"));
 
               // itemTuple and transactions are shared across every location; itemTuple is looked
-              // up again for each row.
+              // up again for each row, and the entries leave the list only once every location
+              // is saved, so a failure in a later location still finds its entry.
               Tuple<string, int> itemTuple = null;
                 var transactions = new List<EntityChange<SOHAllocated>>();
                 var pendingTuples = new List<Tuple<string, int>>();
@@ -293,17 +294,15 @@ namespace DataSyncService.Helper
                             {
                                 itemTuple = exceptionEntityList.FirstOrDefault(x => string.Equals(x.Item1, tran.ITEM_NO, StringComparison.InvariantCultureIgnoreCase));
                                 var product = GetNCRProduct(dbHelper, tran);
-                                // Products with STAT "V" are skipped without touching their retry
-                                // entry.
-                                if (product != null && !string.IsNullOrWhiteSpace(product.STAT) && product.STAT.Equals("V"))
+                                // Unknown products and those with STAT "V" are skipped without
+                                // touching their retry entry.
+                                if (product == null || (!string.IsNullOrWhiteSpace(product.STAT) && product.STAT.Equals("V")))
                                 {
                                     continue;
                                 }
 
                                 LoadMatrixInventoryTransaction(transactions, tran);
 
-                                // This dereferences product even when GetNCRProduct returned null;
-                                // the exception that follows goes to the inner catch as a failure.
                                 // For grid items ("G"), only the matrix rows from
                                 // LoadMatrixInventoryTransaction are queued, and the entry is not
                                 // removed, so it returns on the next run.
@@ -320,8 +319,6 @@ namespace DataSyncService.Helper
                                 if (transactions.Count < 100) continue;
                                 await SaveChangesAsync(transactions).ConfigureAwait(true);
                                 transactions.Clear();
-                                foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
-                                pendingTuples.Clear();
                             }
                             catch (Exception ex)
                             {
@@ -348,9 +345,8 @@ namespace DataSyncService.Helper
                     // queued for one location waits for the next location.
                     if (transactions.Any()) await SaveChangesAsync(transactions).ConfigureAwait(true);
                     transactions.Clear();
-                    foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
-                    pendingTuples.Clear();
                 }
+                foreach (var pending in pendingTuples) exceptionEntityList.Remove(pending);
 
                 return exceptionEntityList;
             }
